@@ -1,4 +1,5 @@
 using System;
+using galdevio;
 using System.Web;
 using System.Web.SessionState;
 using System.Web.UI;

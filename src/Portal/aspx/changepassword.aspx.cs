@@ -1,4 +1,5 @@
 using System;
+using galdevio;
 using System.Data;
 using System.Drawing;
 using System.Web;

@@ -1,4 +1,5 @@
 using System;
+using galdevio;
 using System.Data;
 using System.Web;
 using System.Web.SessionState;
@@ -6,7 +7,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.Data.OleDb;
-using Portal.modules;
+using galdevio.modules;
 using System.Data.SqlClient;
 using Vincent.AutoAuthCode;
 

@@ -1,6 +1,7 @@
 using System;
+using galdevio;
 using System.Data;
-using Portal.modules;
+using galdevio.modules;
 using System.Web.SessionState;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -31,7 +32,7 @@ namespace Portal.aspx.sys
                 ViewState["tj"] = value;
             }
         }
-        protected Portal.modules.Pager Pager1;
+        protected galdevio.modules.Pager Pager1;
         protected System.Web.UI.HtmlControls.HtmlForm Form2;
         protected System.Web.UI.WebControls.DropDownList FilterDropDown;
         protected System.Web.UI.WebControls.TextBox tb_value;

@@ -1,4 +1,5 @@
 using System;
+using Portal;
 using System.Web;
 using System.Data;
 using System.Data.SqlClient;

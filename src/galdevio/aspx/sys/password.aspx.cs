@@ -49,7 +49,7 @@ namespace galdevio.aspx.sys
             string topic = "", content = "";
 
             #region 系统设置 读取
-            OleDbDataReader dr = con.getdatareader("select * from t_system_info");
+            System.Data.SqlClient.SqlDataReader dr = con.getdatareader("select * from t_system_info");
             if (dr.Read())
             {
                 yxdz = dr["email"].ToString();//邮箱地址

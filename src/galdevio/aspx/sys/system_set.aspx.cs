@@ -1,6 +1,7 @@
 namespace galdevio.aspx.sys
 {
     using System;
+    using Portal;
     using System.Data;
     using System.Data.OleDb;
     using System.Management;
