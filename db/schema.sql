@@ -19,7 +19,11 @@ create table t_system_info (
   email_pwd nvarchar(100) null,
   email_smtp nvarchar(100) null,
   email_port nvarchar(10) null,
-  if_use nvarchar(10) null
+  if_use nvarchar(10) null,
+  sms_url nvarchar(200) null,
+  sms_account nvarchar(100) null,
+  sms_pwd nvarchar(100) null,
+  sms_userid nvarchar(100) null
 )
 GO
 

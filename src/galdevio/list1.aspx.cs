@@ -31,8 +31,8 @@ namespace galdevio
 			{
 				if(per.Userid!=null && per.Userid!="")
 				{
-					s_sex = Session["sex"].ToString();
-					s_name=Session["username"].ToString();
+					s_sex = per.Sex;
+					s_name=per.Username;
 					if(s_sex=="男")
 					{s_sex="先生";}
 					else
@@ -76,10 +76,10 @@ namespace galdevio
 			string  where;
 			if (intFather==0)
 			{
-				where = "parent_id = " + intFather;
+				where = "farther_id = " + intFather;
 			}
 			else{
-				where = "id in ("+menuId+") and parent_id = " + intFather;
+				where = "id in ("+menuId+") and farther_id = " + intFather;
 			}
 
 			string sortby = "sort_id";

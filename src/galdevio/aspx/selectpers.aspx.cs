@@ -61,6 +61,7 @@ namespace galdevio.aspx{
 		private void InitializeComponent()
 		{    
             this.dg.SortCommand += new System.Web.UI.WebControls.DataGridSortCommandEventHandler(this.dg_SortCommand);
+            this.bntQuery.Click += new System.EventHandler(this.bntQuery_Click);
 
 		}
 		#endregion

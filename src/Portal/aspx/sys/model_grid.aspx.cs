@@ -253,7 +253,7 @@ namespace Portal.aspx.sys
                 int intPageIndex = e.Row.RowIndex + 1 + (Pager1.CurrentPageIndex - 1) * Pager1.PageSize;
                 e.Row.Cells[0].Text = intPageIndex.ToString();
                 string id_v = ModelGrid.DataKeys[e.Row.RowIndex].Value.ToString();
-                e.Row.Attributes.Add("onclick", "OnRowClick('gdv','hd','" + id_v + "')");
+                e.Row.Attributes.Add("onclick", "OnRowClick('ModelGrid','SelectedIdField','" + id_v + "')");
 
                 string str = "sys/model_edit.aspx";
                 e.Row.Attributes.Add("ondblclick", "Ondbclk('" + str + "','" + id_v + "','450px','250px')");

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.SqlClient;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -48,7 +49,17 @@ namespace galdevio.aspx.sys
 
         protected void Page_Load(object sender, System.EventArgs e)
         {
-
+            if (!IsPostBack)
+            {
+                DataTable dt = con.getdatatable("select * from t_system_info ", "a");
+                if (dt.Rows.Count > 0)
+                {
+                    tb_url.Text = dt.Rows[0]["sms_url"].ToString();//短信网关地址
+                    tb_ac.Text = dt.Rows[0]["sms_account"].ToString();//帐号
+                    tb_mm.Text = dt.Rows[0]["sms_pwd"].ToString();//密码
+                    tb_td.Text = dt.Rows[0]["sms_userid"].ToString();//企业ID
+                }
+            }
         }
         /// <summary>
         /// 查询余额点击事件
@@ -238,7 +249,15 @@ namespace galdevio.aspx.sys
         }
         protected void btn_save_Click(object sender, EventArgs e)
         {
-
+            SqlCommand cmd = new SqlCommand("update t_system_info set sms_url=@url,sms_account=@ac,sms_pwd=@mm,sms_userid=@td", con.sqlcon);
+            cmd.Parameters.AddWithValue("@url", tb_url.Text);
+            cmd.Parameters.AddWithValue("@ac", tb_ac.Text);
+            cmd.Parameters.AddWithValue("@mm", tb_mm.Text);
+            cmd.Parameters.AddWithValue("@td", tb_td.Text);
+            con.sqlcon.Open();
+            cmd.ExecuteNonQuery();
+            con.sqlcon.Close();
+            msg = "alert('保存成功!')";
         }
     }
 }

@@ -1,0 +1,164 @@
+using System;
+using System.Data;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+using System.Data.SqlClient;
+using galdevio.modules;
+
+namespace galdevio.aspx.gz
+{
+	/// <summary>
+	/// data_query_grid 工资查询：登录人员本人的工资记录
+	/// </summary>
+	public class data_query_grid : pagebase
+	{
+		protected System.Web.UI.HtmlControls.HtmlForm Form1;
+		protected System.Web.UI.WebControls.GridView gdv;
+		protected System.Web.UI.HtmlControls.HtmlInputHidden hd;
+		protected galdevio.modules.Pager Pager1;
+
+		private csqlcon con = new csqlcon();
+
+		public string rownum
+		{
+			get
+			{
+				object o = Session["page"];
+				if (o == null) { return "10"; }
+				else { return (string)o; }
+			}
+			set { Session["page"] = value; }
+		}
+		public int currentPage
+		{
+			get
+			{
+				object o = Session["CurrentPageIndex"];
+				if (o == null) { return 1; }
+				else { return (int)o; }
+			}
+			set { Session["CurrentPageIndex"] = value; }
+		}
+
+		protected void Page_Load(object sender, System.EventArgs e)
+		{
+			Session["title"] = "工资信息";
+			Pager1.NavigationClick += new EventHandler(Pager1_NavigationClick);
+			Pager1.btn_add.Visible = false;
+			Pager1.btn_modify.Visible = false;
+			Pager1.btn_del.Visible = false;
+			if (!IsPostBack)
+			{
+				DataGridDataBind();
+			}
+		}
+
+		#region Web 窗体设计器生成的代码
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: 该调用是 ASP.NET Web 窗体设计器所必需的。
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+
+		/// <summary>
+		/// 设计器支持所需的方法 - 不要使用代码编辑器修改
+		/// 此方法的内容。
+		/// </summary>
+		private void InitializeComponent()
+		{
+		}
+		#endregion
+
+		private void Pager1_NavigationClick(object sender, EventArgs e)
+		{
+			this.rownum = Pager1.listRowNum.SelectedValue;
+			this.currentPage = int.Parse(Pager1.ddl_page.SelectedValue);
+			Pager1.PageSize = int.Parse(rownum);
+			Pager1.CurrentPageIndex = currentPage;
+			DataGridDataBind();
+		}
+
+		private DataTable query(string sql, string table)
+		{
+			SqlCommand cmd = new SqlCommand(sql, con.sqlcon);
+			cmd.Parameters.AddWithValue("@per_id", per.Userid);
+			SqlDataAdapter adp = new SqlDataAdapter(cmd);
+			DataSet ds = new DataSet();
+			try
+			{
+				adp.Fill(ds, table);
+			}
+			finally
+			{
+				con.sqlcon.Close();
+			}
+			return ds.Tables[table];
+		}
+
+		/// <summary>
+		/// 本人的工资记录：年、月、模版及其工资项目
+		/// </summary>
+		private void DataGridDataBind()
+		{
+			DataTable dt, fields;
+			try
+			{
+				dt = query("select g.*,m.model_name from gz g left join t_model m on g.model_type=m.id where g.per_id=@per_id", "a");
+				fields = query("select field_name,field_value,model_type from field_define where model_type in (select model_type from gz where per_id=@per_id) order by model_type,sort_id", "b");
+			}
+			catch
+			{
+				ShowMessage("没有相关数据!");
+				return;
+			}
+			dt.Columns.Add("ny", typeof(int));
+			dt.Columns.Add("items", typeof(string));
+			foreach (DataRow dr in dt.Rows)
+			{
+				int nian, yue;
+				int.TryParse(dr["nian"].ToString(), out nian);
+				int.TryParse(dr["yue"].ToString(), out yue);
+				dr["ny"] = nian * 100 + yue;
+				string items = "";
+				string model = dr["model_type"].ToString();
+				DataRow[] frows = model == "" ? new DataRow[0] : fields.Select("model_type='" + model.Replace("'", "''") + "'");
+				foreach (DataRow f in frows)
+				{
+					string field_name = f["field_name"].ToString();
+					if (dt.Columns.Contains(field_name))
+						items = items + f["field_value"].ToString() + ":" + dr[field_name].ToString() + "　";
+				}
+				dr["items"] = items;
+			}
+			DataView dv = dt.DefaultView;
+			dv.Sort = "ny desc,id desc";
+
+			Pager1.RecordCount = dv.Count;
+			Pager1.PageSize = int.Parse(rownum);
+			Pager1.CurrentPageIndex = currentPage;
+			Pager1.SetPageGridView(gdv);
+			gdv.DataSource = dv;
+			gdv.DataKeyNames = new string[] { "id", "model_type" };
+			gdv.DataBind();
+		}
+
+		protected void gdv_RowDataBound(object sender, GridViewRowEventArgs e)
+		{
+			if (e.Row.RowType == DataControlRowType.DataRow)
+			{
+				int total = e.Row.RowIndex + 1 + (Pager1.CurrentPageIndex - 1) * Pager1.PageSize;
+				e.Row.Cells[0].Text = total.ToString();
+
+				string id = gdv.DataKeys[e.Row.RowIndex].Values["id"].ToString();
+				string model = gdv.DataKeys[e.Row.RowIndex].Values["model_type"].ToString();
+				string str = "data_edit.aspx?model=" + model;
+				e.Row.Attributes.Add("onclick", "OnRowClick('gdv','hd','" + id + "');Ondbclk('" + str + "','" + id + "','700px','500px')");
+			}
+		}
+	}
+}

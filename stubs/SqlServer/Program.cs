@@ -1,0 +1,310 @@
+// Stand-in for SQL Server: a small TDS (MS-TDS 7.x) server on 127.0.0.1 that keeps each database in a
+// SQLite file and runs the T-SQL the pages send (see Engine.cs). Not SQL Server; only what the site uses.
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+
+static class Program
+{
+    static void Main(string[] a)
+    {
+        int port = 14330; string data = "run/db", schema = null;
+        for (int i = 0; i + 1 < a.Length; i++)
+            switch (a[i]) { case "--port": port = int.Parse(a[++i]); break; case "--data": data = a[++i]; break; case "--schema": schema = a[++i]; break; }
+        Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        Db.DataDir = Path.GetFullPath(data); Directory.CreateDirectory(Db.DataDir);
+        Db.Schema = schema == null ? null : Path.GetFullPath(schema);
+        var l = new TcpListener(IPAddress.Loopback, port); l.Start();
+        Console.WriteLine($"SQL Server stand-in listening on 127.0.0.1:{port}, data {Db.DataDir}, schema {Db.Schema}");
+        while (true) { var c = l.AcceptTcpClient(); var s = new Session(c); new Thread(s.Run) { IsBackground = true }.Start(); }
+    }
+}
+
+class Session : IOut
+{
+    public static readonly List<Session> All = new();
+    static int nextSpid = 51;
+    public int Spid; public Ctx C = new();
+    TcpClient tc; Stream ns; int pkt = 4096; uint ver = 0x74000004; bool inRpc;
+    readonly MemoryStream o = new();
+    public static readonly byte[] Coll = { 0x04, 0x08, 0xD0, 0x00, 0x00 }; // Chinese_PRC_CI_AS (code page 936)
+    string loginDb;
+
+    public Session(TcpClient c) { tc = c; tc.NoDelay = true; ns = c.GetStream(); lock (All) { Spid = nextSpid++; All.Add(this); } C.S = this; C.Out = this; }
+    public void Kill() { try { tc.Close(); } catch { } }
+
+    public void Run()
+    {
+        try
+        {
+            while (true)
+            {
+                var msg = Read(out byte type, out byte status);
+                if (msg == null) break;
+                if ((status & 0x18) != 0 && loginDb != null) Reset();
+                switch (type)
+                {
+                    case 0x12: PreLogin(); break;
+                    case 0x10: Login(msg); break;
+                    case 0x01: Batch(msg); break;
+                    case 0x03: Rpc(msg); break;
+                    case 0x06: Done(0xFD, 0x20, 0, 0); Flush(); break;
+                    default: Error(0, "unsupported TDS message " + type); Done(0xFD, 2, 0, 0); Flush(); break;
+                }
+            }
+        }
+        catch (Exception e) when (e is IOException || e is SocketException || e is ObjectDisposedException) { }
+        catch (Exception e) { Console.WriteLine("session " + Spid + ": " + e); }
+        finally { lock (All) All.Remove(this); try { tc.Close(); } catch { } C.Close(); }
+    }
+
+    void Reset() { C.Use(loginDb); }
+
+    byte[] Read(out byte type, out byte status)
+    {
+        var ms = new MemoryStream(); var h = new byte[8]; type = 0; status = 0;
+        while (true)
+        {
+            if (!Fill(h, 8)) return null;
+            if (ms.Length == 0) { type = h[0]; status = h[1]; }
+            int len = (h[2] << 8) | h[3];
+            var b = new byte[len - 8]; if (!Fill(b, b.Length)) return null;
+            ms.Write(b); if ((h[1] & 1) != 0) return ms.ToArray();
+        }
+    }
+    bool Fill(byte[] b, int n) { int r = 0; while (r < n) { int k = ns.Read(b, r, n - r); if (k <= 0) return false; r += k; } return true; }
+
+    void Flush()
+    {
+        var d = o.ToArray(); o.SetLength(0); int max = pkt - 8, off = 0; byte id = 1;
+        do
+        {
+            int n = Math.Min(max, d.Length - off); var h = new byte[8 + n];
+            h[0] = 4; h[1] = (byte)(off + n >= d.Length ? 1 : 0); h[2] = (byte)((n + 8) >> 8); h[3] = (byte)(n + 8);
+            h[4] = (byte)(Spid >> 8); h[5] = (byte)Spid; h[6] = id++; Array.Copy(d, off, h, 8, n); ns.Write(h); off += n;
+        } while (off < d.Length);
+        ns.Flush();
+    }
+
+    // ---- token writers
+    void B(byte x) => o.WriteByte(x);
+    void U16(int x) { B((byte)x); B((byte)(x >> 8)); }
+    void U32(long x) { U16((int)(x & 0xFFFF)); U16((int)(x >> 16)); }
+    void U64(long x) { U32(x & 0xFFFFFFFF); U32(x >>> 32); }
+    void Bv(string s) { B((byte)s.Length); o.Write(Encoding.Unicode.GetBytes(s)); }
+    void Usv(string s) { U16(s.Length); o.Write(Encoding.Unicode.GetBytes(s)); }
+    void Tok(byte t, Action body) { B(t); long p = o.Position; U16(0); body(); long e = o.Position; o.Position = p; U16((int)(e - p - 2)); o.Position = e; }
+    void Env(byte t, string nv, string ov) => Tok(0xE3, () => { B(t); Bv(nv); Bv(ov); });
+    void Done(byte tok, int st, int cmd, long rows) { B(tok); U16(st); U16(cmd); if (ver >= 0x72000000) U64(rows); else U32(rows); }
+    void Msg(byte tok, int num, string m, int cls) => Tok(tok, () => { U32(num); B(1); B((byte)cls); Usv(m); Bv("SQLSTUB"); Bv(""); if (ver >= 0x72000000) U32(1); else U16(1); });
+    void Error(int num, string m) => Msg(0xAA, num, m, 16);
+
+    void PreLogin()
+    {
+        // VERSION, ENCRYPTION (NOT_SUP), INSTOPT, THREADID, MARS
+        byte[][] v = { new byte[] { 10, 0, 0x06, 0x40, 0, 0 }, new byte[] { 2 }, new byte[] { 0 }, new byte[4], new byte[] { 0 } };
+        int off = v.Length * 5 + 1;
+        for (int i = 0; i < v.Length; i++) { B((byte)i); B((byte)(off >> 8)); B((byte)off); B(0); B((byte)v[i].Length); off += v[i].Length; }
+        B(0xFF); foreach (var x in v) o.Write(x);
+        Flush();
+    }
+
+    void Login(byte[] p)
+    {
+        ver = BitConverter.ToUInt32(p, 4); if (ver > 0x74000004 || ver < 0x70000000) ver = 0x74000004;
+        int ps = BitConverter.ToInt32(p, 8); if (ps >= 512 && ps <= 32767) pkt = ps;
+        string Str(int at) => Encoding.Unicode.GetString(p, BitConverter.ToUInt16(p, at), BitConverter.ToUInt16(p, at + 2) * 2);
+        string db = Str(68); if (db == "") db = "master";
+        try { C.Use(db); }
+        catch (Exception e) { Error(4060, "Cannot open database \"" + db + "\" requested by the login. " + e.Message); Done(0xFD, 2, 0, 0); Flush(); throw new IOException(); }
+        loginDb = db;
+        Env(1, db, "master");
+        Msg(0xAB, 5701, "Changed database context to '" + db + "'.", 0);
+        Tok(0xE3, () => { B(7); B(5); o.Write(Coll); B(0); });
+        Env(2, "us_english", "");
+        Tok(0xAD, () => { B(1); B((byte)(ver >> 24)); B((byte)(ver >> 16)); B((byte)(ver >> 8)); B((byte)ver); Bv("Microsoft SQL Server"); B(10); B(50); B(0x06); B(0x40); });
+        Env(4, pkt.ToString(), pkt.ToString());
+        Done(0xFD, 0, 0, 0); Flush();
+    }
+
+    int Headers(byte[] p) => ver >= 0x72000000 && p.Length >= 4 ? (int)BitConverter.ToUInt32(p, 0) : 0;
+
+    void Batch(byte[] p)
+    {
+        int h = Headers(p); inRpc = false;
+        Run(() => new Exec(C, null).RunBatch(Encoding.Unicode.GetString(p, h, p.Length - h)), false);
+    }
+
+    void Run(Action a, bool proc)
+    {
+        try { a(); if (proc) { B(0x79); U32(0); } Done(proc ? (byte)0xFE : (byte)0xFD, 0, 0, 0); }
+        catch (Exception e)
+        {
+            var m = e is Microsoft.Data.Sqlite.SqliteException se ? System.Text.RegularExpressions.Regex.Replace(se.Message, @"^SQLite Error \d+: '(.*)'\.$", "$1", System.Text.RegularExpressions.RegexOptions.Singleline) : e.Message;
+            int num = e is SqlErr q ? q.Num : 50000;
+            if (m.StartsWith("CHECK constraint failed: length(")) { num = 8152; m = "String or binary data would be truncated."; }
+            else if (m.StartsWith("UNIQUE constraint failed: ")) { num = 2627; m = $"Violation of UNIQUE KEY constraint. Cannot insert duplicate key ({m[26..]})."; }
+            else if (m.StartsWith("NOT NULL constraint failed: ")) { num = 515; m = $"Cannot insert the value NULL into column '{m[28..]}'; column does not allow nulls."; }
+            else if (m.StartsWith("no such table: ")) { num = 208; m = $"Invalid object name '{m[15..]}'."; }
+            else if (m.StartsWith("no such column: ")) { num = 207; m = $"Invalid column name '{m[16..]}'."; }
+            Error(num, m);
+            if (proc) { B(0x79); U32(-6); }
+            Done(proc ? (byte)0xFE : (byte)0xFD, 2, 0, 0);
+        }
+        Flush();
+    }
+
+    void Rpc(byte[] p)
+    {
+        int i = Headers(p); inRpc = true;
+        int nl = BitConverter.ToUInt16(p, i); i += 2; string name;
+        if (nl == 0xFFFF) { int id = BitConverter.ToUInt16(p, i); i += 2; name = id == 10 ? "sp_executesql" : "#" + id; }
+        else { name = Encoding.Unicode.GetString(p, i, nl * 2); i += nl * 2; }
+        i += 2;
+        var ps = new List<(string n, object v, string t)>();
+        while (i < p.Length && p[i] != 0x80 && p[i] != 0xFF)
+        {
+            int l = p[i++]; string pn = Encoding.Unicode.GetString(p, i, l * 2); i += l * 2; i++;
+            var v = Val(p, ref i, out string t); ps.Add((pn, v, t));
+        }
+        Run(() =>
+        {
+            var x = new Exec(C, null) { InProc = true };
+            if (name.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase))
+            {
+                for (int k = 2; k < ps.Count; k++) x.Set(ps[k].n, ps[k].v, ps[k].t);
+                x.RunBatch(ps.Count > 0 ? ps[0].v as string ?? "" : "");
+            }
+            else
+            {
+                var args = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+                for (int k = 0; k < ps.Count; k++) args[ps[k].n == "" ? "#" + k : ps[k].n] = ps[k].v;
+                x.CallProc(name, args);
+            }
+        }, true);
+    }
+
+    static object Val(byte[] p, ref int i, out string t)
+    {
+        byte ty = p[i++]; int len; t = "sql_variant";
+        switch (ty)
+        {
+            case 0x1F: t = "int"; return null;
+            case 0x30: len = 1; goto intn; case 0x34: len = 2; goto intn; case 0x38: len = 4; goto intn; case 0x7F: len = 8; goto intn;
+            case 0x32: len = 1; goto bitn; case 0x3E: len = 8; goto flt; case 0x3B: len = 4; goto flt;
+            case 0x3D: len = 8; goto dt; case 0x3A: len = 4; goto dt; case 0x3C: len = 8; goto money; case 0x7A: len = 4; goto money;
+            case 0x26: case 0x68: case 0x6D: case 0x6F: case 0x6E: case 0x24:
+                i++; len = p[i++]; if (len == 0) { t = ty == 0x6F ? "datetime" : "int"; return null; }
+                if (ty == 0x26) goto intn; if (ty == 0x68) goto bitn; if (ty == 0x6D) goto flt; if (ty == 0x6F) goto dt; if (ty == 0x6E) goto money;
+                t = "uniqueidentifier"; var g = new Guid(p.AsSpan(i, 16)); i += 16; return g.ToString();
+            case 0x6A: case 0x6C: case 0x37: case 0x3F:
+                {
+                    i++; i++; int sc = p[i++]; len = p[i++]; t = "decimal"; if (len == 0) return null;
+                    var mag = new System.Numerics.BigInteger(p.AsSpan(i + 1, len - 1), true); decimal dv = (decimal)mag / (decimal)Math.Pow(10, sc);
+                    if (p[i] == 0) dv = -dv; i += len; return (double)dv;
+                }
+            case 0x28: { t = "datetime"; len = p[i++]; if (len == 0) return null; int d = p[i] | p[i + 1] << 8 | p[i + 2] << 16; i += 3; return Db.Fmt(new DateTime(1, 1, 1).AddDays(d)); }
+            case 0x29: case 0x2A: case 0x2B:
+                {
+                    int sc = p[i++]; len = p[i++]; t = "datetime"; if (len == 0) return null;
+                    int tl = len - (ty == 0x29 ? 0 : 3) - (ty == 0x2B ? 2 : 0); long tv = 0;
+                    for (int k = tl - 1; k >= 0; k--) tv = tv << 8 | p[i + k];
+                    var ts = TimeSpan.FromTicks(tv * (long)Math.Pow(10, 7 - sc)); var dd = new DateTime(1900, 1, 1);
+                    if (ty != 0x29) { int d = p[i + tl] | p[i + tl + 1] << 8 | p[i + tl + 2] << 16; dd = new DateTime(1, 1, 1).AddDays(d); }
+                    i += len; return Db.Fmt(dd + ts);
+                }
+            case 0xA7: case 0xAF: case 0xE7: case 0xEF: case 0xA5: case 0xAD: case 0x27: case 0x2F: case 0x25: case 0x2D:
+                {
+                    bool big = ty >= 0xA0; int max = big ? BitConverter.ToUInt16(p, i) : p[i]; i += big ? 2 : 1;
+                    bool chr = ty != 0xA5 && ty != 0xAD && ty != 0x25 && ty != 0x2D; byte[] col = null;
+                    if (chr && big) { col = p[i..(i + 5)]; i += 5; }
+                    bool uni = ty == 0xE7 || ty == 0xEF; t = uni ? "nvarchar" : chr ? "varchar" : "varbinary";
+                    byte[] data;
+                    if (big && max == 0xFFFF)
+                    {
+                        ulong tot = BitConverter.ToUInt64(p, i); i += 8; if (tot == ulong.MaxValue) return null;
+                        var ms = new MemoryStream(); while (true) { int cl = BitConverter.ToInt32(p, i); i += 4; if (cl == 0) break; ms.Write(p, i, cl); i += cl; }
+                        data = ms.ToArray();
+                    }
+                    else
+                    {
+                        int l = big ? BitConverter.ToUInt16(p, i) : p[i]; i += big ? 2 : 1; if (big ? l == 0xFFFF : l == 0xFF) return null;
+                        data = p[i..(i + l)]; i += l;
+                    }
+                    return uni ? Encoding.Unicode.GetString(data) : chr ? Db.Enc(col).GetString(data) : data;
+                }
+            case 0x23: case 0x63: case 0x22:
+                {
+                    i += 4; byte[] col = null; if (ty != 0x22) { col = p[i..(i + 5)]; i += 5; }
+                    int l = BitConverter.ToInt32(p, i); i += 4; t = ty == 0x22 ? "varbinary" : ty == 0x63 ? "nvarchar" : "varchar"; if (l < 0) return null;
+                    var d = p[i..(i + l)]; i += l; return ty == 0x63 ? Encoding.Unicode.GetString(d) : ty == 0x23 ? Db.Enc(col).GetString(d) : d;
+                }
+            default: throw new SqlErr(8016, "unsupported parameter type 0x" + ty.ToString("X2"));
+        }
+    intn:
+        { t = "int"; long v = len == 1 ? p[i] : len == 2 ? BitConverter.ToInt16(p, i) : len == 4 ? BitConverter.ToInt32(p, i) : BitConverter.ToInt64(p, i); i += len; return v; }
+    bitn:
+        { t = "bit"; long v = p[i] != 0 ? 1 : 0; i += len; return v; }
+    flt:
+        { t = "float"; double v = len == 4 ? BitConverter.ToSingle(p, i) : BitConverter.ToDouble(p, i); i += len; return v; }
+    money:
+        { t = "decimal"; long v = len == 4 ? BitConverter.ToInt32(p, i) : ((long)BitConverter.ToInt32(p, i) << 32) | BitConverter.ToUInt32(p, i + 4); i += len; return v / 10000.0; }
+    dt:
+        {
+            t = "datetime"; DateTime d;
+            if (len == 4) d = new DateTime(1900, 1, 1).AddDays(BitConverter.ToUInt16(p, i)).AddMinutes(BitConverter.ToUInt16(p, i + 2));
+            else d = new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(p, i)).AddMilliseconds(Math.Round(BitConverter.ToUInt32(p, i + 4) / 0.3));
+            i += len; return Db.Fmt(d);
+        }
+    }
+
+    // ---- results
+    public void Result(List<string> names, List<string> decl, List<object[]> rows)
+    {
+        int n = names.Count; var k = new char[n];
+        for (int c = 0; c < n; c++) k[c] = Db.Kind(decl[c], rows, c);
+        B(0x81); U16(n);
+        for (int c = 0; c < n; c++)
+        {
+            if (ver >= 0x72000000) U32(0); else U16(0);
+            U16(1);
+            switch (k[c])
+            {
+                case 'i': B(0x26); B(4); break; case 'l': B(0x26); B(8); break; case 'b': B(0x68); B(1); break;
+                case 'f': B(0x6D); B(8); break; case 'd': B(0x6F); B(8); break;
+                case 'm': B(0xE7); U16(0xFFFF); o.Write(Coll); break;
+                default: B(0xE7); U16(8000); o.Write(Coll); break;
+            }
+            Bv(names[c].Length > 128 ? names[c][..128] : names[c]);
+        }
+        foreach (var r in rows)
+        {
+            B(0xD1);
+            for (int c = 0; c < n; c++)
+            {
+                var v = Db.Conv(r[c], k[c]);
+                switch (k[c])
+                {
+                    case 'i': if (v == null) B(0); else { B(4); U32((int)(long)v); } break;
+                    case 'l': if (v == null) B(0); else { B(8); U64((long)v); } break;
+                    case 'b': if (v == null) B(0); else { B(1); B((byte)((long)v != 0 ? 1 : 0)); } break;
+                    case 'f': if (v == null) B(0); else { B(8); o.Write(BitConverter.GetBytes((double)v)); } break;
+                    case 'd':
+                        if (v == null) B(0);
+                        else { var d = (DateTime)v; var b = new DateTime(1900, 1, 1); B(8); U32((int)Math.Floor((d - b).TotalDays)); U32((long)Math.Round(d.TimeOfDay.TotalMilliseconds * 0.3)); }
+                        break;
+                    case 'm':
+                        if (v == null) U64(-1);
+                        else { var s = Encoding.Unicode.GetBytes((string)v); U64(s.Length); if (s.Length > 0) { U32(s.Length); o.Write(s); } U32(0); }
+                        break;
+                    default:
+                        if (v == null) U16(0xFFFF); else { var s = Encoding.Unicode.GetBytes((string)v); U16(s.Length); o.Write(s); }
+                        break;
+                }
+            }
+        }
+        Done(inRpc ? (byte)0xFF : (byte)0xFD, 0x11, 0xC1, rows.Count);
+    }
+    public void DbChanged(string from, string to) => Env(1, to, from);
+    public void Count(int cmd, long rows) => Done(inRpc ? (byte)0xFF : (byte)0xFD, 0x11, cmd, rows);
+}

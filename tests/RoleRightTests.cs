@@ -1,0 +1,177 @@
+using Xunit;
+using System.Text.RegularExpressions;
+using HtmlAgilityPack;
+
+/// <summary>Roles (role, role_edit), role members (frm_role_user: rolelist + roleusers), user rights (frm_user_right: userlist + userright).</summary>
+public class RoleRightTests
+{
+    static readonly string Sys = Web.Root + "aspx/sys/";
+    static string Tag() => Guid.NewGuid().ToString("N")[..8];
+    static Web Admin() => Web.SignIn("admin", "admin");
+
+    /// <summary>A person in the first department, who signs in with password pw.</summary>
+    static string NewPerson(string tag)
+    {
+        string id = "P" + tag;
+        Db.Exec("insert into t_system_person(per_id,per_name,pwd,flag,dept_id) values($1,$2,'pw','2',1)", id, "测试" + tag);
+        return id;
+    }
+
+    /// <summary>The name of the input whose name ends with <paramref name="idEnd"/>, in the grid row showing <paramref name="cellText"/>.</summary>
+    static string FieldInRow(string html, string cellText, string idEnd)
+    {
+        var doc = new HtmlDocument(); doc.LoadHtml(html);
+        var n = doc.DocumentNode.SelectSingleNode($"//tr[td[normalize-space(.)='{cellText}']]//input[substring(@name,string-length(@name)-{idEnd.Length - 1})='{idEnd}']");
+        Assert.NotNull(n);
+        return n.GetAttributeValue("name", "");
+    }
+
+    static string FirstField(string html, string idEnd) => Regex.Match(html, "name=\"([^\"]*\\$" + idEnd + ")\"").Groups[1].Value;
+
+    [Fact]
+    public void Roles_AddSearchEditSaveInGridDelete()
+    {
+        var w = Admin();
+        string name = "角色" + Tag();
+        w.Get(Sys + "role_edit.aspx").Post("tb_role_name=" + name, "tb_role_code=c1", "tb_sort_id=7", "bnt_Save");
+        Assert.Contains("保存成功!", w.Alerts);
+        string id = Db.Scalar("select id from t_role where role_name=$1", name).ToString();
+
+        // edit in the dialog
+        w.Get(Sys + "role_edit.aspx?id=" + id);
+        Assert.Contains("value=\"c1\"", w.Html);
+        w.Post("tb_role_code=c2", "bnt_Save");
+        Assert.Contains("保存成功!", w.Alerts);
+        Assert.Equal("c2", Db.Scalar("select role_code from t_role where id=$1", id));
+
+        // list, search, then save an edit made in the grid
+        w.Get(Sys + "role.aspx");
+        Assert.Contains("系统管理员", w.Html);
+        w.Post("ddl_tj=role_name", "tb_value=" + name, "btnSearch");
+        Assert.Contains(name, w.Html);
+        Assert.DoesNotContain("系统管理员", w.Html);
+        w.Post(FirstField(w.Html, "tb_role_code") + "=c3", FirstField(w.Html, "tb_sort_id") + "=9", "btn_save");
+        Assert.Contains("更新成功!", w.Alerts);
+        Assert.Equal("c3", Db.Scalar("select role_code from t_role where id=$1", id));
+        Assert.Equal(9L, Convert.ToInt64(Db.Scalar("select sort_id from t_role where id=$1", id)));
+
+        // sort by name; the modify button opens the dialog for the chosen row
+        w.Post("__EVENTTARGET=gdv", "__EVENTARGUMENT=Sort$role_name");
+        Assert.Contains(name, w.Html);
+        w.Post("hd=" + id, "Pager1$btn_modify");
+        Assert.Contains("showModal.aspx?url=sys/role_edit.aspx?id=" + id, w.Html);
+
+        w.Get(Sys + "role.aspx").Post("hd=" + id, "Pager1$btn_del");
+        Assert.Contains("删除成功!", w.Alerts);
+        Assert.Equal(0L, Db.Scalar("select count(*) from t_role where id=$1", id));
+    }
+
+    [Fact]
+    public void Roles_RefuseTakenName_BadSortNumber_SystemRoles_NoSelection()
+    {
+        var w = Admin();
+        w.Get(Sys + "role_edit.aspx").Post("tb_role_name=系统管理员", "bnt_Save");
+        Assert.Contains("该名称已存在！", w.Alerts);
+        w.Get(Sys + "role_edit.aspx").Post("tb_role_name=", "bnt_Save");
+        Assert.Contains("请输入角色名称!", w.Alerts);
+
+        w.Get(Sys + "role.aspx").Post("ddl_tj=role_name", "tb_value=部门管理员", "btnSearch");
+        w.Post(FirstField(w.Html, "tb_sort_id") + "=abc", "btn_save");
+        Assert.Contains("输入错误...!", w.Alerts);
+        Assert.Equal(2L, Convert.ToInt64(Db.Scalar("select sort_id from t_role where id=2")));
+
+        foreach (var id in new[] { "1", "2", "3" })
+        {
+            w.Get(Sys + "role.aspx").Post("hd=" + id, "Pager1$btn_del");
+            Assert.Contains("系统定义，不能删除!", w.Alerts);
+        }
+        Assert.Equal(3L, Db.Scalar("select count(*) from t_role where id in (1,2,3)"));
+        w.Get(Sys + "role.aspx").Post("hd=", "Pager1$btn_modify");
+        Assert.Contains("请选择一条记录!", w.Alerts);
+    }
+
+    [Fact]
+    public void RoleMembers_PickRole_SearchAddRemove()
+    {
+        string tag = Tag(), per = NewPerson(tag);
+        string role = Db.Scalar("select id from t_system_baseinfo where info_type='角色类型' and info_name='普通员工'").ToString();
+        var w = Admin();
+        w.Get(Sys + "frm_role_user.aspx");
+        Assert.Contains("name=\"user\"", w.Html);
+        w.Get(Sys + "rolelist.aspx?type=user");
+        Assert.Contains("roleusers.aspx?id=" + role, w.Html);
+        Assert.Contains("普通员工", w.Html);
+
+        w.Get(Sys + "roleusers.aspx?id=" + role + "&name=普通员工");
+        w.Post("dropListChoosing=p.per_id", "txtChoosing=" + per, "btnQuery");
+        Assert.Contains("value=\"" + per + "\"", w.Html);
+        w.Post("tbhSelectID=" + per, "btnAdd");
+        Assert.Contains("操作成功!", w.Alerts);
+        Assert.Equal(1L, Db.Scalar("select count(*) from t_system_role_user where role_id=$1 and per_id=$2", role, per));
+
+        w.Post("dropListChosen=p.per_name", "txtChosen=测试" + tag, "btnSearch");
+        Assert.Matches("id=\"gv_groupuser\"[\\s\\S]*" + per + "[\\s\\S]*id=\"gv_otheruser\"", w.Html);
+        w.Post("hdnRecentKey=" + per, "btnDelete");
+        Assert.Contains("删除成功!", w.Alerts);
+        Assert.Equal(0L, Db.Scalar("select count(*) from t_system_role_user where per_id=$1", per));
+    }
+
+    [Fact]
+    public void RoleMembers_RefuseNoRole_NothingChecked()
+    {
+        var w = Admin();
+        w.Get(Sys + "roleusers.aspx");
+        Assert.Contains("请从左边列表选择角色", w.Html);
+        w.Get(Sys + "roleusers.aspx?id=1&name=系统管理员").Post("tbhSelectID=", "btnAdd");
+        Assert.Contains("请选择人员!", w.Alerts);
+        w.Post("hdnRecentKey=", "btnDelete");
+        Assert.Contains("请选择人员!", w.Alerts);
+    }
+
+    [Fact]
+    public void UserRights_TickSaveInsertThenUpdate_ShowsInMenu()
+    {
+        string tag = Tag(), per = NewPerson(tag);
+        var user = Web.SignIn(per, "pw");
+        user.Get(Web.Root + "frame/list.aspx");
+        Assert.DoesNotContain("角色管理", user.Html);
+
+        var w = Admin();
+        w.Get(Sys + "frm_user_right.aspx");
+        Assert.Contains("name=\"rightFrame\"", w.Html);
+        w.Get(Sys + "userlist.aspx").Post("dropListCondition=p.per_id", "txtCondition=" + per, "btnSearch");
+        Assert.Matches("userright.aspx\\?FromPage=frm_user_right.aspx&(amp;)?USERID=" + per + "'", w.Html);
+
+        string menu = Db.Scalar("select id from t_system_menu where menu_name='角色管理'").ToString();
+        string group = Db.Scalar("select farther_id from t_system_menu where id=$1", menu).ToString();
+        w.Get(Sys + "userright.aspx?USERID=" + per);
+        Assert.Contains("当前人员： 测试" + tag, w.Html);
+        w.Post("ddlApp=" + group, "__EVENTTARGET=ddlApp");
+        Assert.Contains("角色管理", w.Html);
+        Assert.DoesNotContain("工资导入", w.Html);
+        w.Post("hdnDgChanged=1", FieldInRow(w.Html, "角色管理", "hdnChanged") + "=1", FieldInRow(w.Html, "角色管理", "chkIsQuery") + "=on", "btnSave");
+        Assert.Contains("保存成功!", w.Alerts);
+        Assert.Equal(1L, Db.Scalar("select count(*) from t_system_user_right where user_id=$1 and menu_id=$2 and if_query=1 and if_modify=0", per, menu));
+
+        // the second save updates the same row
+        w.Post("hdnDgChanged=1", FieldInRow(w.Html, "角色管理", "hdnChanged") + "=1", FieldInRow(w.Html, "角色管理", "chkIsModify") + "=on", "btnSave");
+        Assert.Contains("保存成功!", w.Alerts);
+        Assert.Equal(1L, Db.Scalar("select count(*) from t_system_user_right where user_id=$1", per));
+        Assert.Equal(1L, Db.Scalar("select count(*) from t_system_user_right where user_id=$1 and if_query=1 and if_modify=1", per));
+
+        user.Get(Web.Root + "frame/list.aspx");
+        Assert.Contains("角色管理", user.Html);
+    }
+
+    [Fact]
+    public void UserRights_NoPerson_NoChangeSavesNothing()
+    {
+        var w = Admin();
+        w.Get(Sys + "userright.aspx");
+        Assert.Contains("请从左边列表选择人员", w.Html);
+        string per = NewPerson(Tag());
+        w.Get(Sys + "userright.aspx?USERID=" + per).Post(FieldInRow(w.Html, "角色管理", "chkIsQuery") + "=on", "btnSave");
+        Assert.Empty(w.Alerts);
+        Assert.Equal(0L, Db.Scalar("select count(*) from t_system_user_right where user_id=$1", per));
+    }
+}
