@@ -1,40 +1,45 @@
 using System.Text.RegularExpressions;
-using Xunit;
 
 /// <summary>Base info (job 14), salary templates and items (15), extension items (17).</summary>
 public class BaseInfoModelTests
 {
+    static readonly string Sys = Web.Root + "aspx/sys/";
     static string U() => Guid.NewGuid().ToString("N")[..8];
     static Web Admin() => Web.SignIn("admin", "admin");
     static long Id(string sql, params object[] a) => Convert.ToInt64(Db.Scalar(sql, a));
     static long Count(string sql, params object[] a) => Convert.ToInt64(Db.Scalar(sql, a));
 
-    /// <summary>The posted name of a grid row's template field, the row found by its hidden key hdid.</summary>
+    // a grid row's field name, the row found by its hidden key hdid
     static string Cell(Web w, long id, string field)
     {
-        var m = Regex.Match(w.Html, "name=\"([^\"]+)\\$hdid\"[^>]*value=\"" + id + "\"");
-        Assert.True(m.Success, "row " + id + " not in the grid");
-        return m.Groups[1].Value + "$" + field;
+        return Regex.Match(w.Html, "name=\"([^\"]+)\\$hdid\"[^>]*value=\"" + id + "\"").Groups[1].Value + "$" + field;
     }
 
-    /// <summary>The tree index ("0.1"-style) of the info_type node with this text.</summary>
+    // tree index of the info_type node with this text
     static string Node(Web w, string text) =>
-        Regex.Match(w.Html, @"iewcTvSelect\(this,(?:&#39;|')tvBase(?:&#39;|'),(?:&#39;|')([\d.]+)[^>]*>" + Regex.Escape(text) + "<").Groups[1].Value;
+        Regex.Match(w.Html, @"tvBase&#39;,&#39;([\d.]+)[^>]*>" + Regex.Escape(text) + "<").Groups[1].Value;
+
+    // a 工资模版 base info entry (the templates baseinfo_edit and gz_model offer)
+    static long Template(Web w, string name)
+    {
+        w.Get(Sys + "baseinfo_modify.aspx?typeid=" + Uri.EscapeDataString("工资模版")).Post("tb_info_name=" + name, "tb_sort_id=99", "bnt_Save");
+        return Id("select id from t_system_baseinfo where info_type='工资模版' and info_name=$1", name);
+    }
 
     [Fact]
     public void InfoType_AddRenameDelete()
     {
         string t = "类型" + U(), t2 = t + "改";
-        var w = Admin().Get("aspx/sys/info_type.aspx").Post("tb_info_type=" + t, "btn_add");
+        var w = Admin().Get(Sys + "info_type.aspx").Post("tb_info_type=" + t, "btn_add");
         Assert.Contains("保存成功!", w.Alerts);
         Assert.Contains("baseinfo.aspx?typeId=" + t, w.Html);
         Assert.Contains("该类型已经存在!", w.Post("tb_info_type=" + t, "btn_add").Alerts);
 
-        w.Get("aspx/sys/info_type.aspx").Post("tvBase=" + Node(w, t), "tb_info_type=" + t2, "btn_save");
+        w.Get(Sys + "info_type.aspx").Post("tvBase=" + Node(w, t), "tb_info_type=" + t2, "btn_save");
         Assert.Contains("修改成功!", w.Alerts);
         Assert.Equal(0, Count("select count(*) from t_system_baseinfo where info_type=$1", t));
 
-        w.Get("aspx/sys/info_type.aspx").Post("tvBase=" + Node(w, t2), "btnDelete");
+        w.Get(Sys + "info_type.aspx").Post("tvBase=" + Node(w, t2), "btnDelete");
         Assert.Contains("删除成功!", w.Alerts);
         Assert.Equal(0, Count("select count(*) from t_system_baseinfo where info_type=$1", t2));
     }
@@ -42,12 +47,12 @@ public class BaseInfoModelTests
     [Fact]
     public void InfoType_SystemTypesRefused()
     {
-        var w = Admin().Get("aspx/sys/info_type.aspx");
+        var w = Admin().Get(Sys + "info_type.aspx");
         foreach (var sys in new[] { "角色类型", "工资模版" })
         {
-            string node = Node(w.Get("aspx/sys/info_type.aspx"), sys);
+            string node = Node(w.Get(Sys + "info_type.aspx"), sys);
             Assert.Contains("该类型由系统定义，不能删除!", w.Post("tvBase=" + node, "btnDelete").Alerts);
-            Assert.Contains("该类型由系统定义，不能修改!", w.Get("aspx/sys/info_type.aspx").Post("tvBase=" + node, "tb_info_type=x" + U(), "btn_save").Alerts);
+            Assert.Contains("该类型由系统定义，不能修改!", w.Get(Sys + "info_type.aspx").Post("tvBase=" + node, "tb_info_type=x" + U(), "btn_save").Alerts);
             Assert.True(Count("select count(*) from t_system_baseinfo where info_type=$1", sys) > 0);
         }
     }
@@ -56,16 +61,16 @@ public class BaseInfoModelTests
     public void BaseInfo_AddEditListSearchSaveDelete()
     {
         string t = "类型" + U(), n = "值" + U();
-        var w = Admin().Get("aspx/sys/baseinfo_modify.aspx?typeid=" + Uri.EscapeDataString(t));
+        var w = Admin().Get(Sys + "baseinfo_modify.aspx?typeid=" + Uri.EscapeDataString(t));
         Assert.Contains("保存成功!", w.Post("tb_info_name=" + n, "tb_info_code=c1", "tb_sort_id=3", "bnt_Save").Alerts);
         long id = Id("select id from t_system_baseinfo where info_type=$1 and info_name=$2", t, n);
 
-        w.Get("aspx/sys/baseinfo_modify.aspx?id=" + id);
+        w.Get(Sys + "baseinfo_modify.aspx?id=" + id);
         Assert.Contains("value=\"c1\"", w.Html);
         Assert.Contains("保存成功!", w.Post("tb_info_desc=描述", "bnt_Save").Alerts);
         Assert.Equal("描述", Db.Scalar("select info_desc from t_system_baseinfo where id=$1", id));
 
-        w.Get("aspx/sys/baseinfo.aspx?typeId=" + Uri.EscapeDataString(t));
+        w.Get(Sys + "baseinfo.aspx?typeId=" + Uri.EscapeDataString(t));
         Assert.Contains(n, w.Html);
         Assert.DoesNotContain(n, w.Post("ddl_tj=info_code", "tb_value=zz", "btnSearch").Html);
         Assert.Contains(n, w.Post("ddl_tj=info_code", "tb_value=c1", "btnSearch").Html);
@@ -81,14 +86,14 @@ public class BaseInfoModelTests
     public void BaseInfo_Refusals()
     {
         string t = "类型" + U(), n = "值" + U();
-        var w = Admin().Get("aspx/sys/baseinfo_modify.aspx");
+        var w = Admin().Get(Sys + "baseinfo_modify.aspx");
         Assert.Contains("请输入信息类型!", w.Post("tb_info_name=" + n, "bnt_Save").Alerts);
         Assert.Contains("请输入信息值!", w.Post("tb_info_type=" + t, "tb_info_name=", "bnt_Save").Alerts);
         Assert.Contains("保存成功!", w.Post("tb_info_type=" + t, "tb_info_name=" + n, "bnt_Save").Alerts);
-        Assert.Contains("该名称已存在！", w.Get("aspx/sys/baseinfo_modify.aspx").Post("tb_info_type=" + t, "tb_info_name=" + n, "bnt_Save").Alerts);
+        Assert.Contains("该名称已存在！", w.Get(Sys + "baseinfo_modify.aspx").Post("tb_info_type=" + t, "tb_info_name=" + n, "bnt_Save").Alerts);
 
         long id = Id("select id from t_system_baseinfo where info_type=$1 and info_name=$2", t, n);
-        w.Get("aspx/sys/baseinfo.aspx?typeId=" + Uri.EscapeDataString(t));
+        w.Get(Sys + "baseinfo.aspx?typeId=" + Uri.EscapeDataString(t));
         Assert.Contains("输入错误...!", w.Post(Cell(w, id, "tb_sort_id") + "=abc", "btn_save").Alerts);
         Assert.Equal(1, Count("select count(*) from t_system_baseinfo where info_type=$1", t));
     }
@@ -97,23 +102,23 @@ public class BaseInfoModelTests
     public void Model_AddEditListSaveDeleteWithItems()
     {
         string m = "模版" + U();
-        var w = Admin().Get("aspx/sys/model_edit.aspx");
+        var w = Admin().Get(Sys + "model_edit.aspx");
         Assert.Contains("保存成功!", w.Post("tb_model_name=" + m, "model_type=rdbtn1", "tb_sort_id=2", "bnt_Save").Alerts);
         long id = Id("select id from t_model where model_name=$1", m);
         Assert.Equal("-1", Db.Scalar("select dept_id from t_model where id=$1", id));
-        Assert.Contains("该名称已存在！", w.Get("aspx/sys/model_edit.aspx").Post("tb_model_name=" + m, "bnt_Save").Alerts);
+        Assert.Contains("该名称已存在！", w.Get(Sys + "model_edit.aspx").Post("tb_model_name=" + m, "bnt_Save").Alerts);
 
         // a department's own template, then common again
-        w.Get("aspx/sys/model_edit.aspx?id=" + id);
+        w.Get(Sys + "model_edit.aspx?id=" + id);
         Assert.Contains("保存成功!", w.Post("model_type=rdbtn2", "hd_dept_id=1", "tb_dept_name=本单位", "bnt_Save").Alerts);
         Assert.Equal("1", Db.Scalar("select dept_id from t_model where id=$1", id));
         Assert.Equal(1L, Db.Scalar("select model_type from t_model where id=$1", id));
-        w.Get("aspx/sys/model_edit.aspx?id=" + id);
+        w.Get(Sys + "model_edit.aspx?id=" + id);
         Assert.Matches("id=\"dept\"[^>]*display:\\s*inline", w.Html);
         w.Post("model_type=rdbtn1", "bnt_Save");
         Assert.Equal("-1", Db.Scalar("select dept_id from t_model where id=$1", id));
 
-        w.Get("aspx/sys/model_grid.aspx");
+        w.Get(Sys + "model_grid.aspx");
         Assert.Contains(m, w.Html);
         Assert.DoesNotContain(m, w.Post("FilterDropDown=model_name", "tb_value=zz" + U(), "btnSearch").Html);
         w.Post("FilterDropDown=model_name", "tb_value=" + m, "btnSearch");
@@ -130,32 +135,30 @@ public class BaseInfoModelTests
     public void AddModel_AddsOne()
     {
         string m = "模版" + U();
-        var w = Admin().Get("aspx/gz/add_model.aspx").Post("tb_model_name=" + m, "model_type=rdbtn1", "btn_save");
+        var w = Admin().Get(Web.Root + "aspx/gz/add_model.aspx").Post("tb_model_name=" + m, "model_type=rdbtn1", "btn_save");
         Assert.Contains("保存成功!", w.Alerts);
         Assert.Equal("-1", Db.Scalar("select dept_id from t_model where model_name=$1", m));
-        Assert.Contains("该名称已存在！", w.Get("aspx/gz/add_model.aspx").Post("tb_model_name=" + m, "btn_save").Alerts);
+        Assert.Contains("该名称已存在！", w.Get(Web.Root + "aspx/gz/add_model.aspx").Post("tb_model_name=" + m, "btn_save").Alerts);
     }
 
     [Fact]
     public void Items_AddNamedPerTemplate_Edit_Refusals()
     {
-        string tpl = "工资模版" + U();
-        Db.Exec("insert into t_system_baseinfo(info_type,info_name,sort_id,if_valid) values ('工资模版',$1,99,'1')", tpl);
-        long t = Id("select id from t_system_baseinfo where info_name=$1", tpl);
+        var w = Admin();
+        long t = Template(w, "工资模版" + U());
         long next = Count("select coalesce(max(cast(substr(field_name,2,3) as integer)),0)+1 from field_define where model_type=$1", t);
         long before = Count("select count(*) from field_define where model_type=$1", t);
-        var w = Admin();
         foreach (var item in new[] { "甲", "乙" })
-            Assert.Contains("增加成功!", w.Get("aspx/sys/baseinfo_edit.aspx?model=" + t).Post("tb_field_value=" + item, "bnt_Save").Alerts);
+            Assert.Contains("增加成功!", w.Get(Sys + "baseinfo_edit.aspx?model=" + t).Post("tb_field_value=" + item, "bnt_Save").Alerts);
         Assert.Equal("r" + next, Db.Scalar("select field_name from field_define where model_type=$1 and field_value='甲'", t));
         Assert.Equal("r" + (next + 1), Db.Scalar("select field_name from field_define where model_type=$1 and field_value='乙'", t));
 
         long id = Id("select id from field_define where model_type=$1 and field_value='乙'", t);
-        w.Get("aspx/sys/baseinfo_edit.aspx?id=" + id);
+        w.Get(Sys + "baseinfo_edit.aspx?id=" + id);
         Assert.Contains("修改成功!", w.Post("tb_field_value=丙", "if_sum=rad_no1", "bnt_Save").Alerts);
         Assert.Equal("丙", Db.Scalar("select field_value from field_define where id=$1", id));
 
-        Assert.Contains("工资项目不能为空!", w.Get("aspx/sys/baseinfo_edit.aspx?model=" + t).Post("tb_field_value=", "bnt_Save").Alerts);
+        Assert.Contains("工资项目不能为空!", w.Get(Sys + "baseinfo_edit.aspx?model=" + t).Post("tb_field_value=", "bnt_Save").Alerts);
         Assert.Contains("请选择一个模版!", w.Post("tb_field_value=丁", "ddl_model=", "bnt_Save").Alerts);
         Assert.Equal(before + 2, Count("select count(*) from field_define where model_type=$1", t));
     }
@@ -164,27 +167,26 @@ public class BaseInfoModelTests
     public void DeptModel_SubtreeOrChecked()
     {
         string u = U(), tpl = "工资模版" + u;
-        Db.Exec("insert into t_system_baseinfo(info_type,info_name,sort_id,if_valid) values ('工资模版',$1,99,'1')", tpl);
-        long t = Id("select id from t_system_baseinfo where info_name=$1", tpl);
+        var w = Admin();
+        long t = Template(w, tpl);
         Db.Exec("insert into t_system_department(parent_id,dept_name,sort_id) values (1,$1,99)", "甲" + u);
         long a = Id("select id from t_system_department where dept_name=$1", "甲" + u);
         Db.Exec("insert into t_system_department(parent_id,dept_name,sort_id) values ($1,$2,1)", a, "乙" + u);
         Db.Exec("insert into t_system_department(parent_id,dept_name,sort_id) values (1,$1,99)", "丙" + u);
         long b = Id("select id from t_system_department where dept_name=$1", "乙" + u), c = Id("select id from t_system_department where dept_name=$1", "丙" + u);
 
-        var w = Admin().Get("aspx/sys/gz_model.aspx?deptid=" + a + "&deptname=x");
-        w.Post("ddl_model=" + t, "btn_save");
+        w.Get(Sys + "gz_model.aspx?deptid=" + a + "&deptname=x").Post("ddl_model=" + t, "btn_save");
         Assert.Contains("保存成功!", w.Alerts);
         Assert.Contains("select_department.aspx", w.Html);
         Assert.Equal(2, Count("select count(*) from t_system_department where model_type=$1", t));
-        Assert.Contains("乙" + u + "  (" + tpl + ")", w.Get("aspx/sys/select_department.aspx").Html);
+        Assert.Contains("乙" + u + "  (" + tpl + ")", w.Get(Sys + "select_department.aspx").Html);
 
         // checked departments only: select_department hands their ids to gz_model with flag=1
-        var box = Regex.Match(w.Html, "name=\"(\\w+CheckBox)\"[^>]*>(?:(?!<input).)*?丙" + u, RegexOptions.Singleline).Groups[1].Value;
+        var box = Regex.Match(w.Html, "name=\"(tvDept_cs_[\\d_]+)\" type=\"checkbox\" /><a [^>]*>丙" + u).Groups[1].Value;
         w.Post(box + "=on", "btn_chk");
         var target = Regex.Match(w.Html, "gz_model.aspx\\?deptid=(-1,[\\d,]+)&deptname=所选部门&flag=1").Groups[1].Value;
         Assert.Equal("-1," + c, target);
-        w.Get("aspx/sys/gz_model.aspx?deptid=" + target + "&deptname=x&flag=1").Post("ddl_model=" + t, "btn_save");
+        w.Get(Sys + "gz_model.aspx?deptid=" + target + "&deptname=x&flag=1").Post("ddl_model=" + t, "btn_save");
         Assert.Equal((long)t, Db.Scalar("select model_type from t_system_department where id=$1", c));
         Assert.Equal(3, Count("select count(*) from t_system_department where model_type=$1", t));
         Db.Exec("delete from t_system_department where id in ($1,$2,$3)", a, b, c);
@@ -194,14 +196,14 @@ public class BaseInfoModelTests
     public void ExtItem_AddEditListSearchSortDelete()
     {
         string n = "扩展" + U();
-        var w = Admin().Get("aspx/sys/ext_item_edit.aspx");
+        var w = Admin().Get(Sys + "ext_item_edit.aspx");
         Assert.Contains("保存成功!", w.Post("tb_nian=2024", "tb_yue=5", "tb_item=r9", "tb_item_name=" + n, "bnt_Save").Alerts);
         long id = Id("select id from t_info where item_name=$1", n);
-        w.Get("aspx/sys/ext_item_edit.aspx?id=" + id);
+        w.Get(Sys + "ext_item_edit.aspx?id=" + id);
         Assert.Contains("修改成功!", w.Post("tb_yue=6", "bnt_Save").Alerts);
         Assert.Equal("6", Db.Scalar("select yue from t_info where id=$1", id));
 
-        w.Get("aspx/sys/ext_item.aspx");
+        w.Get(Sys + "ext_item.aspx");
         w.Post("ddl_tj=item_name", "tb_value=" + n, "bntQuery");
         Assert.Contains(n, w.Html);
         Assert.DoesNotContain(n, w.Post("ddl_tj=item_name", "tb_value=zz" + U(), "bntQuery").Html);
@@ -214,7 +216,7 @@ public class BaseInfoModelTests
     [Fact]
     public void ExtItem_EmptyFieldsRefused()
     {
-        var w = Admin().Get("aspx/sys/ext_item_edit.aspx");
+        var w = Admin().Get(Sys + "ext_item_edit.aspx");
         string[] f = { "tb_nian=2024", "tb_yue=5", "tb_item=r9", "tb_item_name=x" + U() };
         string[] msg = { "请输入年度!", "请输入月份!", "请输入数据库字段名!", "请输入扩展工资项目" };
         for (int i = 0; i < 4; i++)

@@ -1,3 +1,4 @@
+using Xunit;
 using System.Text.RegularExpressions;
 
 /// <summary>Departments (frm_dept_person: sys/department + department_edit), persons (person_list, person_edit, ExpExcel)
@@ -179,7 +180,7 @@ public class DepartmentPersonTests
         w.Get(Aspx + "department.aspx?ispwd=0");
         Assert.Contains("selectper.aspx?deptid=" + d, w.Html);
         w.Get(Aspx + "selectper.aspx?deptid=" + d);
-        Assert.Contains("ret.ID='S" + t + "';ret.Name='戊" + t + "'", w.Html);
+        Assert.Contains("ret.ID='S" + t + "';ret.Name='戊" + t + "'", System.Net.WebUtility.HtmlDecode(w.Html));
     }
 
     [Fact]

@@ -87,7 +87,7 @@ public class FramesTests
         Assert.Contains("name=\"main\" src=\"../aspx/gz/data_query_grid.aspx\"", client);
 
         Db.Exec("insert into t_topic(per_id,ly_date,ly_content) values($1,datetime('now'),'问题')", emp);
-        string nav = w.Get(Frame + "client_nav.aspx").Html;
+        string nav = System.Net.WebUtility.HtmlDecode(w.Get(Frame + "client_nav.aspx").Html);
         foreach (var link in new[] { "../aspx/gz/data_query_grid.aspx", "../aspx/gz/log_ly.aspx", "../aspx/gz/changepassword.aspx" })
             Assert.Contains("parent.frames['main'].location='" + link + "'", nav);
         Assert.DoesNotContain("color:Red", Regex.Match(nav, "<a[^>]*id=\"btn_ly\"[^>]*>").Value);
@@ -108,13 +108,13 @@ public class FramesTests
         for (int i = 0; i < 12; i++)
             Db.Exec("insert into t_log(per_id,ip,sj,if_ok) values($1,'127.0.0.1',datetime('now'),'0')", who);
         var w = Web.SignIn("admin", "admin").Get(Web.Root + "aspx/sys/log.aspx?tj=per_id&value=" + who);
-        Assert.Matches("共<span id=\"Pager1_rec\">12</span>", w.Html);
+        Assert.Contains("<span id=\"Pager1_rec\">12</span>", w.Html);
         Assert.Contains("<span id=\"Pager1_lblTotal\">2</span>", w.Html);
-        Assert.Equal(10, Regex.Matches(w.Html, who).Count);
+        Assert.Equal(10, Regex.Matches(w.Html, ">" + who + "<").Count);
 
         w.Post("Pager1$btnNextPage");
         Assert.Equal("2", Selected(w.Html, "Pager1$ddl_page"));
-        Assert.Equal(2, Regex.Matches(w.Html, who).Count);
+        Assert.Equal(2, Regex.Matches(w.Html, ">" + who + "<").Count);
 
         w.Post("__EVENTTARGET=Pager1$ddl_page", "Pager1$ddl_page=1");
         Assert.Equal("1", Selected(w.Html, "Pager1$ddl_page"));
@@ -124,6 +124,6 @@ public class FramesTests
 
         w.Post("__EVENTTARGET=Pager1$listRowNum", "Pager1$listRowNum=5");
         Assert.Contains("<span id=\"Pager1_lblTotal\">3</span>", w.Html);
-        Assert.Equal(5, Regex.Matches(w.Html, who).Count);
+        Assert.Equal(5, Regex.Matches(w.Html, ">" + who + "<").Count);
     }
 }

@@ -17,6 +17,13 @@ public class RoleRightTests
         return id;
     }
 
+    static void Drop(string per)
+    {
+        Db.Exec("delete from t_system_user_right where user_id=$1", per);
+        Db.Exec("delete from t_system_role_user where per_id=$1", per);
+        Db.Exec("delete from t_system_person where per_id=$1", per);
+    }
+
     /// <summary>The name of the input whose name ends with <paramref name="idEnd"/>, in the grid row showing <paramref name="cellText"/>.</summary>
     static string FieldInRow(string html, string cellText, string idEnd)
     {
@@ -110,10 +117,11 @@ public class RoleRightTests
         Assert.Equal(1L, Db.Scalar("select count(*) from t_system_role_user where role_id=$1 and per_id=$2", role, per));
 
         w.Post("dropListChosen=p.per_name", "txtChosen=测试" + tag, "btnSearch");
-        Assert.Matches("id=\"gv_groupuser\"[\\s\\S]*" + per + "[\\s\\S]*id=\"gv_otheruser\"", w.Html);
+        Assert.Contains("name=\"chk_gv_groupuser\" value=\"" + per + "\"", w.Html);
         w.Post("hdnRecentKey=" + per, "btnDelete");
         Assert.Contains("删除成功!", w.Alerts);
         Assert.Equal(0L, Db.Scalar("select count(*) from t_system_role_user where per_id=$1", per));
+        Drop(per);
     }
 
     [Fact]
@@ -140,7 +148,7 @@ public class RoleRightTests
         w.Get(Sys + "frm_user_right.aspx");
         Assert.Contains("name=\"rightFrame\"", w.Html);
         w.Get(Sys + "userlist.aspx").Post("dropListCondition=p.per_id", "txtCondition=" + per, "btnSearch");
-        Assert.Matches("userright.aspx\\?FromPage=frm_user_right.aspx&(amp;)?USERID=" + per + "'", w.Html);
+        Assert.Contains("userright.aspx?FromPage=frm_user_right.aspx&amp;USERID=" + per + "&#39;", w.Html);
 
         string menu = Db.Scalar("select id from t_system_menu where menu_name='角色管理'").ToString();
         string group = Db.Scalar("select farther_id from t_system_menu where id=$1", menu).ToString();
@@ -161,6 +169,7 @@ public class RoleRightTests
 
         user.Get(Web.Root + "frame/list.aspx");
         Assert.Contains("角色管理", user.Html);
+        Drop(per);
     }
 
     [Fact]
@@ -173,5 +182,6 @@ public class RoleRightTests
         w.Get(Sys + "userright.aspx?USERID=" + per).Post(FieldInRow(w.Html, "角色管理", "chkIsQuery") + "=on", "btnSave");
         Assert.Empty(w.Alerts);
         Assert.Equal(0L, Db.Scalar("select count(*) from t_system_user_right where user_id=$1", per));
+        Drop(per);
     }
 }

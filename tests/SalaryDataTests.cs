@@ -114,7 +114,7 @@ public class SalaryDataTests
         Assert.NotNull(deptId);
         Assert.Equal("张三|123|pa", Db.Scalar("select per_name||'|'||tel||'|'||pwd from t_system_person where per_id=$1 and dept_id=$2", "a" + u, deptId));
         Assert.Equal(1L, Db.Scalar("select count(*) from t_system_person where per_id=$1 and mobile='139'", "b" + u));
-        Assert.Contains("Excel文件格式不正确", w.Get("imp_person_grid.aspx").Upload("fileup", "bad.xls", new byte[] { 1, 2, 3 }, "btn_imp").Alerts);
+        Assert.Contains("Excel文件格式不正确或Excel文件占用,请检查!", w.Get("imp_person_grid.aspx").Upload("fileup", "bad.xls", new byte[] { 1, 2, 3 }, "btn_imp").Alerts);
     }
 
     [Fact]
@@ -131,7 +131,7 @@ public class SalaryDataTests
         Assert.Contains("基本:4100", w.Html);
         Assert.Contains("奖金:321", w.Html);
         Assert.DoesNotContain("9999", w.Html);
-        Assert.Contains($"Ondbclk('data_edit.aspx?model={m}','{id}'", w.Html);
+        Assert.Contains($"Ondbclk('data_edit.aspx?model={m}','{id}'", System.Net.WebUtility.HtmlDecode(w.Html));
 
         w.Get($"../data_edit.aspx?model={m}&id={id}");
         Assert.Contains("value='4100'", w.Html);

@@ -116,8 +116,7 @@ public class SystemTests
     public void Log_SearchSortPageExport()
     {
         string s = Sfx();
-        for (int i = 0; i < 12; i++)
-            Db.Exec("insert into t_log(per_id,ip,sj,if_ok) values($1,'127.0.0.1','2001-01-01 10:00:00','1')", (i % 2 == 0 ? "b" : "a") + s);
+        for (int i = 0; i < 12; i++) Web.SignIn((i % 2 == 0 ? "b" : "a") + s, "x");
         try
         {
             var w = Admin().Get("aspx/sys/log.aspx").Post("ddl_tj=per_id", "tb_value=" + s, "bntQuery");
@@ -147,10 +146,12 @@ public class SystemTests
         Assert.Contains("备份成功", w.Html);
         Assert.Contains(name + ".bak", Col(w, "grdSQ", 1));
 
-        Db.Exec("insert into t_log(per_id,ip,sj,if_ok) values($1,'127.0.0.1','2001-01-01 10:00:00','1')", mark);
+        var old = Db.Scalar("select content from t_system_info");
+        Admin().Get("aspx/sys/notice.aspx").Post("content=" + mark, "Button1");
+        Assert.Equal(mark, Db.Scalar("select content from t_system_info"));
         w.Post("pathTextBox=" + name, "restoreButton");
         Assert.Contains("恢复成功!因数据库已经关闭,请重新登陆", w.Html);
-        Assert.Equal(0L, Db.Scalar("select count(*) from t_log where per_id=$1", mark));
+        Assert.Equal(old, Db.Scalar("select content from t_system_info"));
 
         w = Admin().Get("aspx/sys/BackupRestoreExample.aspx").Post("pathTextBox=" + name, "Pager1$btn_del");
         Assert.DoesNotContain(name + ".bak", Col(w, "grdSQ", 1));

@@ -26,7 +26,8 @@ static class Db
     static readonly List<string> ids = new() { "", "master", "tempdb", "model", "msdb" };
     static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
-    public static string PathOf(string name) => Path.Combine(DataDir, name + ".db");
+    // database names are case-insensitive: reuse an existing file whatever its case
+    public static string PathOf(string name) => Directory.EnumerateFiles(DataDir, "*.db").FirstOrDefault(f => Path.GetFileNameWithoutExtension(f).Equals(name, StringComparison.OrdinalIgnoreCase)) ?? Path.Combine(DataDir, name + ".db");
     public static int Id(string name)
     {
         if (name == null) return 0;
@@ -62,40 +63,20 @@ static class Db
     {
         var c = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = path, Pooling = false, DefaultTimeout = 30, Mode = ro ? SqliteOpenMode.ReadOnly : SqliteOpenMode.ReadWriteCreate }.ToString());
         c.Open();
+        c.CreateCollation("CI", (a, b) => string.Compare(a.TrimEnd(' '), b.TrimEnd(' '), StringComparison.OrdinalIgnoreCase)); // like Chinese_PRC_CI_AS
         c.CreateFunction("getdate", () => Fmt(DateTime.Now), false);
         c.CreateFunction("tsdt", (object v) => Dt(v), true);
         c.CreateFunction("tsint", (object v) => Int(v), true);
         c.CreateFunction<object, object>("tsnum", (object v) => (v = N(v)) is string s ? (s.Trim() == "" ? 0.0 : double.TryParse(s, NumberStyles.Float, Inv, out var d) ? d : throw new SqlErr(8114, "Error converting data type varchar to numeric.")) : v, true);
         c.CreateFunction<object, object>("tsbit", (object v) => (v = N(v)) == null ? null : v is string s ? (s.Equals("true", StringComparison.OrdinalIgnoreCase) ? 1L : s.Equals("false", StringComparison.OrdinalIgnoreCase) ? 0L : (long)Int(s) != 0 ? 1L : 0L) : (object)(Convert.ToDouble(v, Inv) != 0 ? 1L : 0L), true);
-        c.CreateFunction("tsfmt", (object v, long style) => { var d = ToDate(v); if (d == null) return v?.ToString(); var x = d.Value; return style switch { 120 or 20 => x.ToString("yyyy-MM-dd HH:mm:ss"), 23 => x.ToString("yyyy-MM-dd"), 111 => x.ToString("yyyy/MM/dd"), 112 => x.ToString("yyyyMMdd"), 108 or 8 => x.ToString("HH:mm:ss"), 102 => x.ToString("yyyy.MM.dd"), 121 => x.ToString("yyyy-MM-dd HH:mm:ss.fff"), _ => x.ToString("yyyy-MM-dd HH:mm:ss") }; }, true);
-        c.CreateFunction("tspart", (object p, object v) => { var d = ToDate(v); if (d == null) return (long?)null; var x = d.Value; return Part(p) switch { "y" => x.Year, "m" => x.Month, "d" => x.Day, "h" => x.Hour, "n" => x.Minute, "s" => x.Second, "w" => (long)x.DayOfWeek + 1, _ => x.DayOfYear }; }, true);
-        c.CreateFunction("tsadd", (object p, long n, object v) => { var d = ToDate(v); if (d == null) return null; var x = d.Value; return Fmt(Part(p) switch { "y" => x.AddYears((int)n), "m" => x.AddMonths((int)n), "d" => x.AddDays(n), "h" => x.AddHours(n), "n" => x.AddMinutes(n), "s" => x.AddSeconds(n), _ => x.AddDays(n) }); }, true);
-        c.CreateFunction("tsdiff", (object p, object a, object b) =>
-        {
-            var x = ToDate(a); var y = ToDate(b); if (x == null || y == null) return (long?)null; var u = x.Value; var w = y.Value;
-            return Part(p) switch { "y" => w.Year - u.Year, "m" => (w.Year - u.Year) * 12 + w.Month - u.Month, "h" => (long)(w.Date.AddHours(w.Hour) - u.Date.AddHours(u.Hour)).TotalHours, "n" => (long)Math.Round((Trunc(w, 60) - Trunc(u, 60)).TotalMinutes), "s" => (long)Math.Round((Trunc(w, 1) - Trunc(u, 1)).TotalSeconds), _ => (long)(w.Date - u.Date).TotalDays };
-        }, true);
-        c.CreateFunction("charindex", (object a, object b) => N(a) == null || N(b) == null ? (long?)null : b.ToString().IndexOf(a.ToString(), StringComparison.OrdinalIgnoreCase) + 1L, true);
+        c.CreateFunction("tsfmt", (object v, long style) => ToDate(v) is DateTime x ? x.ToString(style is 23 or 111 or 112 ? "yyyy-MM-dd" : "yyyy-MM-dd HH:mm:ss", Inv) : N(v)?.ToString(), true);
         c.CreateFunction("db_id", (object n) => { int i = Id(N(n)?.ToString() ?? owner?.Db); return i == 0 ? (long?)null : i; }, false);
         c.CreateFunction("db_name", () => owner?.Db, false);
-        c.CreateFunction("object_id", (object o) =>
-        {
-            var n = Regex.Replace(N(o)?.ToString() ?? "", @"[\[\]]", ""); n = n.Substring(n.LastIndexOf('.') + 1);
-            using var q = c.CreateCommand(); q.CommandText = "select rowid from sqlite_master where name=$n collate nocase union all select 1000000 from __procs where name=$n"; q.Parameters.AddWithValue("$n", n);
-            try { return q.ExecuteScalar(); } catch { q.CommandText = "select rowid from sqlite_master where name=$n collate nocase"; return q.ExecuteScalar(); }
-        }, false);
         return c;
     }
     static object N(object v) => v is DBNull ? null : v;
-    static DateTime Trunc(DateTime d, int s) => new DateTime(d.Ticks - d.Ticks % (s * TimeSpan.TicksPerSecond));
-    static string Part(object p) => (p?.ToString() ?? "").ToLowerInvariant() switch
-    {
-        "year" or "yy" or "yyyy" => "y", "month" or "mm" or "m" => "m", "day" or "dd" or "d" => "d", "hour" or "hh" => "h",
-        "minute" or "mi" or "n" => "n", "second" or "ss" or "s" => "s", "weekday" or "dw" => "w", _ => "x"
-    };
-
     public static string Fmt(DateTime d) => d.ToString(d.Millisecond == 0 ? "yyyy-MM-dd HH:mm:ss" : "yyyy-MM-dd HH:mm:ss.fff", Inv);
-    static readonly string[] formats = { "yyyyMMdd", "yyyyMMdd HH:mm:ss", "yyyy-M", "yyyy-M-d H:m:s.fff", "yyyy年M月d日", "yyyy年M月" };
+    static readonly string[] formats = { "yyyyMMdd", "yyyy-M", "yyyy年M月d日" };
     public static DateTime? ToDate(object v)
     {
         if (v == null || v is DBNull) return null;

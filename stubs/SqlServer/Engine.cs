@@ -58,7 +58,7 @@ class Exec
                 r.Add(new Tok { K = c == '@' ? K.V : K.W, T = s[st..i], P = st }); continue;
             }
             string two = i + 1 < n ? s.Substring(i, 2) : "";
-            if (two is "<=" or ">=" or "<>" or "!=" or "!<" or "!>" or "||" or "+=" or "-=") { r.Add(new Tok { K = K.O, T = two, P = st }); i += 2; continue; }
+            if (two is "<=" or ">=" or "<>" or "!=") { r.Add(new Tok { K = K.O, T = two, P = st }); i += 2; continue; }
             r.Add(new Tok { K = K.O, T = c.ToString(), P = st }); i++;
         }
         return r;
@@ -67,7 +67,7 @@ class Exec
     static int Match(List<Tok> t, int i) { int d = 0; for (int j = i; j < t.Count; j++) { if (t[j].Op("(")) d++; else if (t[j].Op(")") && --d == 0) return j; } throw new SqlErr(102, "Incorrect syntax: missing ')'."); }
 
     // ---------------- parser
-    static readonly HashSet<string> Starts = new() { "select", "insert", "update", "delete", "declare", "set", "if", "begin", "end", "exec", "execute", "use", "backup", "restore", "kill", "create", "alter", "drop", "else", "while", "return", "print", "truncate", "commit", "rollback", "grant", "raiserror" };
+    static readonly HashSet<string> Starts = new() { "select", "insert", "update", "delete", "declare", "set", "if", "begin", "end", "exec", "execute", "use", "backup", "restore", "kill", "create", "alter", "drop", "else", "while", "return", "print", "commit", "rollback" };
     public void RunBatch(string sql)
     {
         src = sql; var t = Lex(sql); int i = 0; var nodes = new List<Node>();
@@ -80,15 +80,13 @@ class Exec
         if (w == ";" || w == "go") { i++; return null; }
         if (w == "begin" && !(i + 1 < t.Count && (t[i + 1].Is("tran") || t[i + 1].Is("transaction"))))
         {
-            i++; if (i < t.Count && t[i].Is("try")) i++;
+            i++;
             var b = new Node { Kind = 1, L = new() };
             while (i < t.Count && !t[i].Is("end")) { var n = Parse(t, ref i); if (n != null) b.L.Add(n); }
-            i++; if (i < t.Count && (t[i].Is("try"))) i++;
-            return b;
+            i++; return b;
         }
-        if (w == "if" || w == "while")
+        if (w == "if")
         {
-            if (w == "while") throw new SqlErr(156, "WHILE is not supported by this server.");
             var c = Collect(t, ref i); c.RemoveAt(0);
             var n = new Node { Kind = 2, T = c };
             while (i < t.Count && t[i].Op(";")) i++;
@@ -175,10 +173,9 @@ class Exec
         switch (h)
         {
             case "select":
-                if (n > 2 && t[1].K == K.V && t[2].Op("=")) { SelectAssign(t); return; }
                 if (t.Exists(k => k.Is("sysprocesses"))) FillSys();
                 Query(Tr(t)); return;
-            case "insert": case "update": case "delete": case "truncate":
+            case "insert": case "update": case "delete":
                 { int c = NonQuery(Tr(t)); C.Out?.Count(h == "insert" ? 0xC3 : h == "update" ? 0xC5 : 0xC4, c); return; }
             case "declare":
                 foreach (var d in Split(t, 1, n))
@@ -192,10 +189,8 @@ class Exec
             case "set":
                 if (n > 2 && t[1].K == K.V)
                 {
-                    var ex = t.GetRange(3, n - 3);
-                    if (t[2].T is "+=" or "-=") { ex.Insert(0, new Tok { K = K.O, T = t[2].T[..1] }); ex.Insert(0, t[1]); }
-                    else if (!t[2].Op("=")) throw new SqlErr(102, $"Incorrect syntax near '{t[2].T}'.");
-                    V[t[1].T] = Value(ex); return;
+                    if (!t[2].Op("=")) throw new SqlErr(102, $"Incorrect syntax near '{t[2].T}'.");
+                    V[t[1].T] = Value(t.GetRange(3, n - 3)); return;
                 }
                 return; // SET options (nocount, identity_insert, ansi_nulls ...)
             case "exec": case "execute": ExecStmt(t); return;
@@ -205,10 +200,8 @@ class Exec
             case "create": case "alter": case "drop": Ddl(t); return;
             case "begin": NonQuery("begin"); return;
             case "commit": case "rollback": try { NonQuery(h); } catch (SqliteException) { } return;
-            case "print": case "grant": return;
+            case "print": return;
             case "return": throw new Ret();
-            case "raiserror":
-                { var a = Split(t, t[1].Op("(") ? 2 : 1, t[1].Op("(") ? Match(t, 1) : n); throw new SqlErr(50000, Convert.ToString(Value(a[0]))); }
         }
         throw new SqlErr(102, $"Incorrect syntax near '{t[0].T}'.");
     }
@@ -230,16 +223,6 @@ class Exec
     }
 
     static bool Sc(string d) => d is "INTEGER" or "REAL" or "TEXT" or "BLOB";
-    void SelectAssign(List<Tok> t)
-    {
-        int f = t.Count, d = 0; for (int i = 1; i < t.Count; i++) { if (t[i].Op("(")) d++; else if (t[i].Op(")")) d--; else if (d == 0 && t[i].Is("from")) { f = i; break; } }
-        var vars = new List<string>(); var q = new List<Tok> { t[0] };
-        foreach (var it in Split(t, 1, f)) { vars.Add(it[0].T); if (q.Count > 1) q.Add(new Tok { K = K.O, T = "," }); q.AddRange(it.Skip(2)); }
-        q.AddRange(t.Skip(f));
-        using var c = Cmd(Tr(q)); using var r = c.ExecuteReader();
-        while (r.Read()) for (int i = 0; i < vars.Count; i++) V[vars[i]] = r.IsDBNull(i) ? null : r.GetValue(i);
-    }
-
     void FillSys()
     {
         NonQuery("create temp table if not exists sysprocesses(spid int, dbid int, loginame nvarchar(128), status nvarchar(30)); delete from temp.sysprocesses");
@@ -292,7 +275,7 @@ class Exec
     void StoreProc(Node n)
     {
         var t = n.T; int i = 2; string name = QName(t, ref i);
-        NonQuery("create table if not exists __procs(name text primary key collate nocase, src text)");
+        NonQuery("create table if not exists __procs(name text primary key collate CI, src text)");
         using var c = C.Conn.CreateCommand();
         c.CommandText = t[0].Is("alter") ? "insert or replace into __procs values($n,$s)" : "insert into __procs values($n,$s)";
         c.Parameters.AddWithValue("$n", name); c.Parameters.AddWithValue("$s", n.Src);
@@ -307,17 +290,10 @@ class Exec
     void ExecStmt(List<Tok> t)
     {
         int i = 1;
-        if (t[i].Op("(")) { int j = Match(t, i); new Exec(C, this) { InProc = InProc }.RunBatch(Convert.ToString(Value(t.GetRange(i + 1, j - i - 1)))); return; }
         if (t[i].K == K.V && i + 1 < t.Count && t[i + 1].Op("=")) i += 2;
         string name = QName(t, ref i);
         var args = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase); int pos = 0;
         var list = i < t.Count ? Split(t, i, t.Count) : new();
-        if (name.Equals("sp_executesql", OrdinalIgnoreCase))
-        {
-            var x = new Exec(C, this) { InProc = InProc };
-            for (int k = 2; k < list.Count; k++) { var a = list[k]; x.Set(a[0].T, Value(a.GetRange(2, a.Count - 2)), null); }
-            x.RunBatch(Convert.ToString(Value(list[0]))); return;
-        }
         foreach (var a0 in list)
         {
             var a = a0.Where(k => !k.Is("output") && !k.Is("out")).ToList();
@@ -360,13 +336,6 @@ class Exec
     void Ddl(List<Tok> t)
     {
         string w = t[1].L;
-        if (t[0].Is("drop") && (w == "procedure" || w == "proc"))
-        {
-            int i = 2; var nm = QName(t, ref i);
-            try { using var c = C.Conn.CreateCommand(); c.CommandText = "delete from __procs where name=$n"; c.Parameters.AddWithValue("$n", nm); if (c.ExecuteNonQuery() > 0) return; } catch (SqliteException) { }
-            throw new SqlErr(3701, $"Cannot drop the procedure '{nm}', because it does not exist or you do not have permission.");
-        }
-        if (t[0].Is("create") && w == "database") { if (!C.Schema) Db.Open(Name(t[2]), null).Dispose(); return; }
         if (t[0].Is("create") && w == "table")
         {
             int i = 2; string tb = QName(t, ref i); int e = Match(t, i);
@@ -384,17 +353,6 @@ class Exec
                 cols.Add(ColDef(d, ident));
             }
             NonQuery($"create table {Qi(tb)} ({string.Join(", ", cols)})"); Triggers(tb); return;
-        }
-        if (t[0].Is("alter") && w == "table")
-        {
-            int i = 2; string tb = QName(t, ref i);
-            if (t[i].Is("add"))
-            {
-                i++; foreach (var d in Split(t, i, t.Count)) NonQuery($"alter table {Qi(tb)} add column {ColDef(d.Where(k => !k.Is("column")).ToList(), null)}");
-            }
-            else if (t[i].Is("drop")) { i++; if (t[i].Is("column")) i++; foreach (var d in Split(t, i, t.Count)) NonQuery($"alter table {Qi(tb)} drop column {Qi(d[0].T)}"); }
-            else throw new SqlErr(102, $"Incorrect syntax near '{t[i].T}'.");
-            Triggers(tb); return;
         }
         NonQuery(Tr(t.Where(k => !k.Is("clustered") && !k.Is("nonclustered")).ToList()));
     }
@@ -425,7 +383,7 @@ class Exec
             if (w == "check" || w == "references") { int j = i + 1; while (j < d.Count && !d[j].Op("(")) j++; if (j < d.Count) { int e = Match(d, j); sb.Append(' ').Append(Tr(d.GetRange(i, e - i + 1))); i = e; continue; } }
             sb.Append(' ').Append(d[i].K == K.Q ? Qi(d[i].T) : d[i].K == K.S ? "'" + d[i].T.Replace("'", "''") + "'" : d[i].T);
         }
-        if (text) sb.Append(" COLLATE NOCASE");
+        if (text) sb.Append(" COLLATE CI");
         int lp = ty.IndexOf('('); if (text && lp > 0 && int.TryParse(ty[(lp + 1)..^1], out int max)) sb.Append($" CHECK (length({Qi(d[0].T)}) <= {max})");
         return sb.ToString();
     }
@@ -477,39 +435,17 @@ class Exec
         Meta(); var t = new List<Tok>(t0);
         refd = new(t.Where(k => (k.K == K.W || k.K == K.Q) && meta.ContainsKey(k.T)).Select(k => k.T), StringComparer.OrdinalIgnoreCase);
         var h = t[0].L;
-        if (h == "truncate") { t.RemoveAt(0); t[0] = new Tok { K = K.W, T = "delete" }; t.Insert(1, new Tok { K = K.W, T = "from" }); }
-        else if (h == "delete" && t.Count > 1 && !t[1].Is("from")) t.Insert(1, new Tok { K = K.W, T = "from" });
-        else if (h == "insert")
-        {
-            if (!t[1].Is("into")) t.Insert(1, new Tok { K = K.W, T = "into" });
-            int i = 2; string tb = QName(t, ref i);
-            if (i < t.Count && (t[i].Is("values") || t[i].Is("select")) && meta.TryGetValue(tb, out var m))
-            {
-                using var c = C.Conn.CreateCommand(); c.CommandText = "select sql from sqlite_master where name=$n"; c.Parameters.AddWithValue("$n", tb);
-                if (((c.ExecuteScalar() as string) ?? "").Contains("AUTOINCREMENT"))
-                {
-                    var cols = m.Where(kv => kv.Value != "integer" || !kv.Key.Equals(Ident(tb), OrdinalIgnoreCase)).Select(kv => kv.Key).ToList();
-                    var add = new List<Tok> { new Tok { K = K.O, T = "(" } };
-                    foreach (var cn in cols) { if (add.Count > 1) add.Add(new Tok { K = K.O, T = "," }); add.Add(new Tok { K = K.Q, T = cn }); }
-                    add.Add(new Tok { K = K.O, T = ")" }); t.InsertRange(i, add);
-                }
-            }
-        }
+        if (h == "delete" && t.Count > 1 && !t[1].Is("from")) t.Insert(1, new Tok { K = K.W, T = "from" });
+        if (h == "insert" && !t[1].Is("into")) t.Insert(1, new Tok { K = K.W, T = "into" });
         return Level(t, 0, t.Count, true, out _);
     }
-    string Ident(string tb)
-    {
-        using var c = C.Conn.CreateCommand(); c.CommandText = $"select name from pragma_table_info({Qi(tb).Replace("\"", "'")}) where pk=1 and type='INTEGER'";
-        return c.ExecuteScalar() as string ?? "";
-    }
-
     class It { public string S; public int K; public bool Str, Dt, Lit, Glue; }
     static readonly HashSet<string> Kw = new() { "select", "from", "where", "and", "or", "not", "on", "join", "inner", "left", "right", "outer", "cross", "full", "as", "in", "is", "null", "like", "between", "case", "when", "then", "else", "end", "order", "group", "by", "having", "asc", "desc", "distinct", "all", "union", "exists", "values", "set", "into", "insert", "update", "delete", "top", "with", "escape", "any", "some", "except", "intersect", "table", "create", "drop", "alter", "add", "column", "primary", "key", "default", "unique", "references", "foreign", "constraint", "index", "if", "view", "trigger", "percent", "collate", "nolock", "cascade", "no", "action", "check" };
-    static readonly HashSet<string> StrF = new() { "substring", "left", "right", "ltrim", "rtrim", "upper", "lower", "replace", "str", "char", "nchar", "newid", "space", "reverse", "db_name", "replicate" };
+    static readonly HashSet<string> StrF = new() { "substring", "left", "right", "ltrim", "rtrim", "upper", "lower", "replace", "str", "char", "nchar", "space", "db_name" };
 
     string Level(List<Tok> t, int a, int b, bool top, out bool str)
     {
-        var its = new List<It>(); string limit = null, ctas = null;
+        var its = new List<It>(); string limit = null;
         for (int i = a; i < b;)
         {
             var k = t[i]; var w = k.L;
@@ -528,7 +464,6 @@ class Exec
                 if (i < b && t[i].Is("percent")) throw new SqlErr(102, "TOP PERCENT is not supported by this server.");
                 continue;
             }
-            if (w == "into" && top && t[a].Is("select") && ctas == null) { i++; ctas = QName(t, ref i); continue; }
             if (w == "with" && i + 1 < b && t[i + 1].Op("(")) { i = Match(t, i + 1) + 1; continue; } // table hints
             switch (k.K)
             {
@@ -540,8 +475,7 @@ class Exec
                         its.Add(s switch
                         {
                             "@@identity" => new It { S = "last_insert_rowid()" }, "@@rowcount" => new It { S = "changes()" },
-                            "@@error" or "@@trancount" => new It { S = "0" }, "@@spid" => new It { S = (C.S?.Spid ?? 0).ToString() },
-                            "@@version" => new It { S = "'Microsoft SQL Server (stand-in on SQLite)'", Str = true },
+                            "@@spid" => new It { S = (C.S?.Spid ?? 0).ToString() },
                             _ => new It { S = s, Str = ty != null ? ty.Contains("char") || ty.Contains("text") : V.GetValueOrDefault(s) is string, Dt = ty != null && ty.Contains("date") }
                         });
                         i++; continue;
@@ -551,7 +485,7 @@ class Exec
                         var o = k.T; i++;
                         if (o == "+") its.Add(new It { S = "+", K = 1 });
                         else if (o is "," or ";") its.Add(new It { S = o, K = 2 });
-                        else if (o is "=" or "<" or ">" or "<=" or ">=" or "<>" or "!=" or "!<" or "!>") its.Add(new It { S = o == "!<" ? ">=" : o == "!>" ? "<=" : o, K = 3 });
+                        else if (o is "=" or "<" or ">" or "<=" or ">=" or "<>" or "!=") its.Add(new It { S = o, K = 3 });
                         else its.Add(new It { S = o, Glue = o == "." });
                         continue;
                     }
@@ -581,7 +515,7 @@ class Exec
                 if (its[x - 1].Dt && its[x + 1].Lit && its[x + 1].Str) its[x + 1].S = "tsdt(" + its[x + 1].S + ")";
                 if (its[x + 1].Dt && its[x - 1].Lit && its[x - 1].Str) its[x - 1].S = "tsdt(" + its[x - 1].S + ")";
             }
-        var sb = new StringBuilder(ctas != null ? "create table " + Qi(ctas) + " as " : "");
+        var sb = new StringBuilder();
         for (int x = 0; x < its.Count; x++) { if (x > 0 && !its[x].Glue && !its[x - 1].Glue) sb.Append(' '); sb.Append(its[x].S); }
         if (limit != null) sb.Append(" limit ").Append(limit);
         // stringiness of this expression: select list of a subquery, results of a case, or any string operand
@@ -600,7 +534,7 @@ class Exec
     It Func(string f, List<Tok> t, int a, int b)
     {
         var args = Split(t, a, b); var tr = new List<string>(); var st = new List<bool>();
-        bool TypeArg = f is "convert" or "datediff" or "dateadd" or "datepart" or "datename";
+        bool TypeArg = f == "convert";
         for (int x = 0; x < args.Count; x++)
         {
             if (x == 0 && TypeArg) { tr.Add(null); st.Add(false); continue; }
@@ -609,7 +543,6 @@ class Exec
             tr.Add(Level(l, 0, l.Count, false, out bool s)); st.Add(s);
         }
         string A(int n) => tr[n];
-        string P() => "'" + args[0][0].T.ToLowerInvariant() + "'";
         switch (f)
         {
             case "isnull": return new It { S = $"ifnull({A(0)}, {A(1)})", Str = st[0] || st[1] };
@@ -620,14 +553,7 @@ class Exec
             case "getdate": case "getutcdate": case "sysdatetime": return new It { S = "getdate()", Dt = true };
             case "cast": { var l = args[0]; int ai = l.FindLastIndex(k => k.Is("as")); return CastTo(A(0), l[ai + 1].T, null, TLen(l, ai + 2)); }
             case "convert": return CastTo(A(1), args[0][0].T, args.Count > 2 ? A(2) : null, TLen(args[0], 1));
-            case "datediff": return new It { S = $"tsdiff({P()}, {A(1)}, {A(2)})" };
-            case "dateadd": return new It { S = $"tsadd({P()}, {A(1)}, {A(2)})", Dt = true };
-            case "datepart": return new It { S = $"tspart({P()}, {A(1)})" };
-            case "datename": return new It { S = $"cast(tspart({P()}, {A(1)}) as text)", Str = true };
-            case "year": case "month": case "day": return new It { S = $"tspart('{f}', {A(0)})" };
-            case "newid": return new It { S = "lower(hex(randomblob(16)))", Str = true };
             case "scope_identity": case "ident_current": return new It { S = "last_insert_rowid()" };
-            case "charindex": return new It { S = $"charindex({A(0)}, {A(1)})" };
             case "coalesce": case "max": case "min": return new It { S = $"{f}({string.Join(", ", tr)})", Str = st.Count > 0 && st[0] };
         }
         return new It { S = $"{f}({string.Join(", ", tr)})", Str = StrF.Contains(f) };

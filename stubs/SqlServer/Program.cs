@@ -161,14 +161,14 @@ class Session : IOut
         if (nl == 0xFFFF) { int id = BitConverter.ToUInt16(p, i); i += 2; name = id == 10 ? "sp_executesql" : "#" + id; }
         else { name = Encoding.Unicode.GetString(p, i, nl * 2); i += nl * 2; }
         i += 2;
-        var ps = new List<(string n, object v, string t)>();
-        while (i < p.Length && p[i] != 0x80 && p[i] != 0xFF)
-        {
-            int l = p[i++]; string pn = Encoding.Unicode.GetString(p, i, l * 2); i += l * 2; i++;
-            var v = Val(p, ref i, out string t); ps.Add((pn, v, t));
-        }
         Run(() =>
         {
+            var ps = new List<(string n, object v, string t)>();
+            while (i < p.Length && p[i] != 0x80 && p[i] != 0xFF)
+            {
+                int l = p[i++]; string pn = Encoding.Unicode.GetString(p, i, l * 2); i += l * 2; i++;
+                var v = Val(p, ref i, out string t); ps.Add((pn, v, t));
+            }
             var x = new Exec(C, null) { InProc = true };
             if (name.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase))
             {
@@ -184,78 +184,38 @@ class Session : IOut
         }, true);
     }
 
+    // parameter value as sent by SqlClient: nullable INTN/BITN/FLTN/DATETIMN or (N)VARCHAR/(N)CHAR/VARBINARY (incl. MAX as PLP)
     static object Val(byte[] p, ref int i, out string t)
     {
-        byte ty = p[i++]; int len; t = "sql_variant";
-        switch (ty)
+        byte ty = p[i++]; t = ty switch { 0x26 => "int", 0x68 => "bit", 0x6D => "float", 0x6F => "datetime", 0xE7 or 0xEF => "nvarchar", 0xA7 or 0xAF => "varchar", _ => "varbinary" };
+        if (ty is 0x6A or 0x6C)
         {
-            case 0x1F: t = "int"; return null;
-            case 0x30: len = 1; goto intn; case 0x34: len = 2; goto intn; case 0x38: len = 4; goto intn; case 0x7F: len = 8; goto intn;
-            case 0x32: len = 1; goto bitn; case 0x3E: len = 8; goto flt; case 0x3B: len = 4; goto flt;
-            case 0x3D: len = 8; goto dt; case 0x3A: len = 4; goto dt; case 0x3C: len = 8; goto money; case 0x7A: len = 4; goto money;
-            case 0x26: case 0x68: case 0x6D: case 0x6F: case 0x6E: case 0x24:
-                i++; len = p[i++]; if (len == 0) { t = ty == 0x6F ? "datetime" : "int"; return null; }
-                if (ty == 0x26) goto intn; if (ty == 0x68) goto bitn; if (ty == 0x6D) goto flt; if (ty == 0x6F) goto dt; if (ty == 0x6E) goto money;
-                t = "uniqueidentifier"; var g = new Guid(p.AsSpan(i, 16)); i += 16; return g.ToString();
-            case 0x6A: case 0x6C: case 0x37: case 0x3F:
-                {
-                    i++; i++; int sc = p[i++]; len = p[i++]; t = "decimal"; if (len == 0) return null;
-                    var mag = new System.Numerics.BigInteger(p.AsSpan(i + 1, len - 1), true); decimal dv = (decimal)mag / (decimal)Math.Pow(10, sc);
-                    if (p[i] == 0) dv = -dv; i += len; return (double)dv;
-                }
-            case 0x28: { t = "datetime"; len = p[i++]; if (len == 0) return null; int d = p[i] | p[i + 1] << 8 | p[i + 2] << 16; i += 3; return Db.Fmt(new DateTime(1, 1, 1).AddDays(d)); }
-            case 0x29: case 0x2A: case 0x2B:
-                {
-                    int sc = p[i++]; len = p[i++]; t = "datetime"; if (len == 0) return null;
-                    int tl = len - (ty == 0x29 ? 0 : 3) - (ty == 0x2B ? 2 : 0); long tv = 0;
-                    for (int k = tl - 1; k >= 0; k--) tv = tv << 8 | p[i + k];
-                    var ts = TimeSpan.FromTicks(tv * (long)Math.Pow(10, 7 - sc)); var dd = new DateTime(1900, 1, 1);
-                    if (ty != 0x29) { int d = p[i + tl] | p[i + tl + 1] << 8 | p[i + tl + 2] << 16; dd = new DateTime(1, 1, 1).AddDays(d); }
-                    i += len; return Db.Fmt(dd + ts);
-                }
-            case 0xA7: case 0xAF: case 0xE7: case 0xEF: case 0xA5: case 0xAD: case 0x27: case 0x2F: case 0x25: case 0x2D:
-                {
-                    bool big = ty >= 0xA0; int max = big ? BitConverter.ToUInt16(p, i) : p[i]; i += big ? 2 : 1;
-                    bool chr = ty != 0xA5 && ty != 0xAD && ty != 0x25 && ty != 0x2D; byte[] col = null;
-                    if (chr && big) { col = p[i..(i + 5)]; i += 5; }
-                    bool uni = ty == 0xE7 || ty == 0xEF; t = uni ? "nvarchar" : chr ? "varchar" : "varbinary";
-                    byte[] data;
-                    if (big && max == 0xFFFF)
-                    {
-                        ulong tot = BitConverter.ToUInt64(p, i); i += 8; if (tot == ulong.MaxValue) return null;
-                        var ms = new MemoryStream(); while (true) { int cl = BitConverter.ToInt32(p, i); i += 4; if (cl == 0) break; ms.Write(p, i, cl); i += cl; }
-                        data = ms.ToArray();
-                    }
-                    else
-                    {
-                        int l = big ? BitConverter.ToUInt16(p, i) : p[i]; i += big ? 2 : 1; if (big ? l == 0xFFFF : l == 0xFF) return null;
-                        data = p[i..(i + l)]; i += l;
-                    }
-                    return uni ? Encoding.Unicode.GetString(data) : chr ? Db.Enc(col).GetString(data) : data;
-                }
-            case 0x23: case 0x63: case 0x22:
-                {
-                    i += 4; byte[] col = null; if (ty != 0x22) { col = p[i..(i + 5)]; i += 5; }
-                    int l = BitConverter.ToInt32(p, i); i += 4; t = ty == 0x22 ? "varbinary" : ty == 0x63 ? "nvarchar" : "varchar"; if (l < 0) return null;
-                    var d = p[i..(i + l)]; i += l; return ty == 0x63 ? Encoding.Unicode.GetString(d) : ty == 0x23 ? Db.Enc(col).GetString(d) : d;
-                }
-            default: throw new SqlErr(8016, "unsupported parameter type 0x" + ty.ToString("X2"));
+            i += 2; int sc = p[i++], len = p[i++]; t = "decimal"; if (len == 0) return null;
+            var m = (double)new System.Numerics.BigInteger(p.AsSpan(i + 1, len - 1), true) / Math.Pow(10, sc); i += len; return p[i - len] == 0 ? -m : m;
         }
-    intn:
-        { t = "int"; long v = len == 1 ? p[i] : len == 2 ? BitConverter.ToInt16(p, i) : len == 4 ? BitConverter.ToInt32(p, i) : BitConverter.ToInt64(p, i); i += len; return v; }
-    bitn:
-        { t = "bit"; long v = p[i] != 0 ? 1 : 0; i += len; return v; }
-    flt:
-        { t = "float"; double v = len == 4 ? BitConverter.ToSingle(p, i) : BitConverter.ToDouble(p, i); i += len; return v; }
-    money:
-        { t = "decimal"; long v = len == 4 ? BitConverter.ToInt32(p, i) : ((long)BitConverter.ToInt32(p, i) << 32) | BitConverter.ToUInt32(p, i + 4); i += len; return v / 10000.0; }
-    dt:
+        if (ty is 0x26 or 0x68 or 0x6D or 0x6F)
         {
-            t = "datetime"; DateTime d;
-            if (len == 4) d = new DateTime(1900, 1, 1).AddDays(BitConverter.ToUInt16(p, i)).AddMinutes(BitConverter.ToUInt16(p, i + 2));
-            else d = new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(p, i)).AddMilliseconds(Math.Round(BitConverter.ToUInt32(p, i + 4) / 0.3));
-            i += len; return Db.Fmt(d);
+            i++; int len = p[i++]; if (len == 0) return null; int at = i; i += len;
+            return ty switch
+            {
+                0x26 => len == 1 ? p[at] : len == 2 ? BitConverter.ToInt16(p, at) : len == 4 ? BitConverter.ToInt32(p, at) : BitConverter.ToInt64(p, at),
+                0x68 => p[at] != 0 ? 1L : 0L,
+                0x6D => len == 4 ? BitConverter.ToSingle(p, at) : BitConverter.ToDouble(p, at),
+                _ => Db.Fmt(len == 4 ? new DateTime(1900, 1, 1).AddDays(BitConverter.ToUInt16(p, at)).AddMinutes(BitConverter.ToUInt16(p, at + 2))
+                    : new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(p, at)).AddMilliseconds(Math.Round(BitConverter.ToUInt32(p, at + 4) / 0.3)))
+            };
         }
+        if (ty is not (0xA7 or 0xAF or 0xE7 or 0xEF or 0xA5 or 0xAD)) throw new SqlErr(8016, "unsupported parameter type 0x" + ty.ToString("X2"));
+        int max = BitConverter.ToUInt16(p, i); i += 2; byte[] col = null, data;
+        if (ty is not (0xA5 or 0xAD)) { col = p[i..(i + 5)]; i += 5; }
+        if (max == 0xFFFF)
+        {
+            if (BitConverter.ToUInt64(p, i) == ulong.MaxValue) { i += 8; return null; }
+            i += 8; var ms = new MemoryStream(); for (int cl; (cl = BitConverter.ToInt32(p, i)) != 0; i += cl) { i += 4; ms.Write(p, i, cl); }
+            i += 4; data = ms.ToArray();
+        }
+        else { int l = BitConverter.ToUInt16(p, i); i += 2; if (l == 0xFFFF) return null; data = p[i..(i + l)]; i += l; }
+        return t == "nvarchar" ? Encoding.Unicode.GetString(data) : t == "varchar" ? Db.Enc(col).GetString(data) : data;
     }
 
     // ---- results

@@ -143,7 +143,9 @@ function ShowSession(text) {
 /* the admin menu: open or fold group n */
 function menu(n) {
     var el = byId("submenu_" + n);
-    if (el) el.style.display = (el.style.display == "none") ? "block" : "none";
+    if (!el) return;
+    var folded = / menu-fold /.test(" " + el.className + " ");
+    el.className = folded ? el.className.replace(/\s*menu-fold/g, "") : (el.className + " menu-fold");
 }
 
 /* a picker's OK: hand back the chosen ids and names (hidden fields tbhSelectID/tbhSelectName,

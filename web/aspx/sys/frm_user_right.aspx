@@ -5,7 +5,7 @@
 <meta http-equiv="Content-Type" content="text/html; charset=utf-8" />
 <title>用户权限</title>
 </head>
-<frameset cols="320,*" border="1">
+<frameset cols="380,*" border="1">
   <frame name="leftFrame" src="userlist.aspx" />
   <frame name="rightFrame" src="userright.aspx" />
 </frameset>

@@ -12,7 +12,7 @@
   <tr><td>
     <asp:Button id="btn_add" runat="server" Text="添加" OnClick="btnAdd_Click"></asp:Button>
     <asp:Button id="btn_save" runat="server" Text="修改" OnClick="btnModify_Click" OnClientClick="if(!picked()) return false;"></asp:Button>
-    <asp:Button id="btnDelete" runat="server" Text="删除" OnClick="btnDelete_Click" OnClientClick="if(!picked()) return false;"></asp:Button>
+    <asp:Button id="btnDelete" runat="server" Text="删除" OnClick="btnDelete_Click"></asp:Button>
   </td></tr>
 </table>
 </form>

@@ -27,7 +27,7 @@
       <asp:GridView ID="gdv" runat="server" AutoGenerateColumns="false" AllowPaging="true" AllowSorting="true" Width="100%"
         OnRowDataBound="gdv_RowDataBound" OnSorting="gdv_Sorting" PagerSettings-Visible="false">
         <Columns>
-          <asp:BoundField HeaderText="序号" />
+          <asp:TemplateField HeaderText="序号"></asp:TemplateField>
           <asp:TemplateField HeaderText="角色名称" SortExpression="role_name">
             <ItemTemplate>
               <asp:HiddenField ID="hdid" runat="server" Value='<%# DataBinder.Eval(Container.DataItem, "id") %>' />

@@ -49,7 +49,7 @@
             <td><asp:TextBox ID="tb_port" runat="server" Width="80" />
                 <asp:RequiredFieldValidator ID="RequiredFieldValidator6" runat="server" ControlToValidate="tb_port" ValidationGroup="email" ErrorMessage="请输入端口号" Text="*" /></td></tr>
         <tr><td></td><td><asp:CheckBox ID="ck" runat="server" Text="启用邮箱通知" /></td></tr>
-        <tr><td colspan="2" align="center"><asp:ValidationSummary ID="ValidationSummary1" runat="server" ValidationGroup="email" ShowMessageBox="true" ShowSummary="false" />
+        <tr><td colspan="2" align="center"><asp:ValidationSummary ID="ValidationSummary1" runat="server" ValidationGroup="email" />
             <asp:Button ID="btn_save_eamil" runat="server" Text="保存" ValidationGroup="email" OnClick="btn_save_eamil_Click" /></td></tr>
     </table>
     </form>

@@ -25,7 +25,7 @@
       <div id="Div1" runat="server">
         <asp:DataGrid ID="dgrdUsers" runat="server" AutoGenerateColumns="false" AllowPaging="true" AllowSorting="true" Width="100%"
           OnItemDataBound="dgrdUsers_ItemDataBound1" OnSortCommand="dgrdUsers_SortCommand">
-          <PagerStyle Visible="false" />
+          <HeaderStyle Font-Bold="true" /><PagerStyle Visible="false" />
           <Columns>
             <asp:BoundColumn HeaderText="工号" DataField="per_id" SortExpression="per_id"></asp:BoundColumn>
             <asp:BoundColumn HeaderText="姓名" DataField="per_name" SortExpression="per_name"></asp:BoundColumn>

@@ -30,7 +30,7 @@ function markChanged(box) {
   <tr>
     <td>
       <asp:DataGrid ID="dgrdRight" runat="server" AutoGenerateColumns="false" AllowPaging="true" Width="100%">
-        <PagerStyle Visible="false" />
+        <HeaderStyle Font-Bold="true" /><PagerStyle Visible="false" />
         <Columns>
           <asp:BoundColumn HeaderText="菜单" DataField="menu_name"></asp:BoundColumn>
           <asp:TemplateColumn HeaderText="查询">
