@@ -218,9 +218,10 @@ function pathToAspx() {
     return s;
 }
 function findFrame(win, name) {
+    // by index and name: win.frames["Navigation"] is the browser's Navigation interface, not the frame
     try {
-        if (win.frames[name]) return win.frames[name];
         for (var i = 0; i < win.frames.length; i++) {
+            if (win.frames[i].name == name) return win.frames[i];
             var f = findFrame(win.frames[i], name);
             if (f) return f;
         }

@@ -56,6 +56,12 @@
     <script type="text/javascript">
         <%=msg%>
         if ('<%=url%>' != '') OpenModal('<%=url%>', 500, 400);
+        // 删除: the checked rows' 工号 go to tbhSelectID
+        document.getElementById('Form1').addEventListener('submit', function () {
+            var ids = [], c = document.getElementsByName('chk');
+            for (var i = 0; i < c.length; i++) if (c[i].checked) ids.push(c[i].value);
+            document.getElementById('tbhSelectID').value = ids.join(',');
+        });
     </script>
 </body>
 </html>
