@@ -59,10 +59,11 @@ public class SalaryDataTests
         Assert.Contains("attachment", Header(head, "Content-Disposition"));
         Assert.Equal("工号\t员工姓名\t部门\t年\t月\t基本\t奖金\t", head.Html);
 
-        var other = Xls("工号,员工姓名,部门,年,月,基本", "x,x,x,2024,1,1");
-        Assert.Contains("项目不一致", Updata(m).Upload("fileup", "a.xls", other, "btn_test", "ddl_model=" + m).Html);
-
         var xls = Xls("工号,员工姓名,部门,年,月,基本,奖金", $"{p1},甲,本单位,2024,3,3000,500", $"{p2},乙,本单位,2024,3,2800,");
+        var part = Updata(m).Upload("fileup", "a.xls", xls, "btn_test", "ddl_model=" + m, "tb_ls=F", "tb_hs=3"); // the range Sheet1$a1:F3
+        Assert.Contains("<span id=\"lb_excel\">工号,员工姓名,部门,年,月,基本</span>", part.Html);
+        Assert.Contains("项目不一致", part.Html);
+
         w.Upload("fileup", "gz.xls", xls, "btn_test", "ddl_model=" + m);
         Assert.Contains("系统项目和Excel表格项目一致,可以导入!", w.Html);
         Assert.Contains("工号,员工姓名,部门,年,月,基本,奖金", w.Html);

@@ -152,7 +152,7 @@ namespace Microsoft.Web.UI.WebControls
         public bool LoadPostData(string postDataKey, NameValueCollection postCollection)
         {
             string posted = postCollection[postDataKey] ?? "";
-            return Select(posted);
+            return posted != "" && Select(posted); // the browser only ever selects; "" never clears a selection
         }
 
         public void RaisePostDataChangedEvent()
@@ -163,12 +163,12 @@ namespace Microsoft.Web.UI.WebControls
         public void RaisePostBackEvent(string eventArgument)
         {
             // Normally the hidden field has already brought the index in (LoadPostData); this covers a post without it.
-            if (Select(eventArgument ?? "")) RaisePostDataChangedEvent();
+            if (!string.IsNullOrEmpty(eventArgument) && Select(eventArgument)) RaisePostDataChangedEvent();
         }
 
         private bool Select(string index)
         {
-            if (index == SelectedNodeIndex || (index != "" && GetNodeFromIndex(index) == null)) return false;
+            if (index == SelectedNodeIndex || GetNodeFromIndex(index) == null) return false;
             previousIndex = SelectedNodeIndex;
             SelectedNodeIndex = index;
             return true;

@@ -25,7 +25,7 @@ class Session : IOut
     public static readonly List<Session> All = new();
     static int nextSpid = 51;
     public int Spid; public Ctx C = new();
-    TcpClient tc; Stream ns; int pkt = 4096; uint ver = 0x74000004; bool inRpc;
+    TcpClient tc; Stream ns; int pkt = 4096; uint ver = 0x74000004; bool inRpc; string last;
     readonly MemoryStream o = new();
     public static readonly byte[] Coll = { 0x04, 0x08, 0xD0, 0x00, 0x00 }; // Chinese_PRC_CI_AS (code page 936)
     string loginDb;
@@ -132,7 +132,8 @@ class Session : IOut
     void Batch(byte[] p)
     {
         int h = Headers(p); inRpc = false;
-        Run(() => new Exec(C, null).RunBatch(Encoding.Unicode.GetString(p, h, p.Length - h)), false);
+        last = Encoding.Unicode.GetString(p, h, p.Length - h);
+        Run(() => new Exec(C, null).RunBatch(last), false);
     }
 
     void Run(Action a, bool proc)
@@ -147,7 +148,7 @@ class Session : IOut
             else if (m.StartsWith("NOT NULL constraint failed: ")) { num = 515; m = $"Cannot insert the value NULL into column '{m[28..]}'; column does not allow nulls."; }
             else if (m.StartsWith("no such table: ")) { num = 208; m = $"Invalid object name '{m[15..]}'."; }
             else if (m.StartsWith("no such column: ")) { num = 207; m = $"Invalid column name '{m[16..]}'."; }
-            Error(num, m);
+            Error(num, m); Console.WriteLine($"[{DateTime.Now:HH:mm:ss}] error {num}: {m} | {last}");
             if (proc) { B(0x79); U32(-6); }
             Done(proc ? (byte)0xFE : (byte)0xFD, 2, 0, 0);
         }
@@ -169,7 +170,7 @@ class Session : IOut
                 int l = p[i++]; string pn = Encoding.Unicode.GetString(p, i, l * 2); i += l * 2; i++;
                 var v = Val(p, ref i, out string t); ps.Add((pn, v, t));
             }
-            var x = new Exec(C, null) { InProc = true };
+            var x = new Exec(C, null) { InProc = true }; last = name + " " + string.Join(", ", ps.Select(q => q.n + "=" + q.v));
             if (name.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase))
             {
                 for (int k = 2; k < ps.Count; k++) x.Set(ps[k].n, ps[k].v, ps[k].t);

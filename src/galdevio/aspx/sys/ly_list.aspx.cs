@@ -104,7 +104,7 @@ namespace galdevio.aspx.sys
                     ddl_tj.SelectedValue = tj;
                 }
                 this.ViewState["SortOrder"] = "id";
-                this.ViewState["OrderDire"] = "desc ";
+                this.ViewState["OrderDire"] = "Desc";
                 DataGridDataBind();
             }
         }
