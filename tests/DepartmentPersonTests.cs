@@ -1,4 +1,3 @@
-using Xunit;
 using System.Text.RegularExpressions;
 
 /// <summary>Departments (frm_dept_person: sys/department + department_edit), persons (person_list, person_edit, ExpExcel)

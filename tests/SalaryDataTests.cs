@@ -1,4 +1,3 @@
-using Xunit;
 using NPOI.HSSF.UserModel;
 
 /// <summary>Salary import (updata), person import (imp_person_grid), the salary query and slip (data_query_grid, data_edit), file download (xmfjxz).</summary>
@@ -95,12 +94,13 @@ public class SalaryDataTests
     [Fact]
     public void SalaryImport_RefusesNoTemplateNoFileAndNotXls()
     {
+        int m = Model("拒绝" + U(), "基本");
         var w = Web.SignIn("admin", "admin").Get("aspx/gz/updata.aspx");
         Assert.Contains("请选择模板!", w.Post("btn_download").Alerts);
         Assert.Contains("先选择模版类型!", w.Get("updata.aspx").Upload("fileup", "a.xls", Xls("a"), "btn_test").Alerts);
-        Assert.Contains("请选择上传文件!", Updata(1).Post("btn_test").Alerts);
-        Assert.Contains("上传文件扩展名必须是xls!", Updata(1).Upload("fileup", "a.csv", Xls("a"), "btn_test", "ddl_model=1").Alerts);
-        Assert.Contains("上传文件无记录!", Updata(1).Upload("fileup", "e.xls", Xls("工号,员工姓名"), "btn_test", "ddl_model=1").Alerts);
+        Assert.Contains("请选择上传文件!", Updata(m).Post("btn_test").Alerts);
+        Assert.Contains("上传文件扩展名必须是xls!", Updata(m).Upload("fileup", "a.csv", Xls("a"), "btn_test", "ddl_model=" + m).Alerts);
+        Assert.Contains("上传文件无记录!", Updata(m).Upload("fileup", "e.xls", Xls("工号,员工姓名"), "btn_test", "ddl_model=" + m).Alerts);
     }
 
     [Fact]

@@ -151,6 +151,12 @@ namespace Microsoft.Web.UI.WebControls
         // ---- postback: the hidden field named UniqueID carries the selected node's index.
         public bool LoadPostData(string postDataKey, NameValueCollection postCollection)
         {
+            string open = postCollection[ClientID + "_open"]; // nodes the user unfolded or folded stay so
+            if (open != null)
+            {
+                List<string> openList = new List<string>(open.Split(','));
+                SetExpanded(nodes, openList);
+            }
             string posted = postCollection[postDataKey] ?? "";
             return posted != "" && Select(posted); // the browser only ever selects; "" never clears a selection
         }
@@ -166,6 +172,12 @@ namespace Microsoft.Web.UI.WebControls
             if (!string.IsNullOrEmpty(eventArgument) && Select(eventArgument)) RaisePostDataChangedEvent();
         }
 
+        private static void SetExpanded(TreeNodeCollection list, List<string> open)
+        {
+            foreach (TreeNode n in list)
+                if (n.HasChildren) { n.Expanded = open.Contains(n.GetNodeIndex()); SetExpanded(n.Nodes, open); }
+        }
+
         private bool Select(string index)
         {
             if (index == SelectedNodeIndex || GetNodeFromIndex(index) == null) return false;
@@ -177,7 +189,11 @@ namespace Microsoft.Web.UI.WebControls
         // ---- rendering
         private const string Script =
 @"function iewcTvToggle(t){var u=t.parentNode.getElementsByTagName('ul')[0];if(!u)return;
-var open=u.style.display=='none';u.style.display=open?'':'none';t.innerHTML=open?'-':'+';}
+var open=u.style.display=='none';u.style.display=open?'':'none';t.innerHTML=open?'-':'+';
+var tree=t.parentNode;while(tree&&tree.className.indexOf('iewc-tv')<0)tree=tree.parentNode;if(!tree)return;
+var lis=tree.getElementsByTagName('li'),o=[];for(var i=0;i<lis.length;i++){var c=lis[i].getElementsByTagName('ul')[0];
+if(c&&c.parentNode==lis[i]&&c.style.display!='none')o.push(lis[i].getAttribute('data-idx'));}
+document.getElementById(tree.id+'_open').value=o.join(',');}
 function iewcTvSelect(a,treeId,idx){try{var tree=document.getElementById(treeId);
 if(!tree.queueEvent)tree.queueEvent=function(){};
 document.getElementById(treeId+'_sel').value=idx;
@@ -220,7 +236,21 @@ a.className='iewc-node iewc-sel';}catch(e){}}
             }
             writer.Write("<input type=\"hidden\" name=\"{0}\" id=\"{1}_sel\" value=\"{2}\" />",
                 UniqueID, ClientID, HttpUtility.HtmlAttributeEncode(SelectedNodeIndex));
+            List<string> open = new List<string>();
+            CollectExpanded(nodes, open);
+            writer.Write("<input type=\"hidden\" name=\"{0}_open\" id=\"{0}_open\" value=\"{1}\" />", ClientID, string.Join(",", open.ToArray()));
             RenderNodes(writer, nodes, true);
+        }
+
+        private void CollectExpanded(TreeNodeCollection list, List<string> open)
+        {
+            foreach (TreeNode n in list)
+                if (n.HasChildren)
+                {
+                    string idx = n.GetNodeIndex();
+                    if (n.Expanded || SelectedNodeIndex.StartsWith(idx + ".", StringComparison.Ordinal)) open.Add(idx);
+                    CollectExpanded(n.Nodes, open);
+                }
         }
 
         private void RenderNodes(HtmlTextWriter w, TreeNodeCollection list, bool open)
@@ -232,7 +262,7 @@ a.className='iewc-node iewc-sel';}catch(e){}}
                 string idx = n.GetNodeIndex();
                 bool onSelectedPath = selected.StartsWith(idx + ".", StringComparison.Ordinal);
                 bool expanded = n.Expanded || onSelectedPath;
-                w.Write("<li>");
+                w.Write("<li data-idx=\"{0}\">", idx);
                 if (n.HasChildren)
                     w.Write("<span class=\"iewc-tg\" onclick=\"iewcTvToggle(this)\">{0}</span>", expanded ? "-" : "+");
                 else
