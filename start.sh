@@ -24,5 +24,5 @@ MONO_IOMAP=all bg fastcgi fastcgi-mono-server4 "/applications=/galdevio:$top/web
 sed -e "s|SITE_PORT|$SITE_PORT|; s|FCGI_PORT|$FCGI_PORT|; s|WEB_PARENT|$top|" host/nginx.conf >"$run/nginx/nginx.conf"
 nginx -p "$run/nginx" -c "$run/nginx/nginx.conf"
 url="http://127.0.0.1:$SITE_PORT/galdevio/default.aspx"
-for i in $(seq 1 60); do curl -s -o /dev/null "$url" && break; sleep 1; done
+for i in $(seq 1 120); do curl -sf -o /dev/null "$url" && break; sleep 1; done
 echo "Open $url"

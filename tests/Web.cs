@@ -84,7 +84,7 @@ public class Web
 public static class Db
 {
     static string File => Path.Combine(Environment.GetEnvironmentVariable("RUN_DIR") ?? Path.Combine(AppContext.BaseDirectory, "../../../../run"), "db/gzdb.db");
-    static SqliteConnection Open() { var c = new SqliteConnection("Data Source=" + Path.GetFullPath(File) + ";Pooling=false"); c.Open();
+    static SqliteConnection Open() { var c = new SqliteConnection("Data Source=" + Path.GetFullPath(File) + ";Mode=ReadWrite;Pooling=false"); c.Open();
         // the stand-in's column triggers and text columns call its conversion functions and collation: values written here are already in their stored form
         foreach (var f in new[] { "tsint", "tsdt", "tsnum", "tsbit" }) c.CreateFunction(f, (object v) => v);
         c.CreateCollation("CI", (a, b) => string.Compare(a.TrimEnd(' '), b.TrimEnd(' '), StringComparison.OrdinalIgnoreCase));
