@@ -24,6 +24,7 @@ public class SalaryDataTests
     {
         Db.Exec("insert into t_model(model_name,dept_id,dept_name,sort_id,if_valid,model_type) values($1,'-1','',99,'1',0)", name);
         int id = Convert.ToInt32(Db.Scalar("select max(id) from t_model where model_name=$1", name));
+        Db.Exec("delete from field_define where model_type=$1", id); // items another test put under a 工资模版 base info id of the same number
         for (int i = 0; i < items.Length; i++)
             Db.Exec("insert into field_define(field_name,field_value,sort_id,if_sum,model_type) values($1,$2,$3,'1',$4)", "r" + (i + 1), items[i], i + 1, id);
         return id;
