@@ -4,7 +4,6 @@ using System.Text.RegularExpressions;
 public class BaseInfoModelTests
 {
     static readonly string Sys = Web.Root + "aspx/sys/";
-    static string U() => Guid.NewGuid().ToString("N")[..8];
     static Web Admin() => Web.SignIn("admin", "admin");
     static long Id(string sql, params object[] a) => Convert.ToInt64(Db.Scalar(sql, a));
     static long Count(string sql, params object[] a) => Convert.ToInt64(Db.Scalar(sql, a));
@@ -29,7 +28,7 @@ public class BaseInfoModelTests
     [Fact]
     public void InfoType_AddRenameDelete()
     {
-        string t = "类型" + U(), t2 = t + "改";
+        string t = "类型" + Db.Tag(), t2 = t + "改";
         var w = Admin().Get(Sys + "info_type.aspx").Post("tb_info_type=" + t, "btn_add");
         Assert.Contains("保存成功!", w.Alerts);
         Assert.Contains("baseinfo.aspx?typeId=" + t, w.Html);
@@ -52,7 +51,7 @@ public class BaseInfoModelTests
         {
             string node = Node(w.Get(Sys + "info_type.aspx"), sys);
             Assert.Contains("该类型由系统定义，不能删除!", w.Post("tvBase=" + node, "btnDelete").Alerts);
-            Assert.Contains("该类型由系统定义，不能修改!", w.Get(Sys + "info_type.aspx").Post("tvBase=" + node, "tb_info_type=x" + U(), "btn_save").Alerts);
+            Assert.Contains("该类型由系统定义，不能修改!", w.Get(Sys + "info_type.aspx").Post("tvBase=" + node, "tb_info_type=x" + Db.Tag(), "btn_save").Alerts);
             Assert.True(Count("select count(*) from t_system_baseinfo where info_type=$1", sys) > 0);
         }
     }
@@ -60,7 +59,7 @@ public class BaseInfoModelTests
     [Fact]
     public void BaseInfo_AddEditListSearchSaveDelete()
     {
-        string t = "类型" + U(), n = "值" + U();
+        string t = "类型" + Db.Tag(), n = "值" + Db.Tag();
         var w = Admin().Get(Sys + "baseinfo_modify.aspx?typeid=" + Uri.EscapeDataString(t));
         Assert.Contains("保存成功!", w.Post("tb_info_name=" + n, "tb_info_code=c1", "tb_sort_id=3", "bnt_Save").Alerts);
         long id = Id("select id from t_system_baseinfo where info_type=$1 and info_name=$2", t, n);
@@ -85,7 +84,7 @@ public class BaseInfoModelTests
     [Fact]
     public void BaseInfo_Refusals()
     {
-        string t = "类型" + U(), n = "值" + U();
+        string t = "类型" + Db.Tag(), n = "值" + Db.Tag();
         var w = Admin().Get(Sys + "baseinfo_modify.aspx");
         Assert.Contains("请输入信息类型!", w.Post("tb_info_name=" + n, "bnt_Save").Alerts);
         Assert.Contains("请输入信息值!", w.Post("tb_info_type=" + t, "tb_info_name=", "bnt_Save").Alerts);
@@ -101,7 +100,7 @@ public class BaseInfoModelTests
     [Fact]
     public void Model_AddEditListSaveDeleteWithItems()
     {
-        string m = "模版" + U();
+        string m = "模版" + Db.Tag();
         var w = Admin().Get(Sys + "model_edit.aspx");
         Assert.Contains("保存成功!", w.Post("tb_model_name=" + m, "model_type=rdbtn1", "tb_sort_id=2", "bnt_Save").Alerts);
         long id = Id("select id from t_model where model_name=$1", m);
@@ -120,7 +119,7 @@ public class BaseInfoModelTests
 
         w.Get(Sys + "model_grid.aspx");
         Assert.Contains(m, w.Html);
-        Assert.DoesNotContain(m, w.Post("FilterDropDown=model_name", "tb_value=zz" + U(), "btnSearch").Html);
+        Assert.DoesNotContain(m, w.Post("FilterDropDown=model_name", "tb_value=zz" + Db.Tag(), "btnSearch").Html);
         w.Post("FilterDropDown=model_name", "tb_value=" + m, "btnSearch");
         Assert.Contains("输入错误...!", w.Post(Cell(w, id, "tb_sort_id") + "=x", "btn_save").Alerts);
         Assert.Contains("更新成功!", w.Post(Cell(w, id, "tb_model_name") + "=" + m + "b", Cell(w, id, "tb_sort_id") + "=5", "btn_save").Alerts);
@@ -134,7 +133,7 @@ public class BaseInfoModelTests
     [Fact]
     public void AddModel_AddsOne()
     {
-        string m = "模版" + U();
+        string m = "模版" + Db.Tag();
         var w = Admin().Get(Web.Root + "aspx/gz/add_model.aspx").Post("tb_model_name=" + m, "model_type=rdbtn1", "btn_save");
         Assert.Contains("保存成功!", w.Alerts);
         Assert.Equal("-1", Db.Scalar("select dept_id from t_model where model_name=$1", m));
@@ -145,7 +144,7 @@ public class BaseInfoModelTests
     public void Items_AddNamedPerTemplate_Edit_Refusals()
     {
         var w = Admin();
-        long t = Template(w, "工资模版" + U());
+        long t = Template(w, "工资模版" + Db.Tag());
         long next = Count("select coalesce(max(cast(substr(field_name,2,3) as integer)),0)+1 from field_define where model_type=$1", t);
         long before = Count("select count(*) from field_define where model_type=$1", t);
         foreach (var item in new[] { "甲", "乙" })
@@ -166,7 +165,7 @@ public class BaseInfoModelTests
     [Fact]
     public void DeptModel_SubtreeOrChecked()
     {
-        string u = U(), tpl = "工资模版" + u;
+        string u = Db.Tag(), tpl = "工资模版" + u;
         var w = Admin();
         long t = Template(w, tpl);
         Db.Exec("insert into t_system_department(parent_id,dept_name,sort_id) values (1,$1,99)", "甲" + u);
@@ -195,7 +194,7 @@ public class BaseInfoModelTests
     [Fact]
     public void ExtItem_AddEditListSearchSortDelete()
     {
-        string n = "扩展" + U();
+        string n = "扩展" + Db.Tag();
         var w = Admin().Get(Sys + "ext_item_edit.aspx");
         Assert.Contains("保存成功!", w.Post("tb_nian=2024", "tb_yue=5", "tb_item=r9", "tb_item_name=" + n, "bnt_Save").Alerts);
         long id = Id("select id from t_info where item_name=$1", n);
@@ -206,7 +205,7 @@ public class BaseInfoModelTests
         w.Get(Sys + "ext_item.aspx");
         w.Post("ddl_tj=item_name", "tb_value=" + n, "bntQuery");
         Assert.Contains(n, w.Html);
-        Assert.DoesNotContain(n, w.Post("ddl_tj=item_name", "tb_value=zz" + U(), "bntQuery").Html);
+        Assert.DoesNotContain(n, w.Post("ddl_tj=item_name", "tb_value=zz" + Db.Tag(), "bntQuery").Html);
         w.Post("ddl_tj=item_name", "tb_value=" + n, "bntQuery");
         Assert.Contains("▲", w.Post("__EVENTTARGET=gdv", "__EVENTARGUMENT=Sort$item_name").Html);
         Assert.Contains("删除成功!", w.Post("hd=" + id, "Pager1$btn_del").Alerts);
@@ -217,7 +216,7 @@ public class BaseInfoModelTests
     public void ExtItem_EmptyFieldsRefused()
     {
         var w = Admin().Get(Sys + "ext_item_edit.aspx");
-        string[] f = { "tb_nian=2024", "tb_yue=5", "tb_item=r9", "tb_item_name=x" + U() };
+        string[] f = { "tb_nian=2024", "tb_yue=5", "tb_item=r9", "tb_item_name=x" + Db.Tag() };
         string[] msg = { "请输入年度!", "请输入月份!", "请输入数据库字段名!", "请输入扩展工资项目" };
         for (int i = 0; i < 4; i++)
         {

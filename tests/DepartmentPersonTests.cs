@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 public class DepartmentPersonTests
 {
     static readonly string Sys = Web.Root + "aspx/sys/", Aspx = Web.Root + "aspx/";
-    static string Tag() => Guid.NewGuid().ToString("N")[..8];
     static Web Admin() => Web.SignIn("admin", "admin");
 
     static long NewDept(string name, long parent)
@@ -25,7 +24,7 @@ public class DepartmentPersonTests
     public void Departments_TreeAddRenameDeleteSubtree()
     {
         var w = Admin();
-        string t = Tag(), a = "部门" + t, b = "子部门" + t;
+        string t = Db.Tag(), a = "部门" + t, b = "子部门" + t;
         w.Get(Sys + "frm_dept_person.aspx");
         Assert.Contains("department.aspx", w.Html);
         Assert.Contains("name=\"person\"", w.Html);
@@ -83,7 +82,7 @@ public class DepartmentPersonTests
     [Fact]
     public void PersonList_SubtreeSearchSortPageExport()
     {
-        string t = Tag();
+        string t = Db.Tag();
         long d = NewDept("人事" + t, 1), d2 = NewDept("人事子" + t, d);
         for (int i = 0; i < 6; i++) NewPerson("L" + i + t, "乙" + i + t, i == 0 ? d : d2);
         var w = Admin();
@@ -119,7 +118,7 @@ public class DepartmentPersonTests
     [Fact]
     public void Person_AddEditDelete()
     {
-        string t = Tag(), id = "N" + t;
+        string t = Db.Tag(), id = "N" + t;
         long d = NewDept("新" + t, 1), g = NewDept("管" + t, 1);
         var w = Admin();
         w.Get(Sys + "person_list.aspx?deptid=" + d + "&deptname=x").Post("Pager1$btn_add");
@@ -154,7 +153,7 @@ public class DepartmentPersonTests
         var w = Admin();
         w.Get(Sys + "person_edit.aspx?id=&deptid=1").Post("txtUserid=admin", "txtUserName=x", "bnt_Save");
         Assert.Contains("用户工号已存在！", w.Alerts);
-        string id = "R" + Tag();
+        string id = "R" + Db.Tag();
         w.Get(Sys + "person_edit.aspx?id=").Post("txtUserid=" + id, "ddl_dept=-1", "bnt_Save");
         Assert.Contains("请输入部门!", w.Alerts);
         Assert.Equal(0, Count("select count(*) from t_system_person where per_id=$1", id));
@@ -166,7 +165,7 @@ public class DepartmentPersonTests
     [Fact]
     public void Pickers_DepartmentTree_SelectPer()
     {
-        string t = Tag();
+        string t = Db.Tag();
         long d = NewDept("选" + t, 1);
         NewPerson("S" + t, "戊" + t, d);
         var w = Admin();
@@ -185,7 +184,7 @@ public class DepartmentPersonTests
     [Fact]
     public void Pickers_SelectPersAndUserGroup_Search()
     {
-        string t = Tag();
+        string t = Db.Tag();
         NewPerson("Q" + t, "己" + t, 1);
         var w = Admin();
         w.Get(Aspx + "selectpers.aspx").Post("ddl_tj=per_name", "tb_value=己" + t, "bntQuery");

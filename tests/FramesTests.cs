@@ -1,21 +1,12 @@
-using Xunit;
 using System.Text.RegularExpressions;
 
 /// <summary>Admin frame and menus (main, title, list, list1, Navigation, content, bottom), employee frame (client, client_nav), the pager.</summary>
 public class FramesTests
 {
     static readonly string Frame = Web.Root + "frame/";
-    static string Tag() => Guid.NewGuid().ToString("N")[..8];
 
     static readonly string[] SeededItems = { "部门人员", "人员导入", "角色管理", "角色人员", "角色菜单", "用户权限", "基础信息",
         "工资模版", "部门模版", "工资导入", "扩展项目", "留言管理", "登录日志", "系统设置", "系统公告", "备份恢复", "短信设置" };
-
-    static string NewEmployee()
-    {
-        string id = "F" + Tag();
-        Db.Exec("insert into t_system_person(per_id,per_name,pwd,flag,dept_id) values($1,$2,'pw','2',1)", id, "员工" + id);
-        return id;
-    }
 
     static long MenuId(string name) => (long)Db.Scalar("select id from t_system_menu where menu_name=$1 and farther_id<>0", name);
 
@@ -53,7 +44,7 @@ public class FramesTests
     [Fact]
     public void Menu_HoldsWhatTheUsersRolesAndOwnRightsGrant_AndNothingElse()
     {
-        string emp = NewEmployee(), code = "r" + Tag();
+        string emp = Db.NewPerson("F"), code = "r" + Db.Tag();
         Db.Exec("insert into t_system_baseinfo(info_type,info_name,info_code,sort_id,if_valid) values('角色类型',$1,$1,99,'1')", code);
         long role = (long)Db.Scalar("select id from t_system_baseinfo where info_code=$1", code);
         try
@@ -79,7 +70,7 @@ public class FramesTests
     [Fact]
     public void EmployeeFrame_HasItsThreeLinks_AndMessagesTurnRedWhenAnswered()
     {
-        string emp = NewEmployee();
+        string emp = Db.NewPerson("F");
         var w = Web.SignIn(emp, "pw");
         Assert.EndsWith("frame/client.aspx", w.Location);
         string client = w.Get(Frame + "client.aspx").Html;
@@ -104,7 +95,7 @@ public class FramesTests
     [Fact]
     public void Pager_PagesTheLoginLog()
     {
-        string who = "pg" + Tag();
+        string who = "pg" + Db.Tag();
         for (int i = 0; i < 12; i++)
             Db.Exec("insert into t_log(per_id,ip,sj,if_ok) values($1,'127.0.0.1',datetime('now'),'0')", who);
         var w = Web.SignIn("admin", "admin").Get(Web.Root + "aspx/sys/log.aspx?tj=per_id&value=" + who);

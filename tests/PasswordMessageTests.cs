@@ -1,4 +1,3 @@
-using Xunit;
 using System.Text;
 using System.Text.RegularExpressions;
 using HtmlAgilityPack;
@@ -6,15 +5,6 @@ using HtmlAgilityPack;
 /// <summary>Change password, forgot password by mail, and the message board (employee log_ly; admin ly_list, ly_edit).</summary>
 public class PasswordMessageTests
 {
-    static string Tag() => Guid.NewGuid().ToString("N")[..8];
-
-    /// <summary>A person in the first department with password pw and the given flag (1: must change the password first).</summary>
-    static string NewPerson(string flag)
-    {
-        string id = "P" + Tag();
-        Db.Exec("insert into t_system_person(per_id,per_name,pwd,flag,dept_id) values($1,$2,'pw',$3,1)", id, "员工" + id, flag);
-        return id;
-    }
 
     /// <summary>The captcha code the page shows as text.</summary>
     static string Code(Web w) => Regex.Match(w.Html, @"class=""authcode-code""[^>]*>(\w+)<").Groups[1].Value;
@@ -31,7 +21,7 @@ public class PasswordMessageTests
     [Fact]
     public void ChangePassword_FirstTime_StoresTheNewOne_SetsFlag2_AndGoesToSalaryQuery()
     {
-        string id = NewPerson("1");
+        string id = Db.NewPerson("P", "1");
         var w = Web.SignIn(id, "pw");
         Assert.EndsWith("aspx/gz/changepassword.aspx?flag=1", w.Location);
         w.Get(w.Location);
@@ -45,7 +35,7 @@ public class PasswordMessageTests
     [Fact]
     public void ChangePassword_RefusesWrongOldSameAsOldAndDifferingNew()
     {
-        string id = NewPerson("2");
+        string id = Db.NewPerson("P");
         var w = Web.SignIn(id, "pw").Get(Web.Root + "aspx/gz/changepassword.aspx");
         Assert.Contains("旧密码输入错误!", w.Post("TextBox1=bad", "TextBox2=n1", "TextBox3=n1", "Button1").Alerts);
         Assert.Contains("新密码不能和旧密码相同!", w.Post("TextBox1=pw", "TextBox2=pw", "TextBox3=pw", "Button1").Alerts);
@@ -63,7 +53,7 @@ public class PasswordMessageTests
         {
             Db.Exec("update t_system_info set email='gz@example.com',email_user='',email_pwd='',email_smtp='127.0.0.1',email_port=$1",
                 Environment.GetEnvironmentVariable("SMTP_PORT") ?? "2525");
-            string id = NewPerson("2"), to = id.ToLower() + "@example.com";
+            string id = Db.NewPerson("P"), to = id.ToLower() + "@example.com";
             var w = new Web().Get("aspx/sys/password.aspx");
             w.Post("tb_perid=" + id, "tb_email=" + to, "AuthCode1=" + Code(w), "btn_pwd");
             Assert.Contains("发送成功!", w.Alerts);
@@ -72,7 +62,7 @@ public class PasswordMessageTests
             Assert.Contains(id + " 登录密码：pw", Decoded(mail[mail.LastIndexOf(to)..]));
 
             w = new Web().Get("aspx/sys/password.aspx");
-            w.Post("tb_perid=nobody" + Tag(), "tb_email=a@example.com", "AuthCode1=" + Code(w), "btn_pwd");
+            w.Post("tb_perid=nobody" + Db.Tag(), "tb_email=a@example.com", "AuthCode1=" + Code(w), "btn_pwd");
             Assert.Contains("该用户不存在,请重输!", w.Alerts);
         }
         finally
@@ -89,7 +79,7 @@ public class PasswordMessageTests
     [Fact]
     public void MessageBoard_EmployeePostsWithCaptcha_SeesAndDeletesOwn()
     {
-        string id = NewPerson("2"), text = "留言" + Tag();
+        string id = Db.NewPerson("P"), text = "留言" + Db.Tag();
         var w = Web.SignIn(id, "pw").Get(Web.Root + "aspx/gz/log_ly.aspx");
         w.Post("tb_ly_content=" + text, "AuthCode1=abcd", "btn_save");
         Assert.Equal(0L, Db.Scalar("select count(*) from t_topic where per_id=$1", id));
@@ -110,7 +100,7 @@ public class PasswordMessageTests
     [Fact]
     public void MessageList_AdminSearchesAnswersExportsAndDeletes()
     {
-        string id = NewPerson("2"), text = "请问工资" + Tag();
+        string id = Db.NewPerson("P"), text = "请问工资" + Db.Tag();
         var e = Web.SignIn(id, "pw").Get(Web.Root + "aspx/gz/log_ly.aspx");
         e.Post("tb_ly_content=" + text, "AuthCode1=" + Code(e), "btn_save");
         long tid = (long)Db.Scalar("select id from t_topic where per_id=$1", id);

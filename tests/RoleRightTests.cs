@@ -1,4 +1,3 @@
-using Xunit;
 using System.Text.RegularExpressions;
 using HtmlAgilityPack;
 
@@ -6,7 +5,6 @@ using HtmlAgilityPack;
 public class RoleRightTests
 {
     static readonly string Sys = Web.Root + "aspx/sys/";
-    static string Tag() => Guid.NewGuid().ToString("N")[..8];
     static Web Admin() => Web.SignIn("admin", "admin");
 
     /// <summary>A person in the first department, who signs in with password pw.</summary>
@@ -39,7 +37,7 @@ public class RoleRightTests
     public void Roles_AddSearchEditSaveInGridDelete()
     {
         var w = Admin();
-        string name = "角色" + Tag();
+        string name = "角色" + Db.Tag();
         w.Get(Sys + "role_edit.aspx").Post("tb_role_name=" + name, "tb_role_code=c1", "tb_sort_id=7", "bnt_Save");
         Assert.Contains("保存成功!", w.Alerts);
         string id = Db.Scalar("select id from t_role where role_name=$1", name).ToString();
@@ -100,7 +98,7 @@ public class RoleRightTests
     [Fact]
     public void RoleMembers_PickRole_SearchAddRemove()
     {
-        string tag = Tag(), per = NewPerson(tag);
+        string tag = Db.Tag(), per = NewPerson(tag);
         string role = Db.Scalar("select id from t_system_baseinfo where info_type='角色类型' and info_name='普通员工'").ToString();
         var w = Admin();
         w.Get(Sys + "frm_role_user.aspx");
@@ -139,7 +137,7 @@ public class RoleRightTests
     [Fact]
     public void UserRights_TickSaveInsertThenUpdate_ShowsInMenu()
     {
-        string tag = Tag(), per = NewPerson(tag);
+        string tag = Db.Tag(), per = NewPerson(tag);
         var user = Web.SignIn(per, "pw");
         user.Get(Web.Root + "frame/list.aspx");
         Assert.DoesNotContain("角色管理", user.Html);
@@ -178,7 +176,7 @@ public class RoleRightTests
         var w = Admin();
         w.Get(Sys + "userright.aspx");
         Assert.Contains("请从左边列表选择人员", w.Html);
-        string per = NewPerson(Tag());
+        string per = NewPerson(Db.Tag());
         w.Get(Sys + "userright.aspx?USERID=" + per).Post(FieldInRow(w.Html, "角色管理", "chkIsQuery") + "=on", "btnSave");
         Assert.Empty(w.Alerts);
         Assert.Equal(0L, Db.Scalar("select count(*) from t_system_user_right where user_id=$1", per));

@@ -3,7 +3,6 @@ using NPOI.HSSF.UserModel;
 /// <summary>Salary import (updata), person import (imp_person_grid), the salary query and slip (data_query_grid, data_edit), file download (xmfjxz).</summary>
 public class SalaryDataTests
 {
-    static string U() => Guid.NewGuid().ToString("N")[..8];
 
     /// <summary>An .xls with Sheet1 holding the rows given (cells split on ',').</summary>
     static byte[] Xls(params string[] rows)
@@ -50,7 +49,7 @@ public class SalaryDataTests
     [Fact]
     public void SalaryImport_ShowsColumnsDownloadsHeaderChecksAndSaves()
     {
-        string u = U(), p1 = "g" + u, p2 = "h" + u;
+        string u = Db.Tag(), p1 = "g" + u, p2 = "h" + u;
         int m = Model("导入" + u, "基本", "奖金");
         var w = Updata(m);
         Assert.Contains("工号,员工姓名,部门,年,月,基本,奖金", w.Html);
@@ -77,7 +76,7 @@ public class SalaryDataTests
     [Fact]
     public void SalaryImport_NewTemplateTakesItsItemsFromTheSheet_FailedRowsNamed()
     {
-        string u = U(), p = "n" + u;
+        string u = Db.Tag(), p = "n" + u;
         int m = Model("新模版" + u);
         var w = Updata(m);
         var xls = Xls("工号,员工姓名,部门,年,月,应发,实发", $"{p},甲,本单位,2024,5,900,800",
@@ -95,7 +94,7 @@ public class SalaryDataTests
     [Fact]
     public void SalaryImport_RefusesNoTemplateNoFileAndNotXls()
     {
-        int m = Model("拒绝" + U(), "基本");
+        int m = Model("拒绝" + Db.Tag(), "基本");
         var w = Web.SignIn("admin", "admin").Get("aspx/gz/updata.aspx");
         Assert.Contains("请选择模板!", w.Post("btn_download").Alerts);
         Assert.Contains("先选择模版类型!", w.Get("updata.aspx").Upload("fileup", "a.xls", Xls("a"), "btn_test").Alerts);
@@ -107,7 +106,7 @@ public class SalaryDataTests
     [Fact]
     public void PersonImport_AddsPersonsAndNewDepartment_CountsFailedRows()
     {
-        string u = U(), dept = "导入部门" + u;
+        string u = Db.Tag(), dept = "导入部门" + u;
         var w = Web.SignIn("admin", "admin").Get("aspx/imp_person_grid.aspx");
         var xls = Xls("工号,姓名,部门,电话,手机,密码", $"a{u},张三,{dept},123,,pa", $"b{u},李四,{dept},,139,pb", "admin,重复,本单位,,,x");
         w.Upload("fileup", "per.xls", xls, "btn_imp");
@@ -122,7 +121,7 @@ public class SalaryDataTests
     [Fact]
     public void SalaryQuery_ShowsOnlyOwnRows_SlipShowsItemsWithoutSave()
     {
-        string u = U(), me = "q" + u, other = "o" + u;
+        string u = Db.Tag(), me = "q" + u, other = "o" + u;
         int m = Model("查询" + u, "基本", "奖金");
         Person(me); Person(other);
         int id = Gz(me, m, "7", "4100", "321");
@@ -145,7 +144,7 @@ public class SalaryDataTests
     [Fact]
     public void Slip_SystemUserSavesAndAddsRows_RefusesNoPerson()
     {
-        string u = U(), p = "e" + u;
+        string u = Db.Tag(), p = "e" + u;
         int m = Model("工资条" + u, "基本", "奖金");
         Person(p);
         int id = Gz(p, m, "8", "1", "2");

@@ -1,19 +1,9 @@
-using Xunit;
 using System.Security.Cryptography;
 using System.Text;
 
 /// <summary>Sign-in (default.aspx): where each user lands, the refusals, t_log, the trial and the serial; the session guard.</summary>
 public class SignInTests
 {
-    static string Tag() => Guid.NewGuid().ToString("N")[..8];
-
-    /// <summary>A person in the first department with password pw and the given flag (1: must change the password first).</summary>
-    static string NewPerson(string flag)
-    {
-        string id = "S" + Tag();
-        Db.Exec("insert into t_system_person(per_id,per_name,pwd,flag,dept_id) values($1,$2,'pw',$3,1)", id, "员工" + id, flag);
-        return id;
-    }
 
     static long LogRows(string per, string ok) => (long)Db.Scalar("select count(*) from t_log where per_id=$1 and if_ok=$2", per, ok);
 
@@ -24,11 +14,11 @@ public class SignInTests
         Assert.EndsWith("/galdevio/frame/main.aspx", Web.SignIn("admin", "admin").Location);
         Assert.Equal(before + 1, LogRows("admin", "1"));
 
-        string emp = NewPerson("2");
+        string emp = Db.NewPerson("S");
         Assert.EndsWith("/galdevio/frame/client.aspx", Web.SignIn(emp, "pw").Location);
         Assert.Equal(1, LogRows(emp, "1"));
 
-        string first = NewPerson("1");
+        string first = Db.NewPerson("S", "1");
         Assert.EndsWith("/galdevio/aspx/gz/changepassword.aspx?flag=1", Web.SignIn(first, "pw").Location);
     }
 
@@ -39,7 +29,7 @@ public class SignInTests
         Assert.Null(w.Location);
         Assert.Contains("请输入用户名!", w.Alerts);
 
-        string emp = NewPerson("2");
+        string emp = Db.NewPerson("S");
         w = Web.SignIn(emp, "wrong");
         Assert.Null(w.Location);
         Assert.Contains("用户名或密码输入错误，请重输入!", w.Alerts);

@@ -1,4 +1,3 @@
-using Xunit;
 using System.Net.NetworkInformation;
 using System.Text.RegularExpressions;
 using HtmlAgilityPack;
@@ -6,7 +5,6 @@ using HtmlAgilityPack;
 /// <summary>System pages: settings and registration, notice and clean-up, login log, backup and restore, SMS.</summary>
 public class SystemTests
 {
-    static string Sfx() => Guid.NewGuid().ToString("N")[..8];
     static Web Admin() => Web.SignIn("admin", "admin");
 
     static string Val(Web w, string id) =>
@@ -26,7 +24,7 @@ public class SystemTests
         var old = Db.Scalar("select content from t_system_info")?.ToString();
         var mail = new[] { "email", "email_user", "email_pwd", "email_smtp", "email_port", "if_use" }
             .Select(c => Db.Scalar($"select {c} from t_system_info")).ToArray();
-        string s = Sfx(), text = "公告" + s;
+        string s = Db.Tag(), text = "公告" + s;
         try
         {
             var w = Admin().Get("aspx/sys/system_set.aspx").Post("__EVENTTARGET=lk_info");
@@ -60,7 +58,7 @@ public class SystemTests
         Assert.Contains(code.ToUpper(), macs);
 
         var sn = Db.Scalar("select sn from t_system_info")?.ToString();
-        w.Post("tb_custom=单位" + Sfx(), "tb_sn=" + code, "btn_register");
+        w.Post("tb_custom=单位" + Db.Tag(), "tb_sn=" + code, "btn_register");
         Assert.Contains("注册号不正确!", w.Alerts);
         Assert.Equal(sn, Db.Scalar("select sn from t_system_info")?.ToString());
     }
@@ -69,7 +67,7 @@ public class SystemTests
     public void Notice_SavesNotice_DeletesSalaryRowsUpToMonth()
     {
         var old = Db.Scalar("select content from t_system_info")?.ToString();
-        string s = Sfx(), p = "nt" + s;
+        string s = Db.Tag(), p = "nt" + s;
         try
         {
             var w = Admin().Get("aspx/sys/notice.aspx").Post("content=公告" + s, "Button1");
@@ -94,7 +92,7 @@ public class SystemTests
     [Fact]
     public void Log_AdminSeesEverySignIn_OtherUserOnlyOwn()
     {
-        string u = "lg" + Sfx();
+        string u = "lg" + Db.Tag();
         Db.Exec("insert into t_system_person(per_id,per_name,pwd,flag,dept_id) values($1,$1,'pw','2',1)", u);
         try
         {
@@ -115,7 +113,7 @@ public class SystemTests
     [Fact]
     public void Log_SearchSortPageExport()
     {
-        string s = Sfx();
+        string s = Db.Tag();
         for (int i = 0; i < 12; i++) Web.SignIn((i % 2 == 0 ? "b" : "a") + s, "x");
         try
         {
@@ -141,7 +139,7 @@ public class SystemTests
     [Fact]
     public void Backup_ListRestoreDelete()
     {
-        string name = "bk" + Sfx(), mark = "mk" + Sfx();
+        string name = "bk" + Db.Tag(), mark = "mk" + Db.Tag();
         var w = Admin().Get("aspx/sys/BackupRestoreExample.aspx").Post("pathTextBox=" + name, "backupButton");
         Assert.Contains("备份成功", w.Html);
         Assert.Contains(name + ".bak", Col(w, "grdSQ", 1));
@@ -160,7 +158,7 @@ public class SystemTests
     [Fact]
     public void Sms_SaveSettings_QueryBalance_Send_WrongPasswordRefused()
     {
-        string gw = "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("SMS_PORT") ?? "8098") + "/", td = "id" + Sfx();
+        string gw = "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("SMS_PORT") ?? "8098") + "/", td = "id" + Db.Tag();
         var w = Admin().Get("aspx/sys/send_dx.aspx").Post("tb_url=" + gw, "tb_ac=test", "tb_mm=test", "tb_td=" + td, "btn_save");
         Assert.Contains("保存成功!", w.Alerts);
         w = Admin().Get("aspx/sys/send_dx.aspx");

@@ -89,6 +89,17 @@ public static class Db
         foreach (var f in new[] { "tsint", "tsdt", "tsnum", "tsbit" }) c.CreateFunction(f, (object v) => v);
         c.CreateCollation("CI", (a, b) => string.Compare(a.TrimEnd(' '), b.TrimEnd(' '), StringComparison.OrdinalIgnoreCase));
         return c; }
+    /// <summary>A fresh suffix for names a test makes.</summary>
+    public static string Tag() => Guid.NewGuid().ToString("N")[..8];
+
+    /// <summary>A new person in the first department with password pw (flag 1: must change the password first).</summary>
+    public static string NewPerson(string prefix, string flag = "2")
+    {
+        string id = prefix + Tag();
+        Exec("insert into t_system_person(per_id,per_name,pwd,flag,dept_id) values($1,$2,'pw',$3,1)", id, "员工" + id, flag);
+        return id;
+    }
+
     public static int Exec(string sql, params object[] args) { using var c = Open(); return Cmd(c, sql, args).ExecuteNonQuery(); }
     public static object Scalar(string sql, params object[] args) { using var c = Open(); return Cmd(c, sql, args).ExecuteScalar(); }
     static SqliteCommand Cmd(SqliteConnection c, string sql, object[] args)
