@@ -52,12 +52,11 @@ create table t_system_person (
 )
 GO
 
--- farther_id is what list.aspx and userright read; parent_id (same value) is what list1.aspx reads
+-- menu groups have farther_id 0; items name their group
 create table t_system_menu (
   id int identity(1,1) primary key,
   menu_name nvarchar(50) null,
   farther_id int null,
-  parent_id int null,
   url nvarchar(200) null,
   sort_id int null
 )
@@ -313,45 +312,45 @@ insert into t_role(role_name, role_code, sort_id) values (N'普通员工', N'use
 GO
 
 -- admin menu: groups (farther_id 0), then items (url relative to /frame/)
-insert into t_system_menu(menu_name, farther_id, parent_id, url, sort_id) values (N'人员权限', 0, 0, null, 1)
+insert into t_system_menu(menu_name, farther_id, url, sort_id) values (N'人员权限', 0, null, 1)
 GO
-insert into t_system_menu(menu_name, farther_id, parent_id, url, sort_id) values (N'工资管理', 0, 0, null, 2)
+insert into t_system_menu(menu_name, farther_id, url, sort_id) values (N'工资管理', 0, null, 2)
 GO
-insert into t_system_menu(menu_name, farther_id, parent_id, url, sort_id) values (N'系统维护', 0, 0, null, 3)
+insert into t_system_menu(menu_name, farther_id, url, sort_id) values (N'系统维护', 0, null, 3)
 GO
-insert into t_system_menu(menu_name, farther_id, parent_id, url, sort_id) values (N'部门人员', 1, 1, N'../aspx/sys/frm_dept_person.aspx', 1)
+insert into t_system_menu(menu_name, farther_id, url, sort_id) values (N'部门人员', 1, N'../aspx/sys/frm_dept_person.aspx', 1)
 GO
-insert into t_system_menu(menu_name, farther_id, parent_id, url, sort_id) values (N'人员导入', 1, 1, N'../aspx/imp_person_grid.aspx', 2)
+insert into t_system_menu(menu_name, farther_id, url, sort_id) values (N'人员导入', 1, N'../aspx/imp_person_grid.aspx', 2)
 GO
-insert into t_system_menu(menu_name, farther_id, parent_id, url, sort_id) values (N'角色管理', 1, 1, N'../aspx/sys/role.aspx', 3)
+insert into t_system_menu(menu_name, farther_id, url, sort_id) values (N'角色管理', 1, N'../aspx/sys/role.aspx', 3)
 GO
-insert into t_system_menu(menu_name, farther_id, parent_id, url, sort_id) values (N'角色人员', 1, 1, N'../aspx/sys/frm_role_user.aspx', 4)
+insert into t_system_menu(menu_name, farther_id, url, sort_id) values (N'角色人员', 1, N'../aspx/sys/frm_role_user.aspx', 4)
 GO
-insert into t_system_menu(menu_name, farther_id, parent_id, url, sort_id) values (N'角色菜单', 1, 1, N'../aspx/sys/frm_role_menu.aspx', 5)
+insert into t_system_menu(menu_name, farther_id, url, sort_id) values (N'角色菜单', 1, N'../aspx/sys/frm_role_menu.aspx', 5)
 GO
-insert into t_system_menu(menu_name, farther_id, parent_id, url, sort_id) values (N'用户权限', 1, 1, N'../aspx/sys/frm_user_right.aspx', 6)
+insert into t_system_menu(menu_name, farther_id, url, sort_id) values (N'用户权限', 1, N'../aspx/sys/frm_user_right.aspx', 6)
 GO
-insert into t_system_menu(menu_name, farther_id, parent_id, url, sort_id) values (N'基础信息', 1, 1, N'../aspx/sys/frm_type_baseinfo.aspx', 7)
+insert into t_system_menu(menu_name, farther_id, url, sort_id) values (N'基础信息', 1, N'../aspx/sys/frm_type_baseinfo.aspx', 7)
 GO
-insert into t_system_menu(menu_name, farther_id, parent_id, url, sort_id) values (N'工资模版', 2, 2, N'../aspx/sys/model_grid.aspx', 1)
+insert into t_system_menu(menu_name, farther_id, url, sort_id) values (N'工资模版', 2, N'../aspx/sys/model_grid.aspx', 1)
 GO
-insert into t_system_menu(menu_name, farther_id, parent_id, url, sort_id) values (N'部门模版', 2, 2, N'../aspx/sys/frm_dept_model.aspx', 2)
+insert into t_system_menu(menu_name, farther_id, url, sort_id) values (N'部门模版', 2, N'../aspx/sys/frm_dept_model.aspx', 2)
 GO
-insert into t_system_menu(menu_name, farther_id, parent_id, url, sort_id) values (N'工资导入', 2, 2, N'../aspx/gz/updata.aspx', 3)
+insert into t_system_menu(menu_name, farther_id, url, sort_id) values (N'工资导入', 2, N'../aspx/gz/updata.aspx', 3)
 GO
-insert into t_system_menu(menu_name, farther_id, parent_id, url, sort_id) values (N'扩展项目', 2, 2, N'../aspx/sys/ext_item.aspx', 4)
+insert into t_system_menu(menu_name, farther_id, url, sort_id) values (N'扩展项目', 2, N'../aspx/sys/ext_item.aspx', 4)
 GO
-insert into t_system_menu(menu_name, farther_id, parent_id, url, sort_id) values (N'留言管理', 3, 3, N'../aspx/sys/ly_list.aspx', 1)
+insert into t_system_menu(menu_name, farther_id, url, sort_id) values (N'留言管理', 3, N'../aspx/sys/ly_list.aspx', 1)
 GO
-insert into t_system_menu(menu_name, farther_id, parent_id, url, sort_id) values (N'登录日志', 3, 3, N'../aspx/sys/log.aspx', 2)
+insert into t_system_menu(menu_name, farther_id, url, sort_id) values (N'登录日志', 3, N'../aspx/sys/log.aspx', 2)
 GO
-insert into t_system_menu(menu_name, farther_id, parent_id, url, sort_id) values (N'系统设置', 3, 3, N'../aspx/sys/system_set.aspx', 3)
+insert into t_system_menu(menu_name, farther_id, url, sort_id) values (N'系统设置', 3, N'../aspx/sys/system_set.aspx', 3)
 GO
-insert into t_system_menu(menu_name, farther_id, parent_id, url, sort_id) values (N'系统公告', 3, 3, N'../aspx/sys/notice.aspx', 4)
+insert into t_system_menu(menu_name, farther_id, url, sort_id) values (N'系统公告', 3, N'../aspx/sys/notice.aspx', 4)
 GO
-insert into t_system_menu(menu_name, farther_id, parent_id, url, sort_id) values (N'备份恢复', 3, 3, N'../aspx/sys/BackupRestoreExample.aspx', 5)
+insert into t_system_menu(menu_name, farther_id, url, sort_id) values (N'备份恢复', 3, N'../aspx/sys/BackupRestoreExample.aspx', 5)
 GO
-insert into t_system_menu(menu_name, farther_id, parent_id, url, sort_id) values (N'短信设置', 3, 3, N'../aspx/sys/send_dx.aspx', 6)
+insert into t_system_menu(menu_name, farther_id, url, sort_id) values (N'短信设置', 3, N'../aspx/sys/send_dx.aspx', 6)
 GO
 
 -- rights of the 系统管理员 role (t_system_baseinfo id 1) on every menu item
