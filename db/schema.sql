@@ -2,7 +2,7 @@
 -- Run on an empty database (the site's connection string names gzdb).
 -- Seeded ids rely on identity(1,1) numbering from 1 in insert order:
 --   t_system_department 1 = root; t_system_baseinfo 1 = 系统管理员 (info_code system), 2 = 普通员工, 3 = 默认模版 (工资模版);
---   t_role 1-3 (system roles); t_system_menu 1-3 groups, 4-20 items; t_model 1 = 标准工资.
+--   t_role 1-3 (system roles); t_system_menu 1-3 groups, 4-20 items.
 
 -- ===== tables =====
 
@@ -387,20 +387,6 @@ GO
 insert into t_system_role_right(role_id, menu_id, if_query, if_modify) values (1, 19, 1, 1)
 GO
 insert into t_system_role_right(role_id, menu_id, if_query, if_modify) values (1, 20, 1, 1)
-GO
-
--- a starting template (t_model 1) with a few items
-insert into t_model(model_name, dept_id, dept_name, sort_id, if_valid, model_type) values (N'标准工资', N'-1', N'', 1, N'1', 0)
-GO
-insert into field_define(field_name, field_value, sort_id, if_sum, model_type) values (N'r1', N'基本工资', 1, N'1', 1)
-GO
-insert into field_define(field_name, field_value, sort_id, if_sum, model_type) values (N'r2', N'岗位工资', 2, N'1', 1)
-GO
-insert into field_define(field_name, field_value, sort_id, if_sum, model_type) values (N'r3', N'奖金', 3, N'1', 1)
-GO
-insert into field_define(field_name, field_value, sort_id, if_sum, model_type) values (N'r4', N'扣款', 4, N'0', 1)
-GO
-insert into field_define(field_name, field_value, sort_id, if_sum, model_type) values (N'r5', N'实发工资', 5, N'1', 1)
 GO
 
 -- the blank salary row data_edit.aspx reads for a new record (select 1,<items> from gz where per_id is null)

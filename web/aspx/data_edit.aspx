@@ -26,7 +26,7 @@ function select_per() {
     <td align="right" style="width:15%"><asp:Label ID="Label1" runat="server" Text="姓名:"></asp:Label></td>
     <td style="width:30%">
       <asp:TextBox ID="tb_per_name" runat="server"></asp:TextBox>
-      <% if (btn_save.Visible) { %><asp:Button ID="btnSelect" runat="server" Text="选择" CssClass="noprint" CausesValidation="False" OnClientClick="select_per();return false;" /><% } %>
+      <asp:Button ID="btnSelect" runat="server" Text="选择" CssClass="noprint" CausesValidation="False" OnClientClick="select_per();return false;" />
       <asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="tb_per_name" ErrorMessage="*" Display="Dynamic" EnableClientScript="False"></asp:RequiredFieldValidator>
       <input id="hd_perid" type="hidden" runat="server" />
     </td>

@@ -12,7 +12,6 @@
           <asp:RadioButton id="rdbtn2" runat="server" GroupName="model_type" Text="部门模版" onclick="showDept(true)" /></td></tr>
   <tr id="dept" runat="server"><td align="right"><asp:Label id="Label2" runat="server" Text="部门："></asp:Label></td>
       <td><asp:TextBox id="tb_dept_name" runat="server" Width="180px" onkeydown="return false;" onclick="pickDept()"></asp:TextBox>
-          <input type="button" value="选择" onclick="pickDept()" />
           <input type="hidden" id="hd_dept_id" runat="server" /></td></tr>
   <tr><td colspan="2" align="center">
       <asp:Button id="btn_save" runat="server" Text="保存" OnClick="btn_save_Click"></asp:Button>

@@ -20,7 +20,6 @@
         <asp:BoundField DataField="nian" HeaderText="年" />
         <asp:BoundField DataField="yue" HeaderText="月" />
         <asp:BoundField DataField="model_name" HeaderText="工资模版" />
-        <asp:BoundField DataField="items" HeaderText="工资项目" />
       </Columns>
     </asp:GridView>
     <input id="hd" type="hidden" runat="server" />

@@ -15,7 +15,7 @@
             <input type="text" id="pathTextBox" runat="server" />
             <asp:Label ID="Label2" runat="server" Text=".bak" />
             <asp:Button ID="backupButton" runat="server" Text="备份" OnClick="backupButton_Click" />
-            <asp:Button ID="restoreButton" runat="server" Text="恢复" OnClick="restoreButton_Click" OnClientClick="return confirm('恢复将覆盖当前数据,是否继续?');" />
+            <asp:Button ID="restoreButton" runat="server" Text="恢复" OnClick="restoreButton_Click" />
         </td></tr>
         <tr><td>
             <asp:DataGrid ID="grdSQ" runat="server" AutoGenerateColumns="false" AllowPaging="true" Width="100%">

@@ -12,7 +12,7 @@
             <tr>
                 <td>
                     <asp:Button ID="btnAdd" runat="server" Text="增加" OnClick="btnAdd_Click" />
-                    <asp:Button ID="btnModify" runat="server" Text="修改" OnClick="btnModify_Click" OnClientClick="if (document.getElementById('tvDept_sel').value == '') { alert('请选择一个部门！'); return false; }" />
+                    <asp:Button ID="btnModify" runat="server" Text="修改" OnClick="btnModify_Click" />
                     <asp:Button ID="btnDelete" runat="server" Text="删除" OnClick="btnDelete_Click" />
                 </td>
             </tr>

@@ -11,13 +11,12 @@
   <tr><td>类型名称：<asp:TextBox id="tb_info_type" runat="server" Width="120px"></asp:TextBox></td></tr>
   <tr><td>
     <asp:Button id="btn_add" runat="server" Text="添加" OnClick="btnAdd_Click"></asp:Button>
-    <asp:Button id="btn_save" runat="server" Text="修改" OnClick="btnModify_Click" OnClientClick="if(!picked()) return false;"></asp:Button>
+    <asp:Button id="btn_save" runat="server" Text="修改" OnClick="btnModify_Click"></asp:Button>
     <asp:Button id="btnDelete" runat="server" Text="删除" OnClick="btnDelete_Click"></asp:Button>
   </td></tr>
 </table>
 </form>
 <script type="text/javascript">
-function picked(){ if(document.getElementById('tvBase_sel').value==''){ alert('请选择一个类型!'); return false; } return true; }
 <%=msg%></script>
 </body>
 </html>

@@ -14,7 +14,7 @@
         <tr><td colspan="2" align="center"><asp:Button ID="Button1" runat="server" Text="保存公告" OnClick="Button1_Click" /></td></tr>
         <tr><td><asp:Label ID="Label3" runat="server" Text="删除工资数据截至(年-月,如2015-06):" /></td>
             <td><asp:TextBox ID="tb_date1" runat="server" Width="100" />
-                <asp:Button ID="btn_del" runat="server" Text="删除" OnClick="btn_del_Click" OnClientClick="return confirm('确定删除该月及以前的工资数据吗?');" /></td></tr>
+                <asp:Button ID="btn_del" runat="server" Text="删除" OnClick="btn_del_Click" /></td></tr>
         <tr><td><asp:Label ID="Label1" runat="server" Text="单位名称:" /></td>
             <td><asp:TextBox ID="tb_custom" runat="server" Width="300" /></td></tr>
         <tr><td><asp:Label ID="Label4" runat="server" Text="机器码:" /></td>

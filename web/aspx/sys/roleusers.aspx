@@ -17,10 +17,6 @@ function pickChecked(grid, field) {
   document.getElementById(field).value = v.join(",");
   return true;
 }
-function checkAll(box, grid) {
-  var c = document.getElementById(grid).getElementsByTagName("input");
-  for (var i = 0; i < c.length; i++) if (c[i].name == "chk_" + grid) c[i].checked = box.checked;
-}
 </script>
 </head>
 <body>
@@ -48,7 +44,6 @@ function checkAll(box, grid) {
         OnSorting="gv_groupuser_Sorting" PagerSettings-Visible="false">
         <Columns>
           <asp:TemplateField>
-            <HeaderTemplate><input type="checkbox" onclick="checkAll(this,'gv_groupuser')" /></HeaderTemplate>
             <ItemTemplate><input type="checkbox" name="chk_gv_groupuser" value="<%# HttpUtility.HtmlAttributeEncode(Convert.ToString(DataBinder.Eval(Container.DataItem, "per_id"))) %>" /></ItemTemplate>
           </asp:TemplateField>
           <asp:BoundField HeaderText="工号" DataField="per_id" SortExpression="per_id" />
@@ -82,7 +77,6 @@ function checkAll(box, grid) {
         OnSorting="gv_otheruser_Sorting" PagerSettings-Visible="false">
         <Columns>
           <asp:TemplateField>
-            <HeaderTemplate><input type="checkbox" onclick="checkAll(this,'gv_otheruser')" /></HeaderTemplate>
             <ItemTemplate><input type="checkbox" name="chk_gv_otheruser" value="<%# HttpUtility.HtmlAttributeEncode(Convert.ToString(DataBinder.Eval(Container.DataItem, "per_id"))) %>" /></ItemTemplate>
           </asp:TemplateField>
           <asp:BoundField HeaderText="工号" DataField="per_id" SortExpression="per_id" />

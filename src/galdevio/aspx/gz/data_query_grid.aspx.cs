@@ -83,60 +83,28 @@ namespace galdevio.aspx.gz
 			DataGridDataBind();
 		}
 
-		private DataTable query(string sql, string table)
-		{
-			SqlCommand cmd = new SqlCommand(sql, con.sqlcon);
-			cmd.Parameters.AddWithValue("@per_id", per.Userid);
-			SqlDataAdapter adp = new SqlDataAdapter(cmd);
-			DataSet ds = new DataSet();
-			try
-			{
-				adp.Fill(ds, table);
-			}
-			finally
-			{
-				con.sqlcon.Close();
-			}
-			return ds.Tables[table];
-		}
-
 		/// <summary>
-		/// 本人的工资记录：年、月、模版及其工资项目
+		/// 本人的工资记录，按年、月从新到旧
 		/// </summary>
 		private void DataGridDataBind()
 		{
-			DataTable dt, fields;
+			SqlCommand cmd = new SqlCommand("select g.*,m.model_name from gz g left join t_model m on g.model_type=m.id where g.per_id=@per_id order by g.nian desc,cast(g.yue as int) desc,g.id desc", con.sqlcon);
+			cmd.Parameters.AddWithValue("@per_id", per.Userid);
+			DataSet ds = new DataSet();
 			try
 			{
-				dt = query("select g.*,m.model_name from gz g left join t_model m on g.model_type=m.id where g.per_id=@per_id", "a");
-				fields = query("select field_name,field_value,model_type from field_define where model_type in (select model_type from gz where per_id=@per_id) order by model_type,sort_id", "b");
+				new SqlDataAdapter(cmd).Fill(ds, "a");
 			}
 			catch
 			{
 				ShowMessage("没有相关数据!");
 				return;
 			}
-			dt.Columns.Add("ny", typeof(int));
-			dt.Columns.Add("items", typeof(string));
-			foreach (DataRow dr in dt.Rows)
+			finally
 			{
-				int nian, yue;
-				int.TryParse(dr["nian"].ToString(), out nian);
-				int.TryParse(dr["yue"].ToString(), out yue);
-				dr["ny"] = nian * 100 + yue;
-				string items = "";
-				string model = dr["model_type"].ToString();
-				DataRow[] frows = model == "" ? new DataRow[0] : fields.Select("model_type='" + model.Replace("'", "''") + "'");
-				foreach (DataRow f in frows)
-				{
-					string field_name = f["field_name"].ToString();
-					if (dt.Columns.Contains(field_name))
-						items = items + f["field_value"].ToString() + ":" + dr[field_name].ToString() + "　";
-				}
-				dr["items"] = items;
+				con.sqlcon.Close();
 			}
-			DataView dv = dt.DefaultView;
-			dv.Sort = "ny desc,id desc";
+			DataView dv = ds.Tables["a"].DefaultView;
 
 			Pager1.RecordCount = dv.Count;
 			Pager1.PageSize = int.Parse(rownum);

@@ -117,7 +117,7 @@ namespace galdevio.aspx.sys
 					this.ddl_tj.SelectedValue =tj;
 				}
 				ViewState["SortOrder"]="id";
-				ViewState["OrderDire"]="desc ";
+				ViewState["OrderDire"]="Desc";
 				DataGridDataBind();
 			}
         }
