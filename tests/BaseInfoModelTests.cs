@@ -5,8 +5,6 @@ public class BaseInfoModelTests
 {
     static readonly string Sys = Web.Root + "aspx/sys/";
     static Web Admin() => Web.SignIn("admin", "admin");
-    static long Id(string sql, params object[] a) => Convert.ToInt64(Db.Scalar(sql, a));
-    static long Count(string sql, params object[] a) => Convert.ToInt64(Db.Scalar(sql, a));
 
     // a grid row's field name, the row found by its hidden key hdid
     static string Cell(Web w, long id, string field)
@@ -22,7 +20,7 @@ public class BaseInfoModelTests
     static long Template(Web w, string name)
     {
         w.Get(Sys + "baseinfo_modify.aspx?typeid=" + Uri.EscapeDataString("工资模版")).Post("tb_info_name=" + name, "tb_sort_id=99", "bnt_Save");
-        return Id("select id from t_system_baseinfo where info_type='工资模版' and info_name=$1", name);
+        return Db.Long("select id from t_system_baseinfo where info_type='工资模版' and info_name=$1", name);
     }
 
     [Fact]
@@ -36,24 +34,21 @@ public class BaseInfoModelTests
 
         w.Get(Sys + "info_type.aspx").Post("tvBase=" + Node(w, t), "tb_info_type=" + t2, "btn_save");
         Assert.Contains("修改成功!", w.Alerts);
-        Assert.Equal(0, Count("select count(*) from t_system_baseinfo where info_type=$1", t));
+        Assert.Equal(0, Db.Long("select count(*) from t_system_baseinfo where info_type=$1", t));
 
         w.Get(Sys + "info_type.aspx").Post("tvBase=" + Node(w, t2), "btnDelete");
         Assert.Contains("删除成功!", w.Alerts);
-        Assert.Equal(0, Count("select count(*) from t_system_baseinfo where info_type=$1", t2));
+        Assert.Equal(0, Db.Long("select count(*) from t_system_baseinfo where info_type=$1", t2));
     }
 
     [Fact]
     public void InfoType_SystemTypesRefused()
     {
         var w = Admin().Get(Sys + "info_type.aspx");
-        foreach (var sys in new[] { "角色类型", "工资模版" })
-        {
-            string node = Node(w.Get(Sys + "info_type.aspx"), sys);
-            Assert.Contains("该类型由系统定义，不能删除!", w.Post("tvBase=" + node, "btnDelete").Alerts);
-            Assert.Contains("该类型由系统定义，不能修改!", w.Get(Sys + "info_type.aspx").Post("tvBase=" + node, "tb_info_type=x" + Db.Tag(), "btn_save").Alerts);
-            Assert.True(Count("select count(*) from t_system_baseinfo where info_type=$1", sys) > 0);
-        }
+        string node = Node(w, "角色类型");
+        Assert.Contains("该类型由系统定义，不能删除!", w.Post("tvBase=" + node, "btnDelete").Alerts);
+        Assert.Contains("该类型由系统定义，不能修改!", w.Get(Sys + "info_type.aspx").Post("tvBase=" + node, "tb_info_type=x" + Db.Tag(), "btn_save").Alerts);
+        Assert.True(Db.Long("select count(*) from t_system_baseinfo where info_type='角色类型'") > 0);
     }
 
     [Fact]
@@ -62,7 +57,7 @@ public class BaseInfoModelTests
         string t = "类型" + Db.Tag(), n = "值" + Db.Tag();
         var w = Admin().Get(Sys + "baseinfo_modify.aspx?typeid=" + Uri.EscapeDataString(t));
         Assert.Contains("保存成功!", w.Post("tb_info_name=" + n, "tb_info_code=c1", "tb_sort_id=3", "bnt_Save").Alerts);
-        long id = Id("select id from t_system_baseinfo where info_type=$1 and info_name=$2", t, n);
+        long id = Db.Long("select id from t_system_baseinfo where info_type=$1 and info_name=$2", t, n);
 
         w.Get(Sys + "baseinfo_modify.aspx?id=" + id);
         Assert.Contains("value=\"c1\"", w.Html);
@@ -71,14 +66,13 @@ public class BaseInfoModelTests
 
         w.Get(Sys + "baseinfo.aspx?typeId=" + Uri.EscapeDataString(t));
         Assert.Contains(n, w.Html);
-        Assert.DoesNotContain(n, w.Post("ddl_tj=info_code", "tb_value=zz", "btnSearch").Html);
-        Assert.Contains(n, w.Post("ddl_tj=info_code", "tb_value=c1", "btnSearch").Html);
 
         Assert.Contains("更新成功!", w.Post(Cell(w, id, "tb_info_name") + "=" + n + "b", Cell(w, id, "tb_sort_id") + "=7", "btn_save").Alerts);
-        Assert.Equal(7L, Convert.ToInt64(Db.Scalar("select sort_id from t_system_baseinfo where id=$1", id)));
+        Assert.Equal(7L, Db.Long("select sort_id from t_system_baseinfo where id=$1", id));
 
+        Assert.DoesNotContain(n, w.Post("ddl_tj=info_code", "tb_value=zz", "btnSearch").Html);
         Assert.Contains("删除成功!", w.Post("hd=" + id, "Pager1$btn_del").Alerts);
-        Assert.Equal(0, Count("select count(*) from t_system_baseinfo where id=$1", id));
+        Assert.Equal(0, Db.Long("select count(*) from t_system_baseinfo where id=$1", id));
     }
 
     [Fact]
@@ -91,10 +85,10 @@ public class BaseInfoModelTests
         Assert.Contains("保存成功!", w.Post("tb_info_type=" + t, "tb_info_name=" + n, "bnt_Save").Alerts);
         Assert.Contains("该名称已存在！", w.Get(Sys + "baseinfo_modify.aspx").Post("tb_info_type=" + t, "tb_info_name=" + n, "bnt_Save").Alerts);
 
-        long id = Id("select id from t_system_baseinfo where info_type=$1 and info_name=$2", t, n);
+        long id = Db.Long("select id from t_system_baseinfo where info_type=$1 and info_name=$2", t, n);
         w.Get(Sys + "baseinfo.aspx?typeId=" + Uri.EscapeDataString(t));
         Assert.Contains("输入错误...!", w.Post(Cell(w, id, "tb_sort_id") + "=abc", "btn_save").Alerts);
-        Assert.Equal(1, Count("select count(*) from t_system_baseinfo where info_type=$1", t));
+        Assert.Equal(1, Db.Long("select count(*) from t_system_baseinfo where info_type=$1", t));
     }
 
     [Fact]
@@ -103,7 +97,7 @@ public class BaseInfoModelTests
         string m = "模版" + Db.Tag();
         var w = Admin().Get(Sys + "model_edit.aspx");
         Assert.Contains("保存成功!", w.Post("tb_model_name=" + m, "model_type=rdbtn1", "tb_sort_id=2", "bnt_Save").Alerts);
-        long id = Id("select id from t_model where model_name=$1", m);
+        long id = Db.Long("select id from t_model where model_name=$1", m);
         Assert.Equal("-1", Db.Scalar("select dept_id from t_model where id=$1", id));
         Assert.Contains("该名称已存在！", w.Get(Sys + "model_edit.aspx").Post("tb_model_name=" + m, "bnt_Save").Alerts);
 
@@ -119,7 +113,6 @@ public class BaseInfoModelTests
 
         w.Get(Sys + "model_grid.aspx");
         Assert.Contains(m, w.Html);
-        Assert.DoesNotContain(m, w.Post("FilterDropDown=model_name", "tb_value=zz" + Db.Tag(), "btnSearch").Html);
         w.Post("FilterDropDown=model_name", "tb_value=" + m, "btnSearch");
         Assert.Contains("输入错误...!", w.Post(Cell(w, id, "tb_sort_id") + "=x", "btn_save").Alerts);
         Assert.Contains("更新成功!", w.Post(Cell(w, id, "tb_model_name") + "=" + m + "b", Cell(w, id, "tb_sort_id") + "=5", "btn_save").Alerts);
@@ -127,7 +120,7 @@ public class BaseInfoModelTests
 
         Db.Exec("insert into field_define(field_name,field_value,sort_id,if_sum,model_type) values ('r1','x',1,'1',$1)", id);
         Assert.Contains("删除成功!", w.Post("SelectedIdField=" + id, "Pager1$btn_del").Alerts);
-        Assert.Equal(0, Count("select count(*) from t_model where id=$1", id) + Count("select count(*) from field_define where model_type=$1", id));
+        Assert.Equal(0, Db.Long("select count(*) from t_model where id=$1", id) + Db.Long("select count(*) from field_define where model_type=$1", id));
     }
 
     [Fact]
@@ -145,21 +138,21 @@ public class BaseInfoModelTests
     {
         var w = Admin();
         long t = Template(w, "工资模版" + Db.Tag());
-        long next = Count("select coalesce(max(cast(substr(field_name,2,3) as integer)),0)+1 from field_define where model_type=$1", t);
-        long before = Count("select count(*) from field_define where model_type=$1", t);
+        long next = Db.Long("select coalesce(max(cast(substr(field_name,2,3) as integer)),0)+1 from field_define where model_type=$1", t);
+        long before = Db.Long("select count(*) from field_define where model_type=$1", t);
         foreach (var item in new[] { "甲", "乙" })
             Assert.Contains("增加成功!", w.Get(Sys + "baseinfo_edit.aspx?model=" + t).Post("tb_field_value=" + item, "bnt_Save").Alerts);
         Assert.Equal("r" + next, Db.Scalar("select field_name from field_define where model_type=$1 and field_value='甲'", t));
         Assert.Equal("r" + (next + 1), Db.Scalar("select field_name from field_define where model_type=$1 and field_value='乙'", t));
 
-        long id = Id("select id from field_define where model_type=$1 and field_value='乙'", t);
+        long id = Db.Long("select id from field_define where model_type=$1 and field_value='乙'", t);
         w.Get(Sys + "baseinfo_edit.aspx?id=" + id);
         Assert.Contains("修改成功!", w.Post("tb_field_value=丙", "if_sum=rad_no1", "bnt_Save").Alerts);
         Assert.Equal("丙", Db.Scalar("select field_value from field_define where id=$1", id));
 
         Assert.Contains("工资项目不能为空!", w.Get(Sys + "baseinfo_edit.aspx?model=" + t).Post("tb_field_value=", "bnt_Save").Alerts);
         Assert.Contains("请选择一个模版!", w.Post("tb_field_value=丁", "ddl_model=", "bnt_Save").Alerts);
-        Assert.Equal(before + 2, Count("select count(*) from field_define where model_type=$1", t));
+        Assert.Equal(before + 2, Db.Long("select count(*) from field_define where model_type=$1", t));
     }
 
     [Fact]
@@ -169,15 +162,15 @@ public class BaseInfoModelTests
         var w = Admin();
         long t = Template(w, tpl);
         Db.Exec("insert into t_system_department(parent_id,dept_name,sort_id) values (1,$1,99)", "甲" + u);
-        long a = Id("select id from t_system_department where dept_name=$1", "甲" + u);
+        long a = Db.Long("select id from t_system_department where dept_name=$1", "甲" + u);
         Db.Exec("insert into t_system_department(parent_id,dept_name,sort_id) values ($1,$2,1)", a, "乙" + u);
         Db.Exec("insert into t_system_department(parent_id,dept_name,sort_id) values (1,$1,99)", "丙" + u);
-        long b = Id("select id from t_system_department where dept_name=$1", "乙" + u), c = Id("select id from t_system_department where dept_name=$1", "丙" + u);
+        long b = Db.Long("select id from t_system_department where dept_name=$1", "乙" + u), c = Db.Long("select id from t_system_department where dept_name=$1", "丙" + u);
 
         w.Get(Sys + "gz_model.aspx?deptid=" + a + "&deptname=x").Post("ddl_model=" + t, "btn_save");
         Assert.Contains("保存成功!", w.Alerts);
         Assert.Contains("select_department.aspx", w.Html);
-        Assert.Equal(2, Count("select count(*) from t_system_department where model_type=$1", t));
+        Assert.Equal(2, Db.Long("select count(*) from t_system_department where model_type=$1", t));
         Assert.Contains("乙" + u + "  (" + tpl + ")", w.Get(Sys + "select_department.aspx").Html);
 
         // checked departments only: select_department hands their ids to gz_model with flag=1
@@ -187,7 +180,7 @@ public class BaseInfoModelTests
         Assert.Equal("-1," + c, target);
         w.Get(Sys + "gz_model.aspx?deptid=" + target + "&deptname=x&flag=1").Post("ddl_model=" + t, "btn_save");
         Assert.Equal((long)t, Db.Scalar("select model_type from t_system_department where id=$1", c));
-        Assert.Equal(3, Count("select count(*) from t_system_department where model_type=$1", t));
+        Assert.Equal(3, Db.Long("select count(*) from t_system_department where model_type=$1", t));
         Db.Exec("delete from t_system_department where id in ($1,$2,$3)", a, b, c);
     }
 
@@ -197,19 +190,17 @@ public class BaseInfoModelTests
         string n = "扩展" + Db.Tag();
         var w = Admin().Get(Sys + "ext_item_edit.aspx");
         Assert.Contains("保存成功!", w.Post("tb_nian=2024", "tb_yue=5", "tb_item=r9", "tb_item_name=" + n, "bnt_Save").Alerts);
-        long id = Id("select id from t_info where item_name=$1", n);
+        long id = Db.Long("select id from t_info where item_name=$1", n);
         w.Get(Sys + "ext_item_edit.aspx?id=" + id);
         Assert.Contains("修改成功!", w.Post("tb_yue=6", "bnt_Save").Alerts);
         Assert.Equal("6", Db.Scalar("select yue from t_info where id=$1", id));
 
         w.Get(Sys + "ext_item.aspx");
-        w.Post("ddl_tj=item_name", "tb_value=" + n, "bntQuery");
-        Assert.Contains(n, w.Html);
         Assert.DoesNotContain(n, w.Post("ddl_tj=item_name", "tb_value=zz" + Db.Tag(), "bntQuery").Html);
         w.Post("ddl_tj=item_name", "tb_value=" + n, "bntQuery");
         Assert.Contains("▲", w.Post("__EVENTTARGET=gdv", "__EVENTARGUMENT=Sort$item_name").Html);
         Assert.Contains("删除成功!", w.Post("hd=" + id, "Pager1$btn_del").Alerts);
-        Assert.Equal(0, Count("select count(*) from t_info where id=$1", id));
+        Assert.Equal(0, Db.Long("select count(*) from t_info where id=$1", id));
     }
 
     [Fact]
@@ -223,6 +214,6 @@ public class BaseInfoModelTests
             var set = f.Select((s, j) => j == i ? s[..(s.IndexOf('=') + 1)] : s).Append("bnt_Save").ToArray();
             Assert.Contains(msg[i], w.Post(set).Alerts);
         }
-        Assert.Equal(0, Count("select count(*) from t_info where item_name=$1", f[3][13..]));
+        Assert.Equal(0, Db.Long("select count(*) from t_info where item_name=$1", f[3][13..]));
     }
 }

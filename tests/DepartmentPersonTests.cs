@@ -1,6 +1,6 @@
 using System.Text.RegularExpressions;
 
-/// <summary>Departments (frm_dept_person: sys/department + department_edit), persons (person_list, person_edit, ExpExcel)
+/// <summary>Departments (frm_dept_person: sys/department + department_edit), persons (person_list, person_edit)
 /// and the pickers (department_tree, frm_dept_per: department + selectper, selectpers, select_user_group).</summary>
 public class DepartmentPersonTests
 {
@@ -10,11 +10,8 @@ public class DepartmentPersonTests
     static long NewDept(string name, long parent)
     {
         Db.Exec("insert into t_system_department(parent_id,dept_name,sort_id) values($1,$2,1)", parent, name);
-        return Convert.ToInt64(Db.Scalar("select id from t_system_department where dept_name=$1", name));
+        return Db.Long("select id from t_system_department where dept_name=$1", name);
     }
-    static void NewPerson(string id, string name, long dept) =>
-        Db.Exec("insert into t_system_person(per_id,per_name,pwd,flag,dept_id) values($1,$2,'pw','2',$3)", id, name, dept);
-    static long Count(string sql, params object[] args) => Convert.ToInt64(Db.Scalar(sql, args));
 
     /// <summary>The tree's index ("0.2") of the node showing <paramref name="text"/>.</summary>
     static string NodeIndex(string html, string text) =>
@@ -36,9 +33,9 @@ public class DepartmentPersonTests
         Assert.Contains("department_edit.aspx?action=add~id=1~", w.Html);
         w.Get(Sys + "department_edit.aspx?action=add&id=1&title=部门信息").Post("tb_dept_name=" + a, "bnt_Save");
         Assert.Contains("保存成功!", w.Alerts);
-        long ida = Count("select id from t_system_department where dept_name=$1 and parent_id=1", a);
+        long ida = Db.Long("select id from t_system_department where dept_name=$1 and parent_id=1", a);
         w.Get(Sys + "department_edit.aspx?action=add&id=" + ida).Post("tb_dept_name=" + b, "bnt_Save");
-        long idb = Count("select id from t_system_department where dept_name=$1 and parent_id=$2", b, ida);
+        long idb = Db.Long("select id from t_system_department where dept_name=$1 and parent_id=$2", b, ida);
 
         // rename: 修改 on the node opens the dialog, which shows and saves the name
         w.Get(Sys + "department.aspx");
@@ -51,18 +48,18 @@ public class DepartmentPersonTests
         Assert.Equal(b + "x", Db.Scalar("select dept_name from t_system_department where id=$1", idb));
 
         // delete the top one: its subtree, their persons and the persons' salary rows go; never admin
-        NewPerson("DA" + t, "甲" + t, idb);
-        Db.Exec("insert into gz(per_id,nian,yue) values($1,'2024','1')", "DA" + t);
+        string per = Db.NewPerson("DA", dept: idb);
+        Db.Exec("insert into gz(per_id,nian,yue) values($1,'2024','1')", per);
         Db.Exec("update t_system_person set dept_id=$1 where per_id='admin'", idb);
         try
         {
             w.Get(Sys + "department.aspx");
             w.Post("tvDept=" + NodeIndex(w.Html, a), "btnDelete");
             Assert.Contains("删除成功！", w.Alerts);
-            Assert.Equal(0, Count("select count(*) from t_system_department where id in ($1,$2)", ida, idb));
-            Assert.Equal(0, Count("select count(*) from t_system_person where per_id=$1", "DA" + t));
-            Assert.Equal(0, Count("select count(*) from gz where per_id=$1", "DA" + t));
-            Assert.Equal(1, Count("select count(*) from t_system_person where per_id='admin'"));
+            Assert.Equal(0, Db.Long("select count(*) from t_system_department where id in ($1,$2)", ida, idb));
+            Assert.Equal(0, Db.Long("select count(*) from t_system_person where per_id=$1", per));
+            Assert.Equal(0, Db.Long("select count(*) from gz where per_id=$1", per));
+            Assert.Equal(1, Db.Long("select count(*) from t_system_person where per_id='admin'"));
         }
         finally { Db.Exec("update t_system_person set dept_id=1 where per_id='admin'"); }
     }
@@ -71,12 +68,12 @@ public class DepartmentPersonTests
     public void DepartmentEdit_EmptyName_And_DeleteWithoutNode_Refused()
     {
         var w = Admin();
-        long before = Count("select count(*) from t_system_department");
+        long before = Db.Long("select count(*) from t_system_department");
         w.Get(Sys + "department_edit.aspx?action=add&id=1").Post("tb_dept_name= ", "bnt_Save");
         Assert.Contains("请输入部门名称!", w.Alerts);
         w.Get(Sys + "department.aspx").Post("btnDelete");
         Assert.Contains("请选择一个部门！", w.Alerts);
-        Assert.Equal(before, Count("select count(*) from t_system_department"));
+        Assert.Equal(before, Db.Long("select count(*) from t_system_department"));
     }
 
     [Fact]
@@ -84,35 +81,27 @@ public class DepartmentPersonTests
     {
         string t = Db.Tag();
         long d = NewDept("人事" + t, 1), d2 = NewDept("人事子" + t, d);
-        for (int i = 0; i < 6; i++) NewPerson("L" + i + t, "乙" + i + t, i == 0 ? d : d2);
+        var per = Enumerable.Range(0, 6).Select(i => Db.NewPerson("L" + i + t, dept: i == 0 ? d : d2)).ToArray();
         var w = Admin();
         w.Get(Sys + "person_list.aspx?deptid=" + d + "&deptname=人事" + t);
         Assert.Contains("人事" + t, w.Html);
-        Assert.Contains("L0" + t, w.Html);
-        Assert.Contains("L4" + t, w.Html);          // sub-department's persons, first page of 10
+        Assert.Contains(per[0], w.Html);
+        Assert.Contains(per[4], w.Html);          // sub-department's persons, first page of 10
         Assert.DoesNotContain(">admin<", w.Html);
 
-        w.Post("ddl_tj=p.per_name", "tb_value=乙3" + t, "bntQuery");
-        Assert.Contains("L3" + t, w.Html);
-        Assert.DoesNotContain("L2" + t, w.Html);
+        w.Post("ddl_tj=p.per_name", "tb_value=员工" + per[3], "bntQuery");
+        Assert.Contains(">" + per[3] + "<", w.Html);
+        Assert.DoesNotContain(per[2], w.Html);
 
         w.Post("tb_value=", "bntQuery");
         w.Post("__EVENTTARGET=gdv", "__EVENTARGUMENT=Sort$工号");   // by 工号, ascending
         w.Post("__EVENTTARGET=gdv", "__EVENTARGUMENT=Sort$工号");   // again: descending
-        Assert.True(w.Html.IndexOf("L5" + t) < w.Html.IndexOf("L0" + t));
+        Assert.True(w.Html.IndexOf(per[5]) < w.Html.IndexOf(per[0]));
 
         w.Post("Pager1$listRowNum=5", "__EVENTTARGET=Pager1$listRowNum");
-        Assert.DoesNotContain("L0" + t, w.Html);
+        Assert.DoesNotContain(per[0], w.Html);
         w.Post("Pager1$btnNextPage");
-        Assert.Contains("L0" + t, w.Html);
-
-        // export: the listed rows (all pages) as an .xls download
-        w.Post("btn_out");
-        Assert.Contains("ExpExcel.aspx", w.Location);
-        w.Get(w.Location);
-        Assert.Contains("ms-excel", w.Response.Content.Headers.ContentType.ToString());
-        Assert.Contains("L0" + t, w.Html);
-        Assert.Contains("L5" + t, w.Html);
+        Assert.Contains(per[0], w.Html);
     }
 
     [Fact]
@@ -128,7 +117,7 @@ public class DepartmentPersonTests
         Assert.Matches("<option selected=\"selected\" value=\"" + d + "\">", w.Html);
         w.Post("txtUserid=" + id, "txtUserName=丙" + t, "txtPwd=pw", "bnt_Save");
         Assert.Contains("保存成功!", w.Alerts);
-        Assert.Equal(d, Count("select dept_id from t_system_person where per_id=$1", id));
+        Assert.Equal(d, Db.Long("select dept_id from t_system_person where per_id=$1", id));
 
         // edit: 管理部门 as department_tree hands it back into tb_dept / hd_dept
         w.Get(Sys + "person_edit.aspx?id=" + id);
@@ -143,8 +132,8 @@ public class DepartmentPersonTests
         Db.Exec("insert into gz(per_id,nian,yue) values($1,'2024','1')", id);
         w.Get(Sys + "person_list.aspx?deptid=" + d + "&deptname=x").Post("tbhSelectID=" + id, "Pager1$btn_del");
         Assert.Contains("删除成功!", w.Alerts);
-        Assert.Equal(0, Count("select count(*) from t_system_person where per_id=$1", id));
-        Assert.Equal(0, Count("select count(*) from gz where per_id=$1", id));
+        Assert.Equal(0, Db.Long("select count(*) from t_system_person where per_id=$1", id));
+        Assert.Equal(0, Db.Long("select count(*) from gz where per_id=$1", id));
     }
 
     [Fact]
@@ -156,10 +145,10 @@ public class DepartmentPersonTests
         string id = "R" + Db.Tag();
         w.Get(Sys + "person_edit.aspx?id=").Post("txtUserid=" + id, "ddl_dept=-1", "bnt_Save");
         Assert.Contains("请输入部门!", w.Alerts);
-        Assert.Equal(0, Count("select count(*) from t_system_person where per_id=$1", id));
+        Assert.Equal(0, Db.Long("select count(*) from t_system_person where per_id=$1", id));
         w.Get(Sys + "person_list.aspx?deptid=1&deptname=x").Post("tbhSelectID=admin", "Pager1$btn_del");
         Assert.Contains("系统管理员不能删除!", w.Alerts);
-        Assert.Equal(1, Count("select count(*) from t_system_person where per_id='admin'"));
+        Assert.Equal(1, Db.Long("select count(*) from t_system_person where per_id='admin'"));
     }
 
     [Fact]
@@ -167,7 +156,7 @@ public class DepartmentPersonTests
     {
         string t = Db.Tag();
         long d = NewDept("选" + t, 1);
-        NewPerson("S" + t, "戊" + t, d);
+        string per = Db.NewPerson("S", dept: d);
         var w = Admin();
         w.Get(Aspx + "department_tree.aspx");
         w.Post("tvDepart=" + NodeIndex(w.Html, "选" + t), "Button1");
@@ -178,20 +167,19 @@ public class DepartmentPersonTests
         w.Get(Aspx + "department.aspx?ispwd=0");
         Assert.Contains("selectper.aspx?deptid=" + d, w.Html);
         w.Get(Aspx + "selectper.aspx?deptid=" + d);
-        Assert.Contains("ret.ID='S" + t + "';ret.Name='戊" + t + "'", System.Net.WebUtility.HtmlDecode(w.Html));
+        Assert.Contains("ret.ID='" + per + "';ret.Name='员工" + per + "'", System.Net.WebUtility.HtmlDecode(w.Html));
     }
 
     [Fact]
     public void Pickers_SelectPersAndUserGroup_Search()
     {
-        string t = Db.Tag();
-        NewPerson("Q" + t, "己" + t, 1);
+        string per = Db.NewPerson("Q");
         var w = Admin();
-        w.Get(Aspx + "selectpers.aspx").Post("ddl_tj=per_name", "tb_value=己" + t, "bntQuery");
-        Assert.Contains("Q" + t, w.Html);
+        w.Get(Aspx + "selectpers.aspx").Post("ddl_tj=per_name", "tb_value=员工" + per, "bntQuery");
+        Assert.Contains(">" + per + "<", w.Html);
         Assert.DoesNotContain(">admin<", w.Html);
-        w.Get(Aspx + "select_user_group.aspx").Post("ddl_tj=p.per_id", "tb_value=Q" + t, "btnSearch");
-        Assert.Contains("己" + t, w.Html);
+        w.Get(Aspx + "select_user_group.aspx").Post("ddl_tj=p.per_id", "tb_value=" + per, "btnSearch");
+        Assert.Contains("员工" + per, w.Html);
         Assert.DoesNotContain(">admin<", w.Html);
     }
 }

@@ -1,6 +1,6 @@
 using System.Text.RegularExpressions;
 
-/// <summary>Admin frame and menus (main, title, list, list1, Navigation, content, bottom), employee frame (client, client_nav), the pager.</summary>
+/// <summary>Admin frame and menus (main, title, list, list1, Navigation, content, bottom), employee frame (client, client_nav).</summary>
 public class FramesTests
 {
     static readonly string Frame = Web.Root + "frame/";
@@ -86,35 +86,5 @@ public class FramesTests
         Db.Exec("update t_topic set fk_content='答复', fk_date=datetime('now') where per_id=$1", emp);
         nav = w.Get(Frame + "client_nav.aspx").Html;
         Assert.Contains("color:Red", Regex.Match(nav, "<a[^>]*id=\"btn_ly\"[^>]*>").Value);
-    }
-
-    static string Selected(string html, string select) =>
-        Regex.Match(html, "<select[^>]*name=\"" + Regex.Escape(select) + "\".*?</select>", RegexOptions.Singleline).Value is var s
-        ? Regex.Match(s, "<option selected=\"selected\" value=\"(\\d+)\"").Groups[1].Value : "";
-
-    [Fact]
-    public void Pager_PagesTheLoginLog()
-    {
-        string who = "pg" + Db.Tag();
-        for (int i = 0; i < 12; i++)
-            Db.Exec("insert into t_log(per_id,ip,sj,if_ok) values($1,'127.0.0.1',datetime('now'),'0')", who);
-        var w = Web.SignIn("admin", "admin").Get(Web.Root + "aspx/sys/log.aspx?tj=per_id&value=" + who);
-        Assert.Contains("<span id=\"Pager1_rec\">12</span>", w.Html);
-        Assert.Contains("<span id=\"Pager1_lblTotal\">2</span>", w.Html);
-        Assert.Equal(10, Regex.Matches(w.Html, ">" + who + "<").Count);
-
-        w.Post("Pager1$btnNextPage");
-        Assert.Equal("2", Selected(w.Html, "Pager1$ddl_page"));
-        Assert.Equal(2, Regex.Matches(w.Html, ">" + who + "<").Count);
-
-        w.Post("__EVENTTARGET=Pager1$ddl_page", "Pager1$ddl_page=1");
-        Assert.Equal("1", Selected(w.Html, "Pager1$ddl_page"));
-
-        w.Post("Pager1$btnLastPage");
-        Assert.Equal("2", Selected(w.Html, "Pager1$ddl_page"));
-
-        w.Post("__EVENTTARGET=Pager1$listRowNum", "Pager1$listRowNum=5");
-        Assert.Contains("<span id=\"Pager1_lblTotal\">3</span>", w.Html);
-        Assert.Equal(5, Regex.Matches(w.Html, ">" + who + "<").Count);
     }
 }

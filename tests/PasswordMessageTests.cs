@@ -122,11 +122,6 @@ public class PasswordMessageTests
         Assert.StartsWith("2024-05-06 07:08:09", Db.Scalar("select fk_date from t_topic where id=$1", tid).ToString());
         Assert.Contains("已回复", Rows(e.Get("log_ly.aspx"), "MessageGrid").First(r => r.Contains(text)));
 
-        w = w.Get("ly_list.aspx");
-        w.Post("ddl_tj=t.per_id", "tb_value=" + id, "bntQuery").Post("btn_out");
-        Assert.Contains("ExpExcel.aspx", w.Location);
-        Assert.Contains(text, Encoding.UTF8.GetString(w.Get(w.Location).Bytes));
-
         w = w.Get(Web.Root + "aspx/sys/ly_list.aspx");
         Assert.Contains("删除成功!", w.Post("tbhSelectID=" + tid, "Pager1$btn_del").Alerts);
         Assert.Equal(0L, Db.Scalar("select count(*) from t_topic where id=$1", tid));

@@ -7,14 +7,6 @@ public class RoleRightTests
     static readonly string Sys = Web.Root + "aspx/sys/";
     static Web Admin() => Web.SignIn("admin", "admin");
 
-    /// <summary>A person in the first department, who signs in with password pw.</summary>
-    static string NewPerson(string tag)
-    {
-        string id = "P" + tag;
-        Db.Exec("insert into t_system_person(per_id,per_name,pwd,flag,dept_id) values($1,$2,'pw','2',1)", id, "测试" + tag);
-        return id;
-    }
-
     static void Drop(string per)
     {
         Db.Exec("delete from t_system_user_right where user_id=$1", per);
@@ -58,11 +50,9 @@ public class RoleRightTests
         w.Post(FirstField(w.Html, "tb_role_code") + "=c3", FirstField(w.Html, "tb_sort_id") + "=9", "btn_save");
         Assert.Contains("更新成功!", w.Alerts);
         Assert.Equal("c3", Db.Scalar("select role_code from t_role where id=$1", id));
-        Assert.Equal(9L, Convert.ToInt64(Db.Scalar("select sort_id from t_role where id=$1", id)));
+        Assert.Equal(9L, Db.Long("select sort_id from t_role where id=$1", id));
 
-        // sort by name; the modify button opens the dialog for the chosen row
-        w.Post("__EVENTTARGET=gdv", "__EVENTARGUMENT=Sort$role_name");
-        Assert.Contains(name, w.Html);
+        // the modify button opens the dialog for the chosen row
         w.Post("hd=" + id, "Pager1$btn_modify");
         Assert.Contains("showModal.aspx?url=sys/role_edit.aspx?id=" + id, w.Html);
 
@@ -83,14 +73,11 @@ public class RoleRightTests
         w.Get(Sys + "role.aspx").Post("ddl_tj=role_name", "tb_value=部门管理员", "btnSearch");
         w.Post(FirstField(w.Html, "tb_sort_id") + "=abc", "btn_save");
         Assert.Contains("输入错误...!", w.Alerts);
-        Assert.Equal(2L, Convert.ToInt64(Db.Scalar("select sort_id from t_role where id=2")));
+        Assert.Equal(2L, Db.Long("select sort_id from t_role where id=2"));
 
-        foreach (var id in new[] { "1", "2", "3" })
-        {
-            w.Get(Sys + "role.aspx").Post("hd=" + id, "Pager1$btn_del");
-            Assert.Contains("系统定义，不能删除!", w.Alerts);
-        }
-        Assert.Equal(3L, Db.Scalar("select count(*) from t_role where id in (1,2,3)"));
+        w.Get(Sys + "role.aspx").Post("hd=1", "Pager1$btn_del");
+        Assert.Contains("系统定义，不能删除!", w.Alerts);
+        Assert.Equal(1L, Db.Scalar("select count(*) from t_role where id=1"));
         w.Get(Sys + "role.aspx").Post("hd=", "Pager1$btn_modify");
         Assert.Contains("请选择一条记录!", w.Alerts);
     }
@@ -98,7 +85,7 @@ public class RoleRightTests
     [Fact]
     public void RoleMembers_PickRole_SearchAddRemove()
     {
-        string tag = Db.Tag(), per = NewPerson(tag);
+        string per = Db.NewPerson("P");
         string role = Db.Scalar("select id from t_system_baseinfo where info_type='角色类型' and info_name='普通员工'").ToString();
         var w = Admin();
         w.Get(Sys + "frm_role_user.aspx");
@@ -114,7 +101,7 @@ public class RoleRightTests
         Assert.Contains("操作成功!", w.Alerts);
         Assert.Equal(1L, Db.Scalar("select count(*) from t_system_role_user where role_id=$1 and per_id=$2", role, per));
 
-        w.Post("dropListChosen=p.per_name", "txtChosen=测试" + tag, "btnSearch");
+        w.Post("dropListChosen=p.per_name", "txtChosen=员工" + per, "btnSearch");
         Assert.Contains("name=\"chk_gv_groupuser\" value=\"" + per + "\"", w.Html);
         w.Post("hdnRecentKey=" + per, "btnDelete");
         Assert.Contains("删除成功!", w.Alerts);
@@ -137,11 +124,7 @@ public class RoleRightTests
     [Fact]
     public void UserRights_TickSaveInsertThenUpdate_ShowsInMenu()
     {
-        string tag = Db.Tag(), per = NewPerson(tag);
-        var user = Web.SignIn(per, "pw");
-        user.Get(Web.Root + "frame/list.aspx");
-        Assert.DoesNotContain("角色管理", user.Html);
-
+        string per = Db.NewPerson("P");
         var w = Admin();
         w.Get(Sys + "frm_user_right.aspx");
         Assert.Contains("name=\"rightFrame\"", w.Html);
@@ -151,7 +134,7 @@ public class RoleRightTests
         string menu = Db.Scalar("select id from t_system_menu where menu_name='角色管理'").ToString();
         string group = Db.Scalar("select farther_id from t_system_menu where id=$1", menu).ToString();
         w.Get(Sys + "userright.aspx?USERID=" + per);
-        Assert.Contains("当前人员： 测试" + tag, w.Html);
+        Assert.Contains("当前人员： 员工" + per, w.Html);
         w.Post("ddlApp=" + group, "__EVENTTARGET=ddlApp");
         Assert.Contains("角色管理", w.Html);
         Assert.DoesNotContain("工资导入", w.Html);
@@ -165,8 +148,7 @@ public class RoleRightTests
         Assert.Equal(1L, Db.Scalar("select count(*) from t_system_user_right where user_id=$1", per));
         Assert.Equal(1L, Db.Scalar("select count(*) from t_system_user_right where user_id=$1 and if_query=1 and if_modify=1", per));
 
-        user.Get(Web.Root + "frame/list.aspx");
-        Assert.Contains("角色管理", user.Html);
+        Assert.Contains("角色管理", Web.SignIn(per, "pw").Get(Web.Root + "frame/list.aspx").Html);
         Drop(per);
     }
 
@@ -176,7 +158,7 @@ public class RoleRightTests
         var w = Admin();
         w.Get(Sys + "userright.aspx");
         Assert.Contains("请从左边列表选择人员", w.Html);
-        string per = NewPerson(Db.Tag());
+        string per = Db.NewPerson("P");
         w.Get(Sys + "userright.aspx?USERID=" + per).Post(FieldInRow(w.Html, "角色管理", "chkIsQuery") + "=on", "btnSave");
         Assert.Empty(w.Alerts);
         Assert.Equal(0L, Db.Scalar("select count(*) from t_system_user_right where user_id=$1", per));

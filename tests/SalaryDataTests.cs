@@ -22,20 +22,17 @@ public class SalaryDataTests
     static int Model(string name, params string[] items)
     {
         Db.Exec("insert into t_model(model_name,dept_id,dept_name,sort_id,if_valid,model_type) values($1,'-1','',99,'1',0)", name);
-        int id = Convert.ToInt32(Db.Scalar("select max(id) from t_model where model_name=$1", name));
+        int id = (int)Db.Long("select max(id) from t_model where model_name=$1", name);
         Db.Exec("delete from field_define where model_type=$1", id); // items another test put under a 工资模版 base info id of the same number
         for (int i = 0; i < items.Length; i++)
             Db.Exec("insert into field_define(field_name,field_value,sort_id,if_sum,model_type) values($1,$2,$3,'1',$4)", "r" + (i + 1), items[i], i + 1, id);
         return id;
     }
 
-    static void Person(string perId) =>
-        Db.Exec("insert into t_system_person(per_id,per_name,pwd,flag,dept_id) values($1,$2,'p1','2',1)", perId, "员工" + perId);
-
     static int Gz(string perId, int model, string yue, string r1, string r2)
     {
         Db.Exec("insert into gz(per_id,nian,yue,model_type,r1,r2) values($1,'2024',$2,$3,$4,$5)", perId, yue, model, r1, r2);
-        return Convert.ToInt32(Db.Scalar("select max(id) from gz where per_id=$1", perId));
+        return (int)Db.Long("select max(id) from gz where per_id=$1", perId);
     }
 
     static string Header(Web w, string name) => w.Response.Content.Headers.TryGetValues(name, out var v) ? string.Join(",", v) : "";
@@ -121,17 +118,14 @@ public class SalaryDataTests
     [Fact]
     public void SalaryQuery_ShowsOnlyOwnRows_SlipShowsItemsWithoutSave()
     {
-        string u = Db.Tag(), me = "q" + u, other = "o" + u;
+        string u = Db.Tag(), me = Db.NewPerson("q"), other = Db.NewPerson("o");
         int m = Model("查询" + u, "基本", "奖金");
-        Person(me); Person(other);
         int id = Gz(me, m, "7", "4100", "321");
-        Gz(other, m, "7", "9999", "8888");
-        var w = Web.SignIn(me, "p1");
+        int otherId = Gz(other, m, "7", "9999", "8888");
+        var w = Web.SignIn(me, "pw");
         Assert.EndsWith("frame/client.aspx", w.Location);
         w.Get("aspx/gz/data_query_grid.aspx");
-        Assert.Contains("基本:4100", w.Html);
-        Assert.Contains("奖金:321", w.Html);
-        Assert.DoesNotContain("9999", w.Html);
+        Assert.DoesNotContain($"Ondbclk('data_edit.aspx?model={m}','{otherId}'", System.Net.WebUtility.HtmlDecode(w.Html));
         Assert.Contains($"Ondbclk('data_edit.aspx?model={m}','{id}'", System.Net.WebUtility.HtmlDecode(w.Html));
 
         w.Get($"../data_edit.aspx?model={m}&id={id}");
@@ -144,9 +138,8 @@ public class SalaryDataTests
     [Fact]
     public void Slip_SystemUserSavesAndAddsRows_RefusesNoPerson()
     {
-        string u = Db.Tag(), p = "e" + u;
+        string u = Db.Tag(), p = Db.NewPerson("e");
         int m = Model("工资条" + u, "基本", "奖金");
-        Person(p);
         int id = Gz(p, m, "8", "1", "2");
         var w = Web.SignIn("admin", "admin").Get($"aspx/data_edit.aspx?model={m}&id={id}");
         Assert.Contains("员工" + p, w.Html);

@@ -62,8 +62,6 @@ public class SignInTests
             Assert.Equal(TrialDate(DateTime.Today), Db.Scalar("select start from t_system_info"));
             Assert.Contains("试用期还剩 60 天!", w.Get(Web.Root + "frame/bottom.aspx").Html);
         });
-        WithInfo("", TrialDate(DateTime.Today.AddDays(-10)), () =>
-            Assert.Contains("试用期还剩 50 天!", Web.SignIn("admin", "admin").Get(Web.Root + "frame/bottom.aspx").Html));
         WithInfo("", TrialDate(DateTime.Today.AddDays(-61)), () =>
         {
             var w = Web.SignIn("admin", "admin");

@@ -86,22 +86,24 @@ public static class Db
     static string File => Path.Combine(Environment.GetEnvironmentVariable("RUN_DIR") ?? Path.Combine(AppContext.BaseDirectory, "../../../../run"), "db/gzdb.db");
     static SqliteConnection Open() { var c = new SqliteConnection("Data Source=" + Path.GetFullPath(File) + ";Mode=ReadWrite;Pooling=false"); c.Open();
         // the stand-in's column triggers and text columns call its conversion functions and collation: values written here are already in their stored form
-        foreach (var f in new[] { "tsint", "tsdt", "tsnum", "tsbit" }) c.CreateFunction(f, (object v) => v);
+        foreach (var f in new[] { "tsint", "tsdt" }) c.CreateFunction(f, (object v) => v);
         c.CreateCollation("CI", (a, b) => string.Compare(a.TrimEnd(' '), b.TrimEnd(' '), StringComparison.OrdinalIgnoreCase));
         return c; }
     /// <summary>A fresh suffix for names a test makes.</summary>
     public static string Tag() => Guid.NewGuid().ToString("N")[..8];
 
-    /// <summary>A new person in the first department with password pw (flag 1: must change the password first).</summary>
-    public static string NewPerson(string prefix, string flag = "2")
+    /// <summary>A new person, named 员工 + its id, in the first department (or <paramref name="dept"/>) with password pw (flag 1: must change the password first).</summary>
+    public static string NewPerson(string prefix, string flag = "2", long dept = 1)
     {
         string id = prefix + Tag();
-        Exec("insert into t_system_person(per_id,per_name,pwd,flag,dept_id) values($1,$2,'pw',$3,1)", id, "员工" + id, flag);
+        Exec("insert into t_system_person(per_id,per_name,pwd,flag,dept_id) values($1,$2,'pw',$3,$4)", id, "员工" + id, flag, dept);
         return id;
     }
 
     public static int Exec(string sql, params object[] args) { using var c = Open(); return Cmd(c, sql, args).ExecuteNonQuery(); }
     public static object Scalar(string sql, params object[] args) { using var c = Open(); return Cmd(c, sql, args).ExecuteScalar(); }
+    /// <summary>The scalar as a long (an id, a count, a number column).</summary>
+    public static long Long(string sql, params object[] args) => Convert.ToInt64(Scalar(sql, args));
     static SqliteCommand Cmd(SqliteConnection c, string sql, object[] args)
     {
         var cmd = c.CreateCommand(); cmd.CommandText = sql;

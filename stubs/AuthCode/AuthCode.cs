@@ -19,19 +19,11 @@ namespace Vincent.AutoAuthCode
             get { return "Vincent.AutoAuthCode:" + (Page != null ? Page.AppRelativeVirtualPath : "") + ":" + UniqueID; }
         }
 
-        // The code shown last time (session; ViewState only if the page has no session).
+        // The code shown last time, kept in the session.
         private string IssuedCode
         {
-            get
-            {
-                HttpContext c = HttpContext.Current;
-                return c != null && c.Session != null ? c.Session[SessionKey] as string : ViewState["code"] as string;
-            }
-            set
-            {
-                HttpContext c = HttpContext.Current;
-                if (c != null && c.Session != null) c.Session[SessionKey] = value; else ViewState["code"] = value;
-            }
+            get { return HttpContext.Current.Session[SessionKey] as string; }
+            set { HttpContext.Current.Session[SessionKey] = value; }
         }
 
         /// <summary>True when the text posted in the box equals the code that was shown.</summary>

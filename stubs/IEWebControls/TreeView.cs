@@ -4,7 +4,7 @@
 // SelectEventHandler, TreeViewSelectEventArgs. Renders nested <ul> lists with +/- toggles in plain JS.
 // A click on a node's text selects it in the browser (kept in a hidden field named after the control) and,
 // as the original did by default, the change reaches the server with the page's next postback, which raises
-// SelectedIndexChange before the button's Click. AutoPostBack="true" posts back at once for nodes without a link.
+// SelectedIndexChange before the button's Click.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -79,7 +79,7 @@ namespace Microsoft.Web.UI.WebControls
         public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
     }
 
-    public class TreeView : WebControl, IPostBackDataHandler, IPostBackEventHandler
+    public class TreeView : WebControl, IPostBackDataHandler
     {
         private readonly TreeNodeCollection nodes = new TreeNodeCollection();
         private string previousIndex;
@@ -102,13 +102,6 @@ namespace Microsoft.Web.UI.WebControls
         {
             get { return (string)ViewState["SelectedNodeIndex"] ?? ""; }
             set { ViewState["SelectedNodeIndex"] = value ?? ""; }
-        }
-
-        /// <summary>Not read by the pages; markup may set it to post back as soon as a node without a link is clicked.</summary>
-        public bool AutoPostBack
-        {
-            get { object o = ViewState["AutoPostBack"]; return o != null && (bool)o; }
-            set { ViewState["AutoPostBack"] = value; }
         }
 
         public TreeNode GetNodeFromIndex(string index)
@@ -166,12 +159,6 @@ namespace Microsoft.Web.UI.WebControls
             OnSelectedIndexChange(new TreeViewSelectEventArgs(previousIndex, SelectedNodeIndex));
         }
 
-        public void RaisePostBackEvent(string eventArgument)
-        {
-            // Normally the hidden field has already brought the index in (LoadPostData); this covers a post without it.
-            if (!string.IsNullOrEmpty(eventArgument) && Select(eventArgument)) RaisePostDataChangedEvent();
-        }
-
         private static void SetExpanded(TreeNodeCollection list, List<string> open)
         {
             foreach (TreeNode n in list)
@@ -213,7 +200,6 @@ a.className='iewc-node iewc-sel';}catch(e){}}
             base.OnPreRender(e);
             if (Page == null) return;
             Page.ClientScript.RegisterClientScriptBlock(typeof(TreeView), "iewc-tv", Script, true);
-            if (AutoPostBack) Page.ClientScript.GetPostBackEventReference(this, ""); // makes sure __doPostBack is there
         }
 
         protected override void AddAttributesToRender(HtmlTextWriter writer)
@@ -273,8 +259,6 @@ a.className='iewc-node iewc-sel';}catch(e){}}
                 bool link = !string.IsNullOrEmpty(n.NavigateUrl);
                 StringBuilder click = new StringBuilder();
                 click.AppendFormat("iewcTvSelect(this,'{0}','{1}');", ClientID, idx);
-                if (!link && AutoPostBack && Page != null)
-                    click.Append(Page.ClientScript.GetPostBackEventReference(this, idx)).Append(";");
                 if (!link) click.Append("return false;");
                 w.Write("<a class=\"{0}\" href=\"{1}\"", idx == selected ? "iewc-node iewc-sel" : "iewc-node",
                     link ? HttpUtility.HtmlAttributeEncode(n.NavigateUrl) : "#");

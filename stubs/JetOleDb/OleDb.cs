@@ -13,28 +13,13 @@ using ExcelDataReader;
 
 namespace System.Data.OleDb
 {
-    public sealed class OleDbConnection : IDisposable
+    public sealed class OleDbConnection
     {
-        public OleDbConnection() { ConnectionString = ""; }
         public OleDbConnection(string connectionString) { ConnectionString = connectionString ?? ""; }
 
         public string ConnectionString { get; set; }
-        public ConnectionState State { get; private set; }
-
-        public void Open()
-        {
-            if (!File.Exists(DataSource)) throw new InvalidOperationException("Excel file not found: " + DataSource);
-            State = ConnectionState.Open;
-        }
-        public void Close() { State = ConnectionState.Closed; }
-        public void Dispose() { Close(); }
 
         internal string DataSource { get { return Value(ParseList(ConnectionString, ';'), "Data Source") ?? ""; } }
-        internal bool Header { get { return !"no".Equals(Value(Extended, "HDR"), StringComparison.OrdinalIgnoreCase); } }
-        private Dictionary<string, string> Extended
-        {
-            get { return ParseList(Value(ParseList(ConnectionString, ';'), "Extended Properties") ?? "", ';'); }
-        }
 
         private static string Value(Dictionary<string, string> d, string key)
         {
@@ -68,10 +53,10 @@ namespace System.Data.OleDb
         }
     }
 
-    public sealed class OleDbDataAdapter : IDisposable
+    public sealed class OleDbDataAdapter
     {
         private static readonly Regex Query = new Regex(
-            @"^\s*select\s+\*\s+from\s+\[?'?(?<sheet>[^\]$']+)\$(?:(?<c1>[A-Za-z]{1,3})(?<r1>\d+)(?::(?<c2>[A-Za-z]{1,3})(?<r2>\d+))?)?'?\]?\s*;?\s*$",
+            @"^\s*select\s+\*\s+from\s+\[?'?(?<sheet>[^\]$']+)\$(?:(?<c1>[A-Za-z]{1,3})(?<r1>\d+):(?<c2>[A-Za-z]{1,3})(?<r2>\d+))?'?\]?\s*;?\s*$",
             RegexOptions.IgnoreCase);
         private readonly string sql;
         private readonly OleDbConnection connection;
@@ -94,10 +79,7 @@ namespace System.Data.OleDb
             if (m.Groups["c1"].Success)
             {
                 firstCol = ColumnNumber(m.Groups["c1"].Value); firstRow = int.Parse(m.Groups["r1"].Value) - 1;
-                lastCol = m.Groups["c2"].Success ? ColumnNumber(m.Groups["c2"].Value) : firstCol;
-                lastRow = m.Groups["r2"].Success ? int.Parse(m.Groups["r2"].Value) - 1 : firstRow;
-                if (lastRow < firstRow) { int t = firstRow; firstRow = lastRow; lastRow = t; }
-                if (lastCol < firstCol) { int t = firstCol; firstCol = lastCol; lastCol = t; }
+                lastCol = ColumnNumber(m.Groups["c2"].Value); lastRow = int.Parse(m.Groups["r2"].Value) - 1;
                 lastRow = Math.Min(lastRow, rows.Count - 1);
             }
             else
@@ -115,17 +97,16 @@ namespace System.Data.OleDb
             while (lastRow >= firstRow && IsBlank(rows[lastRow], firstCol, lastCol)) lastRow--; // no trailing blank rows
 
             DataTable table = dataSet.Tables.Contains(srcTable) ? dataSet.Tables[srcTable] : dataSet.Tables.Add(srcTable);
-            bool header = connection.Header;
             for (int c = firstCol; c <= lastCol && table.Columns.Count <= lastCol - firstCol; c++)
             {
-                string name = header && firstRow <= lastRow ? Cell(rows[firstRow], c) : null;
+                string name = firstRow <= lastRow ? Cell(rows[firstRow], c) : null;
                 name = string.IsNullOrEmpty(name) ? "F" + (c - firstCol + 1) : name.Replace('.', '#');
                 string unique = name;
                 for (int n = 1; table.Columns.Contains(unique); n++) unique = name + n;
                 table.Columns.Add(unique, typeof(string));
             }
             int added = 0;
-            for (int r = header ? firstRow + 1 : firstRow; r <= lastRow; r++)
+            for (int r = firstRow + 1; r <= lastRow; r++)
             {
                 object[] values = new object[lastCol - firstCol + 1];
                 for (int c = firstCol; c <= lastCol; c++) values[c - firstCol] = (object)Cell(rows[r], c) ?? DBNull.Value;
@@ -134,8 +115,6 @@ namespace System.Data.OleDb
             }
             return added;
         }
-
-        public void Dispose() { }
 
         // All rows of the named sheet (case-insensitive name), each cell as text or null.
         private static List<object[]> ReadSheet(string path, string sheet)

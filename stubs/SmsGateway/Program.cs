@@ -1,9 +1,9 @@
 // Stand-in for the SMS gateway that src/galdevio/aspx/sys/send_dx.aspx.cs posts to: a small HTTP service on
-// 127.0.0.1 (any path) taking the form send_dx sends, action=overage|send, userid, account, password, mobile,
+// 127.0.0.1 (any path) taking the form send_dx sends, action=overage|send, account, password, mobile,
 // content (UTF-8, url-encoded), and answering in the XML it reads: <returnstatus> ("Sucess", spelt as send_dx
 // checks it, or "Faild"), <message> ("ok" when sent), <overage> (the balance). The account and password are the
 // ones it was started with; the balance is real, kept in memory: each message lowers it by one per mobile number
-// (and per 70-character part). Usage: SmsGateway [port] [--port N] [--account A] [--password P] [--balance N] [--userid U]
+// (and per 70-character part). Usage: SmsGateway [--port N] [--account A] [--password P]
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -16,10 +16,9 @@ using System.Web;
 
 static class Program
 {
-    static string account = "test", password = "test", userid = null;
-    static long balance = 100, sent = 0;
+    static string account = "test", password = "test";
+    static long balance = 100;
     static readonly object gate = new object();
-    static bool signedIn; // the balance is shown only to the right account
 
     static int Main(string[] args)
     {
@@ -32,13 +31,7 @@ static class Program
                 case "--port": port = int.Parse(next); i++; break;
                 case "--account": account = next; i++; break;
                 case "--password": password = next; i++; break;
-                case "--balance": balance = long.Parse(next); i++; break;
-                case "--userid": userid = next; i++; break;
-                default:
-                    int p;
-                    if (int.TryParse(args[i], out p)) port = p;
-                    else { Console.Error.WriteLine("unknown argument " + args[i]); return 2; }
-                    break;
+                default: Console.Error.WriteLine("unknown argument " + args[i]); return 2;
             }
         }
         HttpListener listener = new HttpListener();
@@ -66,10 +59,8 @@ static class Program
         string xml;
         lock (gate)
         {
-            signedIn = form["account"] == account && form["password"] == password && (userid == null || form["userid"] == userid);
             if (action != "overage" && action != "send") xml = Answer(false, "未知的操作: " + action);
             else if (form["account"] != account || form["password"] != password) xml = Answer(false, "用户名或密码错误");
-            else if (userid != null && form["userid"] != userid) xml = Answer(false, "企业ID错误");
             else if (action == "overage") xml = Answer(true, "");
             else xml = Send(form["mobile"] ?? "", form["content"] ?? "");
         }
@@ -95,17 +86,15 @@ static class Program
         long parts = (content.Length + 69) / 70, cost = parts * numbers.Count;
         if (cost > balance) return Answer(false, "余额不足");
         balance -= cost;
-        sent += cost;
         Console.WriteLine("  SMS to " + string.Join(",", numbers) + ": " + content);
-        return Answer(true, "ok", "<taskID>" + sent + "</taskID><successCounts>" + numbers.Count + "</successCounts>");
+        return Answer(true, "ok");
     }
 
-    static string Answer(bool ok, string message, string extra = "")
+    static string Answer(bool ok, string message)
     {
         return "<?xml version=\"1.0\" encoding=\"utf-8\" ?>\n<returnsms>\n" +
                " <returnstatus>" + (ok ? "Sucess" : "Faild") + "</returnstatus>\n" +
                " <message>" + SecurityElement.Escape(message) + "</message>\n" +
-               " <overage>" + (signedIn ? balance : 0) + "</overage>\n" +
-               " <sendTotal>" + sent + "</sendTotal>\n" + extra + "</returnsms>\n";
+               " <overage>" + balance + "</overage>\n</returnsms>\n";
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for SQL Server: database files (SQLite), sessions' connection context, type mapping and the
 // SQL Server functions the translated T-SQL calls (registered as SQLite functions).
 using System.Globalization;
-using System.Text;
 using System.Text.RegularExpressions;
 using Microsoft.Data.Sqlite;
 
@@ -64,27 +63,18 @@ static class Db
         var c = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = path, Pooling = false, DefaultTimeout = 30, Mode = ro ? SqliteOpenMode.ReadOnly : SqliteOpenMode.ReadWriteCreate }.ToString());
         c.Open();
         c.CreateCollation("CI", (a, b) => string.Compare(a.TrimEnd(' '), b.TrimEnd(' '), StringComparison.OrdinalIgnoreCase)); // like Chinese_PRC_CI_AS
-        c.CreateFunction("getdate", () => Fmt(DateTime.Now), false);
         c.CreateFunction("tsdt", (object v) => Dt(v), true);
         c.CreateFunction("tsint", (object v) => Int(v), true);
-        c.CreateFunction<object, object>("tsnum", (object v) => (v = N(v)) is string s ? (s.Trim() == "" ? 0.0 : double.TryParse(s, NumberStyles.Float, Inv, out var d) ? d : throw new SqlErr(8114, "Error converting data type varchar to numeric.")) : v, true);
-        c.CreateFunction<object, object>("tsbit", (object v) => (v = N(v)) == null ? null : v is string s ? (s.Equals("true", StringComparison.OrdinalIgnoreCase) ? 1L : s.Equals("false", StringComparison.OrdinalIgnoreCase) ? 0L : (long)Int(s) != 0 ? 1L : 0L) : (object)(Convert.ToDouble(v, Inv) != 0 ? 1L : 0L), true);
-        c.CreateFunction("tsfmt", (object v, long style) => ToDate(v) is DateTime x ? x.ToString(style is 23 or 111 or 112 ? "yyyy-MM-dd" : "yyyy-MM-dd HH:mm:ss", Inv) : N(v)?.ToString(), true);
         c.CreateFunction("db_id", (object n) => { int i = Id(N(n)?.ToString() ?? owner?.Db); return i == 0 ? (long?)null : i; }, false);
-        c.CreateFunction("db_name", () => owner?.Db, false);
         return c;
     }
     static object N(object v) => v is DBNull ? null : v;
     public static string Fmt(DateTime d) => d.ToString(d.Millisecond == 0 ? "yyyy-MM-dd HH:mm:ss" : "yyyy-MM-dd HH:mm:ss.fff", Inv);
-    static readonly string[] formats = { "yyyyMMdd", "yyyy-M", "yyyy年M月d日" };
     public static DateTime? ToDate(object v)
     {
         if (v == null || v is DBNull) return null;
-        if (v is long l) return new DateTime(1900, 1, 1).AddDays(l);
-        if (v is double f) return new DateTime(1900, 1, 1).AddDays(f);
         var s = v.ToString().Trim(); if (s == "") return new DateTime(1900, 1, 1);
-        if (DateTime.TryParse(s, Inv, DateTimeStyles.AllowWhiteSpaces, out var d) || DateTime.TryParseExact(s, formats, Inv, DateTimeStyles.None, out d)
-            || DateTime.TryParse(s, CultureInfo.GetCultureInfo("zh-CN"), DateTimeStyles.None, out d)) return d;
+        if (DateTime.TryParse(s, Inv, DateTimeStyles.AllowWhiteSpaces, out var d)) return d;
         throw new SqlErr(241, "Conversion failed when converting date and/or time from character string.");
     }
     static object Dt(object v) { var d = ToDate(v); return d == null ? null : Fmt(d.Value); }
@@ -96,18 +86,7 @@ static class Db
         throw new SqlErr(245, $"Conversion failed when converting the varchar value '{s}' to data type int.");
     }
 
-    public static Encoding Enc(byte[] coll)
-    {
-        int cp = 1252;
-        if (coll != null && coll.Length == 5)
-        {
-            int lcid = coll[0] | coll[1] << 8 | (coll[2] & 0xF) << 16;
-            if (coll[4] == 0) cp = (lcid & 0x3FF) switch { 0x04 => (lcid == 0x404 || lcid == 0xC04 || lcid == 0x1404) ? 950 : 936, 0x11 => 932, 0x12 => 949, 0x19 or 0x22 or 0x23 => 1251, _ => 1252 };
-        }
-        return Encoding.GetEncoding(cp);
-    }
-
-    // column kind for TDS: i int, l bigint, b bit, f float, d datetime, s nvarchar(4000), m nvarchar(max)
+    // column kind for TDS: i int, l bigint, f float, d datetime, s nvarchar(4000), m nvarchar(max)
     static readonly Regex dtRx = new(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d(\.\d+)?$");
     public static char Kind(string decl, List<object[]> rows, int c)
     {
@@ -115,7 +94,7 @@ static class Db
         if (decl != null && decl != "INTEGER" && decl != "REAL" && decl != "TEXT" && decl != "BLOB")
         {
             var d = decl.ToLowerInvariant();
-            k = d.Contains("bigint") ? 'l' : d.Contains("int") ? 'i' : d.StartsWith("bit") ? 'b' : d.Contains("date") || d.Contains("time") ? 'd'
+            k = d.Contains("int") ? 'i' : d.Contains("date") || d.Contains("time") ? 'd'
               : d.Contains("float") || d.Contains("real") || d.Contains("double") || d.Contains("dec") || d.Contains("num") || d.Contains("money") ? 'f' : 's';
         }
         if (k == '?')
@@ -140,10 +119,9 @@ static class Db
         {
             switch (k)
             {
-                case 'i': case 'l': case 'b':
+                case 'i': case 'l':
                     if (v is long) return v; if (v is double f) return (long)f;
                     var s = v.ToString().Trim(); if (s == "") return 0L;
-                    if (k == 'b' && bool.TryParse(s, out var bb)) return bb ? 1L : 0L;
                     return long.TryParse(s, out var l) ? l : double.TryParse(s, NumberStyles.Float, Inv, out var g) ? (long)g : null;
                 case 'f': return v is double ? v : v is long x ? (double)x : double.TryParse(v.ToString(), NumberStyles.Float, Inv, out var h) ? h : null;
                 case 'd': return ToDate(v);

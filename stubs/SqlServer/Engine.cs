@@ -13,7 +13,6 @@ class Tok
     public string L => K == K.W ? T.ToLowerInvariant() : K == K.O ? T : null;
 }
 class Node { public int Kind; public List<Tok> T; public List<Node> L; public Node A, B; public string Src; }
-class Ret : Exception { }
 
 class Exec
 {
@@ -67,18 +66,18 @@ class Exec
     static int Match(List<Tok> t, int i) { int d = 0; for (int j = i; j < t.Count; j++) { if (t[j].Op("(")) d++; else if (t[j].Op(")") && --d == 0) return j; } throw new SqlErr(102, "Incorrect syntax: missing ')'."); }
 
     // ---------------- parser
-    static readonly HashSet<string> Starts = new() { "select", "insert", "update", "delete", "declare", "set", "if", "begin", "end", "exec", "execute", "use", "backup", "restore", "kill", "create", "alter", "drop", "else", "while", "return", "print", "commit", "rollback" };
+    static readonly HashSet<string> Starts = new() { "select", "insert", "update", "delete", "declare", "set", "if", "begin", "end", "use", "backup", "restore", "kill", "create", "else" };
     public void RunBatch(string sql)
     {
         src = sql; var t = Lex(sql); int i = 0; var nodes = new List<Node>();
         while (i < t.Count) { var n = Parse(t, ref i); if (n != null) nodes.Add(n); }
-        try { foreach (var n in nodes) Run(n); } catch (Ret) { }
+        foreach (var n in nodes) Run(n);
     }
     Node Parse(List<Tok> t, ref int i)
     {
         var w = t[i].L;
         if (w == ";" || w == "go") { i++; return null; }
-        if (w == "begin" && !(i + 1 < t.Count && (t[i + 1].Is("tran") || t[i + 1].Is("transaction"))))
+        if (w == "begin")
         {
             i++;
             var b = new Node { Kind = 1, L = new() };
@@ -95,7 +94,7 @@ class Exec
             if (i < t.Count && t[i].Is("else")) { i++; n.B = Parse(t, ref i); }
             return n;
         }
-        if ((w == "create" || w == "alter") && i + 1 < t.Count && (t[i + 1].Is("procedure") || t[i + 1].Is("proc")))
+        if (w == "create" && i + 1 < t.Count && (t[i + 1].Is("procedure") || t[i + 1].Is("proc")))
         {
             var n = new Node { Kind = 3, Src = src[t[i].P..], T = t.GetRange(i, t.Count - i) }; i = t.Count; return n;
         }
@@ -117,7 +116,7 @@ class Exec
                 {
                     var p = r[^1].L;
                     bool cont = (w == "select" && (p is "union" or "all" or "except" or "intersect" || (h == "insert" && !vals) || h == "create"))
-                        || (w == "set" && h == "update") || (w == "drop" && h == "alter") || (h == "create" && w is "update" or "delete");
+                        || (w == "set" && h == "update") || (h == "create" && w is "update" or "delete");
                     if (!cont) break;
                 }
                 if (h == "insert" && (w == "values" || w == "select")) vals = true;
@@ -166,9 +165,6 @@ class Exec
 
     void Simple(List<Tok> t)
     {
-        bool isEx = t[0].Is("exec") || t[0].Is("execute");
-        for (int i = 0; i < t.Count; i++) { var k = t[i]; if (k.K == K.V && !k.T.StartsWith("@@") && !V.ContainsKey(k.T) && !t[0].Is("declare") && !(isEx && i + 1 < t.Count && t[i + 1].Op("=")))
-                throw new SqlErr(137, $"Must declare the scalar variable \"{k.T}\"."); }
         string h = t[0].L; int n = t.Count;
         switch (h)
         {
@@ -182,7 +178,6 @@ class Exec
                 {
                     if (d.Count == 0 || d[0].K != K.V) throw new SqlErr(102, "Incorrect syntax near 'declare'.");
                     int e = d.FindIndex(k => k.Op("=")); var ty = d.Skip(1).Take((e < 0 ? d.Count : e) - 1).Where(k => !k.Is("as")).Select(k => k.T).FirstOrDefault() ?? "sql_variant";
-                    if (ty.Equals("table", OrdinalIgnoreCase)) throw new SqlErr(156, "table variables are not supported by this server.");
                     Set(d[0].T, e < 0 ? null : Value(d.GetRange(e + 1, d.Count - e - 1)), ty);
                 }
                 return;
@@ -193,15 +188,10 @@ class Exec
                     V[t[1].T] = Value(t.GetRange(3, n - 3)); return;
                 }
                 return; // SET options (nocount, identity_insert, ansi_nulls ...)
-            case "exec": case "execute": ExecStmt(t); return;
             case "use": if (!C.Schema) { var d0 = C.Db; C.Use(Name(t[1])); if (!d0.Equals(C.Db, OrdinalIgnoreCase)) C.S?.DbChanged(d0, C.Db); } return;
             case "backup": case "restore": BackupRestore(t); return;
             case "kill": Kill(Convert.ToInt32(Value(t.GetRange(1, n - 1)))); return;
-            case "create": case "alter": case "drop": Ddl(t); return;
-            case "begin": NonQuery("begin"); return;
-            case "commit": case "rollback": try { NonQuery(h); } catch (SqliteException) { } return;
-            case "print": return;
-            case "return": throw new Ret();
+            case "create": Ddl(t); return;
         }
         throw new SqlErr(102, $"Incorrect syntax near '{t[0].T}'.");
     }
@@ -277,7 +267,7 @@ class Exec
         var t = n.T; int i = 2; string name = QName(t, ref i);
         NonQuery("create table if not exists __procs(name text primary key collate CI, src text)");
         using var c = C.Conn.CreateCommand();
-        c.CommandText = t[0].Is("alter") ? "insert or replace into __procs values($n,$s)" : "insert into __procs values($n,$s)";
+        c.CommandText = "insert into __procs values($n,$s)";
         c.Parameters.AddWithValue("$n", name); c.Parameters.AddWithValue("$s", n.Src);
         try { c.ExecuteNonQuery(); } catch (SqliteException) { throw new SqlErr(2714, $"There is already an object named '{name}' in the database."); }
     }
@@ -286,21 +276,6 @@ class Exec
         string name = t[i++].T;
         while (i + 1 < t.Count && t[i].Op(".")) { i++; if (t[i].Op(".")) continue; name = t[i++].T; }
         return name;
-    }
-    void ExecStmt(List<Tok> t)
-    {
-        int i = 1;
-        if (t[i].K == K.V && i + 1 < t.Count && t[i + 1].Op("=")) i += 2;
-        string name = QName(t, ref i);
-        var args = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase); int pos = 0;
-        var list = i < t.Count ? Split(t, i, t.Count) : new();
-        foreach (var a0 in list)
-        {
-            var a = a0.Where(k => !k.Is("output") && !k.Is("out")).ToList();
-            if (a.Count > 1 && a[0].K == K.V && a[1].Op("=")) args[a[0].T] = Value(a.GetRange(2, a.Count - 2)); else args["#" + pos] = Value(a);
-            pos++;
-        }
-        CallProc(name, args);
     }
     public void CallProc(string name, Dictionary<string, object> args)
     {
@@ -329,32 +304,21 @@ class Exec
         while (i < t.Count && !t[i].Is("as")) i++;
         i++; x.src = s; var nodes = new List<Node>();
         while (i < t.Count) { var n = x.Parse(t, ref i); if (n != null) nodes.Add(n); }
-        try { foreach (var n in nodes) x.Run(n); } catch (Ret) { }
+        foreach (var n in nodes) x.Run(n);
     }
 
     // ---------------- DDL
     void Ddl(List<Tok> t)
     {
-        string w = t[1].L;
-        if (t[0].Is("create") && w == "table")
+        if (t[1].Is("table"))
         {
             int i = 2; string tb = QName(t, ref i); int e = Match(t, i);
             var defs = Split(t, i + 1, e); var cols = new List<string>();
             string ident = null; foreach (var d in defs) if (d.Exists(k => k.Is("identity"))) ident = d[0].T;
-            foreach (var d in defs)
-            {
-                if (d[0].K == K.W && d[0].L is "constraint" or "primary" or "unique" or "foreign" or "check")
-                {
-                    var x = d.Where(k => !k.Is("clustered") && !k.Is("nonclustered")).ToList();
-                    int pk = x.FindIndex(k => k.Is("primary"));
-                    if (pk >= 0 && ident != null) { var inner = x.Skip(pk).Where(k => k.K is K.W or K.Q).Select(k => k.T).Skip(2).ToList(); if (inner.Count == 1 && inner[0].Equals(ident, OrdinalIgnoreCase)) continue; x[pk] = new Tok { K = K.W, T = "unique" }; x.RemoveAt(pk + 1); }
-                    cols.Add(Tr(x)); continue;
-                }
-                cols.Add(ColDef(d, ident));
-            }
+            foreach (var d in defs) cols.Add(ColDef(d, ident));
             NonQuery($"create table {Qi(tb)} ({string.Join(", ", cols)})"); Triggers(tb); return;
         }
-        NonQuery(Tr(t.Where(k => !k.Is("clustered") && !k.Is("nonclustered")).ToList()));
+        throw new SqlErr(102, $"Incorrect syntax near '{t[1].T}'.");
     }
     static string Qi(string s) => "\"" + s.Replace("\"", "\"\"") + "\"";
     string ColDef(List<Tok> d, string ident)
@@ -369,22 +333,11 @@ class Exec
         {
             var w = d[i].L;
             if (w == "identity") { if (i + 1 < d.Count && d[i + 1].Op("(")) i = Match(d, i + 1); continue; }
-            if (w == "primary") { i++; if (i + 1 < d.Count && d[i + 1].K == K.W && d[i + 1].L is "clustered" or "nonclustered") i++; if (!isId) sb.Append(" primary key"); continue; }
-            if (w == "collate") { i++; continue; }
-            if (w is "clustered" or "nonclustered" or "rowguidcol" or "sparse") continue;
-            if (w == "constraint") { i++; continue; }
-            if (w == "default")
-            {
-                i++; int j = i;
-                if (d[j].Op("(")) j = Match(d, j); else if (j + 1 < d.Count && d[j + 1].Op("(")) j = Match(d, j + 1); else if (d[j].Op("-")) j++;
-                var ex = d.GetRange(i, j - i + 1); i = j;
-                sb.Append(ex.Exists(k => k.Is("getdate")) ? " default (datetime('now','localtime'))" : " default (" + Tr(ex) + ")"); continue;
-            }
-            if (w == "check" || w == "references") { int j = i + 1; while (j < d.Count && !d[j].Op("(")) j++; if (j < d.Count) { int e = Match(d, j); sb.Append(' ').Append(Tr(d.GetRange(i, e - i + 1))); i = e; continue; } }
+            if (w == "primary") { i++; if (!isId) sb.Append(" primary key"); continue; }
+            if (w == "default") { i++; sb.Append(" default (" + Tr(d.GetRange(i, 1)) + ")"); continue; }
             sb.Append(' ').Append(d[i].K == K.Q ? Qi(d[i].T) : d[i].K == K.S ? "'" + d[i].T.Replace("'", "''") + "'" : d[i].T);
         }
         if (text) sb.Append(" COLLATE CI");
-        int lp = ty.IndexOf('('); if (text && lp > 0 && int.TryParse(ty[(lp + 1)..^1], out int max)) sb.Append($" CHECK (length({Qi(d[0].T)}) <= {max})");
         return sb.ToString();
     }
     void Triggers(string tb)
@@ -396,8 +349,7 @@ class Exec
             while (r.Read())
             {
                 string n = Qi(r.GetString(1)), ty = r.GetString(2).ToLowerInvariant(); if (r.GetInt32(5) > 0 && ty == "integer") continue;
-                string f = ty.Contains("int") ? "tsint" : ty.StartsWith("bit") ? "tsbit" : ty.Contains("date") || ty.Contains("time") ? "tsdt"
-                    : ty.Contains("float") || ty.Contains("real") || ty.Contains("dec") || ty.Contains("num") || ty.Contains("money") ? "tsnum" : null;
+                string f = ty.Contains("int") ? "tsint" : ty.Contains("date") || ty.Contains("time") ? "tsdt" : null;
                 if (f != null) sets.Add($"{n}={f}({n})");
             }
         }
@@ -440,12 +392,12 @@ class Exec
         return Level(t, 0, t.Count, true, out _);
     }
     class It { public string S; public int K; public bool Str, Dt, Lit, Glue; }
-    static readonly HashSet<string> Kw = new() { "select", "from", "where", "and", "or", "not", "on", "join", "inner", "left", "right", "outer", "cross", "full", "as", "in", "is", "null", "like", "between", "case", "when", "then", "else", "end", "order", "group", "by", "having", "asc", "desc", "distinct", "all", "union", "exists", "values", "set", "into", "insert", "update", "delete", "top", "with", "escape", "any", "some", "except", "intersect", "table", "create", "drop", "alter", "add", "column", "primary", "key", "default", "unique", "references", "foreign", "constraint", "index", "if", "view", "trigger", "percent", "collate", "nolock", "cascade", "no", "action", "check" };
-    static readonly HashSet<string> StrF = new() { "substring", "left", "right", "ltrim", "rtrim", "upper", "lower", "replace", "str", "char", "nchar", "space", "db_name" };
+    static readonly HashSet<string> Kw = new() { "select", "from", "where", "and", "or", "not", "on", "join", "inner", "left", "right", "outer", "cross", "full", "as", "in", "is", "null", "like", "between", "case", "when", "then", "else", "end", "order", "group", "by", "having", "asc", "desc", "distinct", "all", "union", "exists", "values", "set", "into", "insert", "update", "delete", "with", "escape", "any", "some", "except", "intersect", "table", "create", "drop", "alter", "add", "column", "primary", "key", "default", "unique", "index", "if", "view", "trigger" };
+    static readonly HashSet<string> StrF = new() { "substring", "ltrim", "rtrim", "upper", "lower", "replace" };
 
     string Level(List<Tok> t, int a, int b, bool top, out bool str)
     {
-        var its = new List<It>(); string limit = null;
+        var its = new List<It>();
         for (int i = a; i < b;)
         {
             var k = t[i]; var w = k.L;
@@ -454,17 +406,10 @@ class Exec
                 int j = Match(t, i); var inner = Level(t, i + 1, j, false, out bool s);
                 its.Add(new It { S = "(" + inner + ")", Str = s }); i = j + 1; continue;
             }
-            if (k.K == K.W && i + 1 < b && t[i + 1].Op("(") && (!Kw.Contains(w) || w is "left" or "right") && !(i > a && t[i - 1].K == K.W && t[i - 1].L is "into" or "table" or "from" or "join" or "update" or "exec" or "references"))
+            if (k.K == K.W && i + 1 < b && t[i + 1].Op("(") && !Kw.Contains(w) && !(i > a && t[i - 1].K == K.W && t[i - 1].L is "into" or "table" or "from" or "join" or "update"))
             {
                 int j = Match(t, i + 1); its.Add(Func(w, t, i + 2, j)); i = j + 1; continue;
             }
-            if (w == "top" && its.Count > 0 && its[^1].S.ToLowerInvariant() is "select" or "distinct")
-            {
-                i++; if (t[i].Op("(")) { int j = Match(t, i); limit = Level(t, i + 1, j, false, out _); i = j + 1; } else limit = t[i++].T;
-                if (i < b && t[i].Is("percent")) throw new SqlErr(102, "TOP PERCENT is not supported by this server.");
-                continue;
-            }
-            if (w == "with" && i + 1 < b && t[i + 1].Op("(")) { i = Match(t, i + 1) + 1; continue; } // table hints
             switch (k.K)
             {
                 case K.S: its.Add(new It { S = "'" + k.T.Replace("'", "''") + "'", Str = true, Lit = true }); i++; continue;
@@ -472,12 +417,7 @@ class Exec
                 case K.V:
                     {
                         var s = w ?? k.T.ToLowerInvariant(); string ty = VT.GetValueOrDefault(s);
-                        its.Add(s switch
-                        {
-                            "@@identity" => new It { S = "last_insert_rowid()" }, "@@rowcount" => new It { S = "changes()" },
-                            "@@spid" => new It { S = (C.S?.Spid ?? 0).ToString() },
-                            _ => new It { S = s, Str = ty != null ? ty.Contains("char") || ty.Contains("text") : V.GetValueOrDefault(s) is string, Dt = ty != null && ty.Contains("date") }
-                        });
+                        its.Add(new It { S = s, Str = ty != null ? ty.Contains("char") || ty.Contains("text") : V.GetValueOrDefault(s) is string, Dt = ty != null && ty.Contains("date") });
                         i++; continue;
                     }
                 case K.O:
@@ -517,7 +457,6 @@ class Exec
             }
         var sb = new StringBuilder();
         for (int x = 0; x < its.Count; x++) { if (x > 0 && !its[x].Glue && !its[x - 1].Glue) sb.Append(' '); sb.Append(its[x].S); }
-        if (limit != null) sb.Append(" limit ").Append(limit);
         // stringiness of this expression: select list of a subquery, results of a case, or any string operand
         str = false; bool sel = its.Count > 0 && its[0].S.Equals("select", OrdinalIgnoreCase), cs = its.Count > 0 && its[0].S.Equals("case", OrdinalIgnoreCase);
         for (int x = 0; x < its.Count; x++)
@@ -546,25 +485,19 @@ class Exec
         switch (f)
         {
             case "isnull": return new It { S = $"ifnull({A(0)}, {A(1)})", Str = st[0] || st[1] };
-            case "len": return new It { S = $"length(rtrim({A(0)}))" };
             case "substring": return new It { S = $"substr({string.Join(", ", tr)})", Str = true };
-            case "left": return new It { S = $"substr({A(0)}, 1, {A(1)})", Str = true };
-            case "right": return new It { S = $"substr({A(0)}, -({A(1)}))", Str = true };
-            case "getdate": case "getutcdate": case "sysdatetime": return new It { S = "getdate()", Dt = true };
-            case "cast": { var l = args[0]; int ai = l.FindLastIndex(k => k.Is("as")); return CastTo(A(0), l[ai + 1].T, null, TLen(l, ai + 2)); }
-            case "convert": return CastTo(A(1), args[0][0].T, args.Count > 2 ? A(2) : null, TLen(args[0], 1));
-            case "scope_identity": case "ident_current": return new It { S = "last_insert_rowid()" };
-            case "coalesce": case "max": case "min": return new It { S = $"{f}({string.Join(", ", tr)})", Str = st.Count > 0 && st[0] };
+            case "cast": { var l = args[0]; int ai = l.FindLastIndex(k => k.Is("as")); return CastTo(A(0), l[ai + 1].T, TLen(l, ai + 2)); }
+            case "convert": return CastTo(A(1), args[0][0].T, TLen(args[0], 1));
+            case "max": return new It { S = $"{f}({string.Join(", ", tr)})", Str = st.Count > 0 && st[0] };
         }
         return new It { S = $"{f}({string.Join(", ", tr)})", Str = StrF.Contains(f) };
     }
     static string TLen(List<Tok> l, int i) => i + 2 < l.Count && l[i].Op("(") && l[i + 1].K == K.N ? l[i + 1].T : null;
-    static It CastTo(string e, string type, string style, string len)
+    static It CastTo(string e, string type, string len)
     {
         var ty = type.ToLowerInvariant();
-        if (ty.Contains("int") || ty == "bit") return new It { S = $"cast({e} as integer)" };
-        if (ty.Contains("char") || ty.Contains("text")) { var x = style != null ? $"tsfmt({e}, {style})" : $"cast({e} as text)"; return new It { S = len != null ? $"substr({x}, 1, {len})" : x, Str = true }; }
-        if (ty == "date") return new It { S = $"tsdt(date(tsdt({e})))", Dt = true };
+        if (ty.Contains("int")) return new It { S = $"cast({e} as integer)" };
+        if (ty.Contains("char") || ty.Contains("text")) { var x = $"cast({e} as text)"; return new It { S = len != null ? $"substr({x}, 1, {len})" : x, Str = true }; }
         if (ty.Contains("date") || ty.Contains("time")) return new It { S = $"tsdt({e})", Dt = true };
         return new It { S = $"cast({e} as real)" };
     }

@@ -28,7 +28,6 @@ class Session : IOut
     TcpClient tc; Stream ns; int pkt = 4096; uint ver = 0x74000004; bool inRpc; string last;
     readonly MemoryStream o = new();
     public static readonly byte[] Coll = { 0x04, 0x08, 0xD0, 0x00, 0x00 }; // Chinese_PRC_CI_AS (code page 936)
-    string loginDb;
 
     public Session(TcpClient c) { tc = c; tc.NoDelay = true; ns = c.GetStream(); lock (All) { Spid = nextSpid++; All.Add(this); } C.S = this; C.Out = this; }
     public void Kill() { try { tc.Close(); } catch { } }
@@ -39,9 +38,8 @@ class Session : IOut
         {
             while (true)
             {
-                var msg = Read(out byte type, out byte status);
+                var msg = Read(out byte type);
                 if (msg == null) break;
-                if ((status & 0x18) != 0 && loginDb != null) Reset();
                 switch (type)
                 {
                     case 0x12: PreLogin(); break;
@@ -58,15 +56,13 @@ class Session : IOut
         finally { lock (All) All.Remove(this); try { tc.Close(); } catch { } C.Close(); }
     }
 
-    void Reset() { C.Use(loginDb); }
-
-    byte[] Read(out byte type, out byte status)
+    byte[] Read(out byte type)
     {
-        var ms = new MemoryStream(); var h = new byte[8]; type = 0; status = 0;
+        var ms = new MemoryStream(); var h = new byte[8]; type = 0;
         while (true)
         {
             if (!Fill(h, 8)) return null;
-            if (ms.Length == 0) { type = h[0]; status = h[1]; }
+            if (ms.Length == 0) type = h[0];
             int len = (h[2] << 8) | h[3];
             var b = new byte[len - 8]; if (!Fill(b, b.Length)) return null;
             ms.Write(b); if ((h[1] & 1) != 0) return ms.ToArray();
@@ -117,7 +113,6 @@ class Session : IOut
         string db = Str(68); if (db == "") db = "master";
         try { C.Use(db); }
         catch (Exception e) { Error(4060, "Cannot open database \"" + db + "\" requested by the login. " + e.Message); Done(0xFD, 2, 0, 0); Flush(); throw new IOException(); }
-        loginDb = db;
         Env(1, db, "master");
         Msg(0xAB, 5701, "Changed database context to '" + db + "'.", 0);
         Tok(0xE3, () => { B(7); B(5); o.Write(Coll); B(0); });
@@ -143,8 +138,7 @@ class Session : IOut
         {
             var m = e is Microsoft.Data.Sqlite.SqliteException se ? System.Text.RegularExpressions.Regex.Replace(se.Message, @"^SQLite Error \d+: '(.*)'\.$", "$1", System.Text.RegularExpressions.RegexOptions.Singleline) : e.Message;
             int num = e is SqlErr q ? q.Num : 50000;
-            if (m.StartsWith("CHECK constraint failed: length(")) { num = 8152; m = "String or binary data would be truncated."; }
-            else if (m.StartsWith("UNIQUE constraint failed: ")) { num = 2627; m = $"Violation of UNIQUE KEY constraint. Cannot insert duplicate key ({m[26..]})."; }
+            if (m.StartsWith("UNIQUE constraint failed: ")) { num = 2627; m = $"Violation of UNIQUE KEY constraint. Cannot insert duplicate key ({m[26..]})."; }
             else if (m.StartsWith("NOT NULL constraint failed: ")) { num = 515; m = $"Cannot insert the value NULL into column '{m[28..]}'; column does not allow nulls."; }
             else if (m.StartsWith("no such table: ")) { num = 208; m = $"Invalid object name '{m[15..]}'."; }
             else if (m.StartsWith("no such column: ")) { num = 207; m = $"Invalid column name '{m[16..]}'."; }
@@ -185,38 +179,19 @@ class Session : IOut
         }, true);
     }
 
-    // parameter value as sent by SqlClient: nullable INTN/BITN/FLTN/DATETIMN or (N)VARCHAR/(N)CHAR/VARBINARY (incl. MAX as PLP)
+    // parameter value as sent by SqlClient: nullable INTN or (N)VARCHAR/(N)CHAR, in the collation this server announces (code page 936)
     static object Val(byte[] p, ref int i, out string t)
     {
-        byte ty = p[i++]; t = ty switch { 0x26 => "int", 0x68 => "bit", 0x6D => "float", 0x6F => "datetime", 0xE7 or 0xEF => "nvarchar", 0xA7 or 0xAF => "varchar", _ => "varbinary" };
-        if (ty is 0x6A or 0x6C)
-        {
-            i += 2; int sc = p[i++], len = p[i++]; t = "decimal"; if (len == 0) return null;
-            var m = (double)new System.Numerics.BigInteger(p.AsSpan(i + 1, len - 1), true) / Math.Pow(10, sc); i += len; return p[i - len] == 0 ? -m : m;
-        }
-        if (ty is 0x26 or 0x68 or 0x6D or 0x6F)
+        byte ty = p[i++]; t = ty switch { 0x26 => "int", 0xE7 or 0xEF => "nvarchar", _ => "varchar" };
+        if (ty == 0x26)
         {
             i++; int len = p[i++]; if (len == 0) return null; int at = i; i += len;
-            return ty switch
-            {
-                0x26 => len == 1 ? p[at] : len == 2 ? BitConverter.ToInt16(p, at) : len == 4 ? BitConverter.ToInt32(p, at) : BitConverter.ToInt64(p, at),
-                0x68 => p[at] != 0 ? 1L : 0L,
-                0x6D => len == 4 ? BitConverter.ToSingle(p, at) : BitConverter.ToDouble(p, at),
-                _ => Db.Fmt(len == 4 ? new DateTime(1900, 1, 1).AddDays(BitConverter.ToUInt16(p, at)).AddMinutes(BitConverter.ToUInt16(p, at + 2))
-                    : new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(p, at)).AddMilliseconds(Math.Round(BitConverter.ToUInt32(p, at + 4) / 0.3)))
-            };
+            return BitConverter.ToInt32(p, at);
         }
-        if (ty is not (0xA7 or 0xAF or 0xE7 or 0xEF or 0xA5 or 0xAD)) throw new SqlErr(8016, "unsupported parameter type 0x" + ty.ToString("X2"));
-        int max = BitConverter.ToUInt16(p, i); i += 2; byte[] col = null, data;
-        if (ty is not (0xA5 or 0xAD)) { col = p[i..(i + 5)]; i += 5; }
-        if (max == 0xFFFF)
-        {
-            if (BitConverter.ToUInt64(p, i) == ulong.MaxValue) { i += 8; return null; }
-            i += 8; var ms = new MemoryStream(); for (int cl; (cl = BitConverter.ToInt32(p, i)) != 0; i += cl) { i += 4; ms.Write(p, i, cl); }
-            i += 4; data = ms.ToArray();
-        }
-        else { int l = BitConverter.ToUInt16(p, i); i += 2; if (l == 0xFFFF) return null; data = p[i..(i + l)]; i += l; }
-        return t == "nvarchar" ? Encoding.Unicode.GetString(data) : t == "varchar" ? Db.Enc(col).GetString(data) : data;
+        if (ty is not (0xA7 or 0xAF or 0xE7 or 0xEF)) throw new SqlErr(8016, "unsupported parameter type 0x" + ty.ToString("X2"));
+        i += 2 + 5; // max length, collation
+        int l = BitConverter.ToUInt16(p, i); i += 2; if (l == 0xFFFF) return null; var data = p[i..(i + l)]; i += l;
+        return t == "nvarchar" ? Encoding.Unicode.GetString(data) : Encoding.GetEncoding(936).GetString(data);
     }
 
     // ---- results
@@ -231,7 +206,7 @@ class Session : IOut
             U16(1);
             switch (k[c])
             {
-                case 'i': B(0x26); B(4); break; case 'l': B(0x26); B(8); break; case 'b': B(0x68); B(1); break;
+                case 'i': B(0x26); B(4); break; case 'l': B(0x26); B(8); break;
                 case 'f': B(0x6D); B(8); break; case 'd': B(0x6F); B(8); break;
                 case 'm': B(0xE7); U16(0xFFFF); o.Write(Coll); break;
                 default: B(0xE7); U16(8000); o.Write(Coll); break;
@@ -248,7 +223,6 @@ class Session : IOut
                 {
                     case 'i': if (v == null) B(0); else { B(4); U32((int)(long)v); } break;
                     case 'l': if (v == null) B(0); else { B(8); U64((long)v); } break;
-                    case 'b': if (v == null) B(0); else { B(1); B((byte)((long)v != 0 ? 1 : 0)); } break;
                     case 'f': if (v == null) B(0); else { B(8); o.Write(BitConverter.GetBytes((double)v)); } break;
                     case 'd':
                         if (v == null) B(0);

@@ -24,7 +24,6 @@ namespace System.Management
                 NetworkInterface[] nics;
                 try { nics = NetworkInterface.GetAllNetworkInterfaces(); }
                 catch (NetworkInformationException) { nics = new NetworkInterface[0]; }
-                int index = 0;
                 foreach (NetworkInterface nic in nics)
                 {
                     byte[] mac = nic.GetPhysicalAddress().GetAddressBytes();
@@ -32,8 +31,6 @@ namespace System.Management
                     bool enabled = nic.OperationalStatus == OperationalStatus.Up
                                    && nic.NetworkInterfaceType != NetworkInterfaceType.Loopback && macText != null;
                     ManagementObject mo = new ManagementObject();
-                    mo.Properties.Set("Index", index++);
-                    mo.Properties.Set("Description", nic.Description);
                     mo.Properties.Set("IPEnabled", enabled);
                     mo.Properties.Set("MacAddress", macText);
                     list.Add(mo);
@@ -49,7 +46,6 @@ namespace System.Management
     {
         private readonly List<ManagementObject> items;
         internal ManagementObjectCollection(List<ManagementObject> items) { this.items = items; }
-        public int Count { get { return items.Count; } }
         public IEnumerator GetEnumerator() { return items.GetEnumerator(); }
         public void Dispose() { }
     }
@@ -65,7 +61,7 @@ namespace System.Management
     public class PropertyDataCollection
     {
         private readonly Dictionary<string, PropertyData> map = new Dictionary<string, PropertyData>(StringComparer.OrdinalIgnoreCase);
-        internal void Set(string name, object value) { map[name] = new PropertyData(name, value); }
+        internal void Set(string name, object value) { map[name] = new PropertyData(value); }
 
         public PropertyData this[string propertyName]
         {
@@ -80,8 +76,7 @@ namespace System.Management
 
     public class PropertyData
     {
-        internal PropertyData(string name, object value) { Name = name; Value = value; }
-        public string Name { get; private set; }
+        internal PropertyData(object value) { Value = value; }
         public object Value { get; private set; }
     }
 
