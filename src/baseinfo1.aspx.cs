@@ -112,7 +112,7 @@ public   class   baseinfo1:pagebase
 			if(type_id=="")
 				this.lblShowMsg.Text="";
 			else
-				this.lblShowMsg.Text=type_id;
+				this.lblShowMsg.Text=Server.HtmlEncode(type_id);
 			tj=Request.Params["tj"];
 			txtvalue=Request.Params["value"];
 			if(txtvalue!=""&&txtvalue!=null)

@@ -27,7 +27,12 @@ public   class   imp_person_grid:pagebase
 		{//保存到服务器上
 			string path=fileup.PostedFile.FileName;
 			path=Path.GetFileName(path);
-			string s=System.DateTime.Now.ToString("yyyyMMddhhmmss");//得到当前日期
+			if(Path.GetExtension(path)!=".xls")
+			{
+				ShowMessage("上传文件扩展名必须是xls!");
+				return;
+			}
+			string s=System.DateTime.Now.ToString("yyyyMMddHHmmss");//得到当前日期
 			string filepath=Server.MapPath("../upfile/")+s+path;
 			fileup.PostedFile.SaveAs(filepath);
 			string connstr="Provider = Microsoft.Jet.OLEDB.4.0 ; Data Source = '"+filepath+"';Extended Properties='Excel 8.0;HDR=Yes;IMEX=1;'";

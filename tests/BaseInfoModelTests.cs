@@ -31,6 +31,7 @@ public class BaseInfoModelTests
         Assert.Contains("保存成功!", w.Alerts);
         Assert.Contains("baseinfo.aspx?typeId=" + t, w.Html);
         Assert.Contains("该类型已经存在!", w.Post("tb_info_type=" + t, "btn_add").Alerts);
+        Assert.Contains("请选择一个类型!", w.Get(Sys + "info_type.aspx").Post("tb_info_type=" + t2, "btn_save").Alerts);
 
         w.Get(Sys + "info_type.aspx").Post("tvBase=" + Node(w, t), "tb_info_type=" + t2, "btn_save");
         Assert.Contains("修改成功!", w.Alerts);
@@ -96,8 +97,10 @@ public class BaseInfoModelTests
     {
         string m = "模版" + Db.Tag();
         var w = Admin().Get(Sys + "model_edit.aspx");
-        Assert.Contains("保存成功!", w.Post("tb_model_name=" + m, "model_type=rdbtn1", "tb_sort_id=2", "bnt_Save").Alerts);
+        Assert.Contains("保存成功!", w.Post("tb_model_name=" + m, "model_type=rdbtn1", "tb_sort_id=1", "bnt_Save").Alerts);
+        Assert.Contains("保存成功!", w.Post("tb_sort_id=2", "bnt_Save").Alerts);   // saved again on the same page: the new row changes
         long id = Db.Long("select id from t_model where model_name=$1", m);
+        Assert.Equal(2L, Db.Long("select sort_id from t_model where id=$1", id));
         Assert.Equal("-1", Db.Scalar("select dept_id from t_model where id=$1", id));
         Assert.Contains("该名称已存在！", w.Get(Sys + "model_edit.aspx").Post("tb_model_name=" + m, "bnt_Save").Alerts);
 
@@ -158,11 +161,11 @@ public class BaseInfoModelTests
     [Fact]
     public void DeptModel_SubtreeOrChecked()
     {
-        string u = Db.Tag(), tpl = "工资模版" + u;
+        string u = Db.Tag(), tpl = "工资模版" + u, an = "甲 R&D <b>" + u;
         var w = Admin();
         long t = Template(w, tpl);
-        Db.Exec("insert into t_system_department(parent_id,dept_name,sort_id) values (1,$1,99)", "甲" + u);
-        long a = Db.Long("select id from t_system_department where dept_name=$1", "甲" + u);
+        Db.Exec("insert into t_system_department(parent_id,dept_name,sort_id) values (1,$1,99)", an);
+        long a = Db.Long("select id from t_system_department where dept_name=$1", an);
         Db.Exec("insert into t_system_department(parent_id,dept_name,sort_id) values ($1,$2,1)", a, "乙" + u);
         Db.Exec("insert into t_system_department(parent_id,dept_name,sort_id) values (1,$1,99)", "丙" + u);
         long b = Db.Long("select id from t_system_department where dept_name=$1", "乙" + u), c = Db.Long("select id from t_system_department where dept_name=$1", "丙" + u);
@@ -172,6 +175,11 @@ public class BaseInfoModelTests
         Assert.Contains("select_department.aspx", w.Html);
         Assert.Equal(2, Db.Long("select count(*) from t_system_department where model_type=$1", t));
         Assert.Contains("乙" + u + "  (" + tpl + ")", w.Get(Sys + "select_department.aspx").Html);
+        // a department's link hands its whole name to gz_model, which shows it as text
+        string link = System.Net.WebUtility.HtmlDecode(Regex.Match(w.Html, "href=\"(gz_model.aspx\\?deptid=" + a + "&[^\"]+)\"").Groups[1].Value);
+        var doc = new HtmlAgilityPack.HtmlDocument(); doc.LoadHtml(w.Get(link).Html);
+        Assert.Equal(an, System.Net.WebUtility.HtmlDecode(doc.GetElementbyId("lblShowMsg").InnerText));
+        w.Get(Sys + "select_department.aspx");
 
         // checked departments only: select_department hands their ids to gz_model with flag=1
         var box = Regex.Match(w.Html, "name=\"(tvDept_cs_[\\d_]+)\" type=\"checkbox\" /><a [^>]*>丙" + u).Groups[1].Value;

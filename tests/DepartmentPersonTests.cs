@@ -73,6 +73,7 @@ public class DepartmentPersonTests
         Assert.Contains("请输入部门名称!", w.Alerts);
         w.Get(Sys + "department.aspx").Post("btnDelete");
         Assert.Contains("请选择一个部门！", w.Alerts);
+        Assert.Contains("请选择一个部门！", w.Get(Sys + "department.aspx").Post("btnModify").Alerts);
         Assert.Equal(before, Db.Long("select count(*) from t_system_department"));
     }
 
@@ -155,19 +156,20 @@ public class DepartmentPersonTests
     public void Pickers_DepartmentTree_SelectPer()
     {
         string t = Db.Tag();
-        long d = NewDept("选" + t, 1);
+        long d = NewDept("选'" + t, 1);
         string per = Db.NewPerson("S", dept: d);
+        Db.Exec("update t_system_person set per_name=$1 where per_id=$2", "O'员工" + per, per);
         var w = Admin();
         w.Get(Aspx + "department_tree.aspx");
-        w.Post("tvDepart=" + NodeIndex(w.Html, "选" + t), "Button1");
-        Assert.Contains("ret.ID='" + d + "';ret.Name='选" + t + "'", w.Html);
+        w.Post("tvDepart=" + NodeIndex(w.Html, "选'" + t), "Button1");
+        Assert.Contains("ret.ID='" + d + "';ret.Name='选\\u0027" + t + "'", w.Html);
 
         w.Get(Sys + "frm_dept_per.aspx?ispwd=0");
         Assert.Contains("../department.aspx?ispwd=0", w.Html);
         w.Get(Aspx + "department.aspx?ispwd=0");
         Assert.Contains("selectper.aspx?deptid=" + d, w.Html);
         w.Get(Aspx + "selectper.aspx?deptid=" + d);
-        Assert.Contains("ret.ID='" + per + "';ret.Name='员工" + per + "'", System.Net.WebUtility.HtmlDecode(w.Html));
+        Assert.Contains("ret.ID='" + per + "';ret.Name='O\\u0027员工" + per + "'", System.Net.WebUtility.HtmlDecode(w.Html));
     }
 
     [Fact]
@@ -178,6 +180,13 @@ public class DepartmentPersonTests
         w.Get(Aspx + "selectpers.aspx").Post("ddl_tj=per_name", "tb_value=员工" + per, "bntQuery");
         Assert.Contains(">" + per + "<", w.Html);
         Assert.DoesNotContain(">admin<", w.Html);
+        string per2 = per + "b";
+        Db.Exec("insert into t_system_person(per_id,per_name,pwd,dept_id) values($1,$2,'pw',1)", per2, "员工" + per2);
+        w.Post("ddl_tj=per_id", "tb_value=" + per, "bntQuery");
+        Assert.True(w.Html.IndexOf(">" + per + "<") < w.Html.IndexOf(">" + per2 + "<"));
+        w.Post("__EVENTTARGET=" + Regex.Match(w.Html, @"__doPostBack\(&#39;(dg\$[^&]+)&#39;,&#39;&#39;\)"">工号").Groups[1].Value);   // 工号 again: descending
+        Assert.Contains("工号▼", w.Html);
+        Assert.True(w.Html.IndexOf(">" + per2 + "<") < w.Html.IndexOf(">" + per + "<"));
         w.Get(Aspx + "select_user_group.aspx").Post("ddl_tj=p.per_id", "tb_value=" + per, "btnSearch");
         Assert.Contains("员工" + per, w.Html);
         Assert.DoesNotContain(">admin<", w.Html);

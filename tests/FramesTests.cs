@@ -58,6 +58,11 @@ public class FramesTests
             Assert.Equal(new[] { "工资导入", "登录日志" }, Items(w.Get(Frame + "list.aspx").Html).Keys.OrderBy(k => k == "登录日志"));
             Assert.DoesNotContain("人员权限", w.Html); // a group with nothing granted stays out
             Assert.Equal(new[] { "工资导入", "登录日志" }, Items(w.Get(Frame + "list1.aspx").Html).Keys.OrderBy(k => k == "登录日志"));
+
+            // a user granted nothing gets the tree's groups with no items
+            w = Web.SignIn(Db.NewPerson("F"), "pw").Get(Frame + "list1.aspx");
+            Assert.Contains("系统维护", w.Html);
+            Assert.Empty(Items(w.Html));
         }
         finally
         {

@@ -102,11 +102,11 @@ public class PasswordMessageTests
     {
         string id = Db.NewPerson("P"), text = "请问工资" + Db.Tag();
         var e = Web.SignIn(id, "pw").Get(Web.Root + "aspx/gz/log_ly.aspx");
-        e.Post("tb_ly_content=" + text, "AuthCode1=" + Code(e), "btn_save");
+        e.Post("tb_ly_content=<i>" + text, "AuthCode1=" + Code(e), "btn_save");
         long tid = (long)Db.Scalar("select id from t_topic where per_id=$1", id);
 
         var w = Web.SignIn("admin", "admin").Get(Web.Root + "aspx/sys/ly_list.aspx");
-        Assert.Contains(Rows(w, "gdv"), r => r.Contains(text));
+        Assert.Contains(Rows(w, "gdv"), r => r.Contains("&lt;i&gt;" + text));   // shown as text
         w.Post("ddl_tj=t.per_id", "tb_value=" + id, "bntQuery");
         var rows = Rows(w, "gdv");
         Assert.Single(rows);

@@ -30,9 +30,11 @@ public class RoleRightTests
     {
         var w = Admin();
         string name = "角色" + Db.Tag();
-        w.Get(Sys + "role_edit.aspx").Post("tb_role_name=" + name, "tb_role_code=c1", "tb_sort_id=7", "bnt_Save");
+        w.Get(Sys + "role_edit.aspx").Post("tb_role_name=" + name, "tb_role_code=c0", "tb_sort_id=7", "bnt_Save");
         Assert.Contains("保存成功!", w.Alerts);
+        Assert.Contains("保存成功!", w.Post("tb_role_code=c1", "bnt_Save").Alerts);   // saved again on the same page: the new row changes
         string id = Db.Scalar("select id from t_role where role_name=$1", name).ToString();
+        Assert.Equal("c1", Db.Scalar("select role_code from t_role where id=$1", id));
 
         // edit in the dialog
         w.Get(Sys + "role_edit.aspx?id=" + id);
@@ -93,6 +95,16 @@ public class RoleRightTests
         w.Get(Sys + "rolelist.aspx?type=user");
         Assert.Contains("roleusers.aspx?id=" + role, w.Html);
         Assert.Contains("普通员工", w.Html);
+
+        // a role named with markup and URL characters: shown as text in the tree, handed whole to roleusers
+        string rn = "R&D <b>" + Db.Tag();
+        Db.Exec("insert into t_system_baseinfo(info_type,info_name,info_desc,sort_id) values('角色类型',$1,'说明 \"a\"',99)", rn);
+        var doc = new HtmlDocument(); doc.LoadHtml(w.Get(Sys + "rolelist.aspx?type=user").Html);
+        var node = doc.DocumentNode.SelectSingleNode("//a[contains(@href,'roleusers.aspx')][contains(.,'R&amp;D')]");
+        Db.Exec("delete from t_system_baseinfo where info_name=$1", rn);
+        Assert.Equal(rn, System.Net.WebUtility.HtmlDecode(node.InnerText));
+        doc.LoadHtml(w.Get(System.Net.WebUtility.HtmlDecode(node.GetAttributeValue("href", ""))).Html);
+        Assert.Equal(rn, System.Net.WebUtility.HtmlDecode(doc.GetElementbyId("lblGroupName").InnerText));
 
         w.Get(Sys + "roleusers.aspx?id=" + role + "&name=普通员工");
         w.Post("dropListChoosing=p.per_id", "txtChoosing=" + per, "btnQuery");

@@ -113,6 +113,7 @@ public class SalaryDataTests
         Assert.Equal("张三|123|pa", Db.Scalar("select per_name||'|'||tel||'|'||pwd from t_system_person where per_id=$1 and dept_id=$2", "a" + u, deptId));
         Assert.Equal(1L, Db.Scalar("select count(*) from t_system_person where per_id=$1 and mobile='139'", "b" + u));
         Assert.Contains("Excel文件格式不正确或Excel文件占用,请检查!", w.Get("imp_person_grid.aspx").Upload("fileup", "bad.xls", new byte[] { 1, 2, 3 }, "btn_imp").Alerts);
+        Assert.Contains("上传文件扩展名必须是xls!", w.Get("imp_person_grid.aspx").Upload("fileup", "per.txt", xls, "btn_imp").Alerts);
     }
 
     [Fact]
@@ -120,7 +121,7 @@ public class SalaryDataTests
     {
         string u = Db.Tag(), me = Db.NewPerson("q"), other = Db.NewPerson("o");
         int m = Model("查询" + u, "基本", "奖金");
-        int id = Gz(me, m, "7", "4100", "321");
+        int id = Gz(me, m, "7", "4100", "3'21");
         int otherId = Gz(other, m, "7", "9999", "8888");
         var w = Web.SignIn(me, "pw");
         Assert.EndsWith("frame/client.aspx", w.Location);
@@ -130,6 +131,8 @@ public class SalaryDataTests
 
         w.Get($"../data_edit.aspx?model={m}&id={id}");
         Assert.Contains("value='4100'", w.Html);
+        var doc = new HtmlAgilityPack.HtmlDocument(); doc.LoadHtml(w.Html);
+        Assert.Equal("3'21", System.Net.WebUtility.HtmlDecode(doc.GetElementbyId("r2").GetAttributeValue("value", "")));
         Assert.Contains("基本:", w.Html);
         Assert.Contains("btn_print", w.Html);
         Assert.DoesNotContain("btn_save", w.Html);
@@ -163,6 +166,7 @@ public class SalaryDataTests
         w.Get("xmfjxz.aspx?file=../upfile/person.xls");
         Assert.Equal("application/octet-stream", w.Response.Content.Headers.ContentType?.MediaType);
         Assert.Contains("attachment", Header(w, "Content-Disposition"));
+        Assert.EndsWith("filename=person.xls", Header(w, "Content-Disposition"));
         Assert.Equal(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "../../../../web/upfile/person.xls")), w.Bytes);
     }
 }

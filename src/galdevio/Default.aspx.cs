@@ -172,7 +172,7 @@ namespace galdevio
 			foreach(ManagementObject mo in moc) 
 			{
 				if((bool)mo["IPEnabled"]==true) 
-					Response.Write ("MAC address\t{0}"+mo["MacAddress"].ToString());//Obtains the MAC address
+					Response.Write (string.Format("MAC address\t{0}",mo["MacAddress"]));//Obtains the MAC address
 				mo.Dispose();
 			}
 		}
@@ -318,7 +318,7 @@ namespace galdevio
 			}
 			catch
 			{
-				msg="alert('用户名或密码输入错误，请重输入!')";
+				msg="alert('登录失败!')";
 				return ;
 
 			}
@@ -348,6 +348,8 @@ namespace galdevio
 			{
 				dr2.Close();
 				con.sqlcon.Close();
+				msg="alert('登录失败!')";
+				return ;
 			}
 			dr2.Close();
 			con.sqlcon.Close();

@@ -21,7 +21,7 @@ namespace galdevio
 		{
 			if(!IsPostBack)
 			{
-				lblTit.Text=Request.Params["Tit"];
+				lblTit.Text=Server.HtmlEncode(Request.Params["Tit"]);
 				try
 				{
 					if(BindData()==0)

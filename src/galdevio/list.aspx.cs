@@ -39,7 +39,7 @@ namespace galdevio
                     {
                         createhtml();
                     }
-                    catch { }
+                    catch { msg = "alert('菜单加载失败!')"; }
                 }
 
         }
@@ -108,7 +108,9 @@ namespace galdevio
             {
                 menuId = menuId + myds2.Tables[0].Rows[i]["menu_id"].ToString() + ",";
             }
-            if (myds2.Tables[0].Rows.Count > 0)
+            if (menuId == "")
+                menuId = "0";
+            else if (myds2.Tables[0].Rows.Count > 0)
                 menuId = menuId.Substring(0, menuId.LastIndexOf(','));
             else
                 menuId = menuId.Substring(0, menuId.LastIndexOf(','));

@@ -66,7 +66,9 @@ namespace galdevio
 			{
 				menuId= menuId +ds1.Tables[0].Rows[i]["menu_id"].ToString()+",";
 			}
-			if(ds1.Tables[0].Rows.Count>0)
+			if(menuId=="")
+				menuId="0";//没有菜单权限
+			else if(ds1.Tables[0].Rows.Count>0)
 				menuId= menuId.Substring(0,menuId.LastIndexOf(','));//删除最后一个逗号
 			else
 				menuId= menuId.Substring(0,menuId.LastIndexOf(','));//删除最后一个逗号

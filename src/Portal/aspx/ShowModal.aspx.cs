@@ -19,7 +19,7 @@ namespace Portal.aspx
 
 		protected void Page_Load(object sender, System.EventArgs e)
 		{
-            url = Request.QueryString["url"].ToString();
+            url = Request.QueryString["url"] ?? "";
             url = url.Replace("~","&");
             if (Session["title"] != null) title = Session["title"].ToString();
 		}

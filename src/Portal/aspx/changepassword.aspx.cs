@@ -89,7 +89,8 @@ namespace Portal.aspx
                         }
                         catch
                         {
-                            Response.Write("<script language=javascript>window.alert('旧密码输入错误!');</script>");
+                            Response.Write("<script language=javascript>window.alert('密码修改失败!');</script>");
+                            return;
                         }
 
                         if (sflag == "1")

@@ -80,7 +80,7 @@ namespace galdevio.aspx
                     infoLabel.Text = "请选择一条记录!";
                 else
                 {
-                    string fname = Server.MapPath("../../BAK/" + pathTextBox.Value + ".bak");
+                    string fname = Server.MapPath("../../BAK/" + Path.GetFileName(pathTextBox.Value) + ".bak");
                     if (File.Exists(fname))
                     {
                         try
@@ -114,7 +114,7 @@ namespace galdevio.aspx
 
         protected void backupButton_Click(object sender, System.EventArgs e)
         {
-            string path = this.Page.MapPath("../../BAK/" + pathTextBox.Value + ".bak");
+            string path = this.Page.MapPath("../../BAK/" + Path.GetFileName(pathTextBox.Value) + ".bak");
             string theDBname = DBname;
 
             string sqlstr = "use master;";
@@ -144,7 +144,7 @@ namespace galdevio.aspx
 
         protected void restoreButton_Click(object sender, System.EventArgs e)
         {
-            string path = this.Page.MapPath("../../BAK/" + pathTextBox.Value + ".bak");
+            string path = this.Page.MapPath("../../BAK/" + Path.GetFileName(pathTextBox.Value) + ".bak");
             string theDBname = DBname;
             string sqlstr = "use master;";
             sqlstr += "restore database @dbname from disk = @path;";

@@ -255,7 +255,7 @@ namespace galdevio.aspx
                 {
                     string field_name = myreader["field_name"].ToString();
                     string field_value = myreader["field_value"].ToString();
-                    string tf_value = dtable.Rows[0][field_name].ToString();
+                    string tf_value = HttpUtility.HtmlAttributeEncode(dtable.Rows[0][field_name].ToString());
                     srow = srow + "<TR height='25'><TD class='sys_grid_cell_label' style=\"width: 15%;\" height='25' align='right'>&nbsp;&nbsp;"
                                            + field_value + ":</TD><TD class='sys_grid_cell' style=\"width:'30%';\" height='25'><INPUT class='sys_editbox' id='"
                                            + field_name + "' style=\"width:'100%';\" type='text' name='tb2' runat='server' value='" + tf_value + "'></TD>";
@@ -264,7 +264,7 @@ namespace galdevio.aspx
                 {
                     string field_name = myreader["field_name"].ToString();
                     string field_value = myreader["field_value"].ToString();
-                    string tf_value = dtable.Rows[0][field_name].ToString();
+                    string tf_value = HttpUtility.HtmlAttributeEncode(dtable.Rows[0][field_name].ToString());
                     srow = srow + "<TD class='sys_grid_cell_label' style=\"width:15%;\" align='right' >&nbsp;&nbsp;"
                                            + field_value + ":</TD><TD class='sys_grid_cell' width='30%'><INPUT class='sys_editbox' id='"
                                            + field_name + "' style=\"width:'100%';\" type='text' name='tb2' runat='server' value='" + tf_value + "' ></TD></TR>";

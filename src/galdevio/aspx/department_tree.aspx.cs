@@ -96,7 +96,7 @@ namespace galdevio.aspx
 
 		protected void Button1_Click(object sender, System.EventArgs e)
 		{
-			msg="var ret = new Object();ret.ID='"+deptid+"';ret.Name='"+deptname+"'; window.returnValue =ret;window.close();";
+			msg="var ret = new Object();ret.ID='"+HttpUtility.JavaScriptStringEncode(deptid)+"';ret.Name='"+HttpUtility.JavaScriptStringEncode(deptname)+"'; window.returnValue =ret;window.close();";
 
 		}
 

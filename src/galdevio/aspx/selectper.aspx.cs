@@ -128,8 +128,8 @@ namespace galdevio.aspx
             if (e.Row.RowType == DataControlRowType.DataRow)
             {
                 string ls = gv.DataKeys[e.Row.RowIndex].Value.ToString();
-                perid = e.Row.Cells[0].Text;
-                pername = e.Row.Cells[1].Text;
+                perid = HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlDecode(e.Row.Cells[0].Text));
+                pername = HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlDecode(e.Row.Cells[1].Text));
                 string ss = "var ret = new Object();ret.ID='" + perid + "';ret.Name='" + pername + "'; window.returnValue =ret;";
 
                 e.Row.Attributes.Add("onclick", "javascript:" + ss + ";OnRowClick('gv','hd','" + ls + "')");

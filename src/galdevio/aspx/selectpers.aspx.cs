@@ -84,7 +84,8 @@ namespace galdevio.aspx{
             DataSet ds=con.getdataset(strSQL);
             Pager1.RecordCount = ds.Tables[0].Rows.Count;
             Pager1.SetPageGrid(this.dg);
-            dg.DataSource = ds;
+            ds.Tables[0].DefaultView.Sort = this.ViewState["SortOrder"] + " " + this.ViewState["OrderDire"];
+            dg.DataSource = ds.Tables[0].DefaultView;
             dg.DataKeyField = "per_id";
             dg.DataBind();
         }

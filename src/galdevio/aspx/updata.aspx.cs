@@ -356,6 +356,11 @@ namespace galdevio.aspx
                 return;
             }
             string sheet_name = tb_ls.Text + tb_hs.Text;
+            if (!System.Text.RegularExpressions.Regex.IsMatch(sheet_name, "^[A-Za-z]*[0-9]*$"))
+            {
+                ShowMessage("到列请输入字母，行请输入数字!");
+                return;
+            }
             string filename = this.fileup.PostedFile.FileName;
             filename = System.IO.Path.GetFileName(filename);
             string fileExtension = System.IO.Path.GetExtension(filename);
@@ -364,7 +369,7 @@ namespace galdevio.aspx
                 ShowMessage("上传文件扩展名必须是xls!");
                 return;
             }
-            string adddate = System.DateTime.Now.ToString("yyyyMMddhhmmss");//文件名重命名
+            string adddate = System.DateTime.Now.ToString("yyyyMMddHHmmss");//文件名重命名
             string path = adddate + filename;
             
             string filepath = Server.MapPath("../../upfile/") + path;

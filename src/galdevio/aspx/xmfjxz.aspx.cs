@@ -13,7 +13,7 @@ namespace galdevio.aspx
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 			string url = Request.QueryString["file"];
-			string FullFilePath = this.Page.MapPath(url);
+			string FullFilePath = this.Page.MapPath("../upfile/" + System.IO.Path.GetFileName(url));
 			FileDownload(FullFilePath);
 		}
 		private void FileDownload(string FullFileName)
@@ -23,7 +23,7 @@ namespace galdevio.aspx
 			Response.ClearHeaders();
 			Response.Buffer = false;
 			Response.ContentType = "application/octet-stream";
-			Response.AppendHeader("Content-Disposition","attachment;filename=" + HttpUtility.UrlEncode(fi.FullName,System.Text.Encoding.UTF8));
+			Response.AppendHeader("Content-Disposition","attachment;filename=" + HttpUtility.UrlEncode(fi.Name,System.Text.Encoding.UTF8));
 			Response.AppendHeader("Content-Length",fi.Length.ToString());
 			Response.WriteFile(fi.FullName);
 			Response.Flush();

@@ -129,12 +129,17 @@ namespace Portal.aspx.gz
             {
                 try
                 {
-                    con.executesql("delete from t_topic where id=" + idValue);
+                    SqlCommand cmd = new SqlCommand("delete from t_topic where id=" + idValue + " and per_id=@per_id", con.sqlcon);
+                    cmd.Parameters.AddWithValue("@per_id", per.Userid);
+                    con.sqlcon.Open();
+                    cmd.ExecuteNonQuery();
+                    con.sqlcon.Close();
                     this.ShowMessage("删除成功!");
                     DataGridDataBind();
                 }
                 catch
                 {
+                    this.ShowMessage("删除失败!");
                 }
             }
         }

@@ -139,7 +139,8 @@ namespace galdevio.aspx.sys
                         rad_no1.Checked = true;
                         rad_yes1.Checked = false;
                     }
-                    ddl_model.SelectedValue = dr["model_type"].ToString();
+                    if (ddl_model.Items.FindByValue(dr["model_type"].ToString()) != null)
+                        ddl_model.SelectedValue = dr["model_type"].ToString();
                 }
                 dr.Close();
                 con.sqlcon.Close();

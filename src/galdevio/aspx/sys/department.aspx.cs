@@ -149,6 +149,7 @@ namespace galdevio.aspx.sys
                 string id = tvDept.GetNodeFromIndex(tvDept.SelectedNodeIndex).NodeData;
                 try
                 {
+                    sid = "";
                     allid(id); 
                     if (sid == "")
                     {
@@ -171,6 +172,11 @@ namespace galdevio.aspx.sys
         }
         protected void btnModify_Click(object sender, System.EventArgs e)
         {
+            if (tvDept.SelectedNodeIndex == string.Empty)
+            {
+                msg = "alert('请选择一个部门！')";
+                return;
+            }
             string id = tvDept.GetNodeFromIndex(tvDept.SelectedNodeIndex).NodeData;
             url = "../showModal.aspx?url=sys/department_edit.aspx?action=modi~id=" + id + "~title=部门信息";
         }  

@@ -56,7 +56,7 @@ namespace galdevio.aspx.sys
                 //从页面参数中读取参数值
                 id = Request.QueryString["id"] == null || Request.QueryString["id"] == "" ? "0" : Request.QueryString["id"];
                 isnew = Request.QueryString["action"] != "modi";
-                lbl_title.Text = Request.QueryString["title"] == null ? "部门信息" : Request.QueryString["title"];
+                lbl_title.Text = Request.QueryString["title"] == null ? "部门信息" : Server.HtmlEncode(Request.QueryString["title"]);
                 if (!isnew)
                     showinfo();
             }

@@ -169,10 +169,10 @@ public class ext_item_edit : pagebase
         if (isnew)
         { 
             sql = "insert into t_info(nian,yue,item,item_name) values ('" + tb_nian.Text.Replace("'", "''") + "','" + tb_yue.Text.Replace("'", "''") + "','" + tb_item.Text.Replace("'", "''") + "','" + tb_item_name.Text.Replace("'", "''") + "')";
-            isnew = false;
             try
             {
                 con.executesql(sql);
+                isnew = false;
 
                 JavaScript_msg("alert('保存成功!');window.close();");
             }

@@ -68,7 +68,7 @@ namespace galdevio.aspx.sys
 				init_model();
 				deptid=Request.Params["deptid"];
 				flag=Request.Params["flag"];
-				lblShowMsg.Text=Request.Params["deptname"];
+				lblShowMsg.Text=Server.HtmlEncode(Request.Params["deptname"]);
 			}
 		}
 

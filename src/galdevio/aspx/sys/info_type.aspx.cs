@@ -123,6 +123,7 @@ namespace galdevio.aspx.sys
                 catch
                 {
                     msg = "alert('保存失败!')";
+                    return;
                 }
                 TreeNode aNode = new TreeNode();
                 aNode.Text = info_type1;
@@ -187,6 +188,11 @@ namespace galdevio.aspx.sys
         }
         protected void btnModify_Click(object sender, System.EventArgs e)
         {
+            if (tvBase.SelectedNodeIndex == string.Empty)
+            {
+                msg = "alert('请选择一个类型!')";
+                return;
+            }
             string id = tvBase.GetNodeFromIndex(tvBase.SelectedNodeIndex).Text;
             if (id == "角色类型" || id == "工资模版")
             {

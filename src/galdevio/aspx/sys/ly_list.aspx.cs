@@ -291,8 +291,8 @@ namespace galdevio.aspx.sys
                 e.Row.Cells[1].Text = RowIndex.ToString();
                 //合成列表
                 DataRowView drv = (DataRowView)e.Row.DataItem;
-                e.Row.Cells[5].Text = SubStr(drv["ly_content"].ToString(), 15);
-                e.Row.Cells[6].Text = SubStr(drv["fk_content"].ToString(), 15);
+                e.Row.Cells[5].Text = Server.HtmlEncode(SubStr(drv["ly_content"].ToString(), 15));
+                e.Row.Cells[6].Text = Server.HtmlEncode(SubStr(drv["fk_content"].ToString(), 15));
 
                 //设置选中行
                 string id = gdv.DataKeys[e.Row.RowIndex].Value.ToString();

@@ -164,6 +164,11 @@ namespace galdevio.aspx.sys
                     con.executesql(sql);
                     this.ShowMessage("保存成功!");
                     this.isnew = false;
+                    SqlCommand cmd = new SqlCommand("select max(id) from t_model where model_name=@model_name", con.sqlcon);
+                    cmd.Parameters.AddWithValue("@model_name", this.tb_model_name.Text.Trim());
+                    con.sqlcon.Open();
+                    this.id = cmd.ExecuteScalar().ToString();
+                    con.sqlcon.Close();
                 }
                 catch(Exception)
                 {

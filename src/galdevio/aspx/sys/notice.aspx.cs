@@ -71,6 +71,7 @@ namespace galdevio.aspx.sys
             try
             {
                 con.executesql(sql2);
+                isnew = false;
                 ShowMessage("保存成功!");
             }
             catch

@@ -141,6 +141,11 @@ namespace galdevio.aspx.sys
 
                         ShowMessage("保存成功!");
                         isnew = false;
+                        SqlCommand cmd = new SqlCommand("select max(id) from t_role where role_name=@role_name", con.sqlcon);
+                        cmd.Parameters.AddWithValue("@role_name", d1);
+                        con.sqlcon.Open();
+                        id = cmd.ExecuteScalar().ToString();
+                        con.sqlcon.Close();
                     }
                     catch (Exception)
                     {

@@ -64,7 +64,7 @@ namespace galdevio.aspx.sys
 				info_desc=DR_SYS["info_desc"].ToString();
 				infoid=DR_SYS["id"].ToString();
                 TreeNode myNode = new TreeNode();   
-                myNode.Text = "<span onmouseover=javascript:title='" + info_desc + "'>" + infoname + "</span>";
+                myNode.Text = "<span onmouseover=\"javascript:title='" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(info_desc)) + "'\">" + HttpUtility.HtmlEncode(infoname) + "</span>";
 				myNode.NodeData=infoname;
 					if (pNode==null)
 				{
@@ -78,7 +78,7 @@ namespace galdevio.aspx.sys
 				}
 				if(type=="user")
 				{
-                    myNode.NavigateUrl = "roleusers.aspx?id=" + infoid + "&name=" + infoname;
+                    myNode.NavigateUrl = "roleusers.aspx?id=" + infoid + "&name=" + HttpUtility.UrlEncode(infoname);
 				}
                 
             }

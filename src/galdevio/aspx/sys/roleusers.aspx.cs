@@ -127,8 +127,8 @@ namespace galdevio.aspx.sys
 					return;
 				}
 				ViewState["SortOrder"]="id";  //设置初始排序字段
-				ViewState["OrderDire"] = "desc"; //设置初始排序方向
-				this.lblGroupName.Text=name;
+				ViewState["OrderDire"] = "Desc"; //设置初始排序方向
+				this.lblGroupName.Text=Server.HtmlEncode(name);
 				BindData1();
 				BindData2();
 			}

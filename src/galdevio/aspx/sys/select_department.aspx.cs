@@ -68,7 +68,7 @@ namespace galdevio.aspx.sys
 					pNode.ChildNodes.Add(tn);
 					tn.Expanded=true;
 				}
-				tn.NavigateUrl="gz_model.aspx?deptid="+r["ID"].ToString()+"&deptname="+r["dept_Name"].ToString();
+				tn.NavigateUrl="gz_model.aspx?deptid="+r["ID"].ToString()+"&deptname="+HttpUtility.UrlEncode(r["dept_Name"].ToString());
 				BuildTree(int.Parse(r["ID"].ToString()),tn);
 
 			}

@@ -117,6 +117,10 @@ namespace galdevio.aspx.sys
                 //网络错误
                 msg = "alert('网络错误，无法连接到服务器')";
             }
+            catch (XmlException)
+            {
+                msg = "alert('请求发生异常')";
+            }
         }
         /// <summary>
         /// 短信试发点击事件
@@ -174,6 +178,10 @@ namespace galdevio.aspx.sys
             {
                 //网络错误
                 msg = "alert('网络错误，无法连接到服务器')";
+            }
+            catch (XmlException)
+            {
+                msg = "alert('请求发生异常')";
             }
         }
         private void cm(string m, string c)

@@ -108,6 +108,7 @@ namespace galdevio.aspx.sys
             try
             {
                 con.executesql(sql);
+                isnew = false;
                 ShowMessage("保存成功!");
             }
             catch
