@@ -57,7 +57,8 @@ public class BaseInfoModelTests
     {
         string t = "类型" + Db.Tag(), n = "值" + Db.Tag();
         var w = Admin().Get(Sys + "baseinfo_modify.aspx?typeid=" + Uri.EscapeDataString(t));
-        Assert.Contains("保存成功!", w.Post("tb_info_name=" + n, "tb_info_code=c1", "tb_sort_id=3", "bnt_Save").Alerts);
+        Assert.Contains("保存成功!", w.Post("tb_info_name=" + n, "tb_info_code=c0", "tb_sort_id=3", "bnt_Save").Alerts);
+        Assert.Contains("保存成功!", w.Post("tb_info_code=c1", "bnt_Save").Alerts);   // saved again on the same page: the new row changes
         long id = Db.Long("select id from t_system_baseinfo where info_type=$1 and info_name=$2", t, n);
 
         w.Get(Sys + "baseinfo_modify.aspx?id=" + id);

@@ -174,6 +174,12 @@ namespace galdevio.aspx.sys
 					con.executesql(sql);
 					ShowMessage("保存成功!");
 					this.isnew=false;
+					SqlCommand cmd=new SqlCommand("select max(id) from t_system_baseinfo where info_name=@info_name and info_type=@info_type",con.sqlcon);
+					cmd.Parameters.AddWithValue("@info_name",v_info_name);
+					cmd.Parameters.AddWithValue("@info_type",v_info_type);
+					con.sqlcon.Open();
+					this.id=cmd.ExecuteScalar().ToString();
+					con.sqlcon.Close();
 				}
 				catch(Exception a)
 				{
