@@ -180,8 +180,7 @@ public class DepartmentPersonTests
         w.Get(Aspx + "selectpers.aspx").Post("ddl_tj=per_name", "tb_value=员工" + per, "bntQuery");
         Assert.Contains(">" + per + "<", w.Html);
         Assert.DoesNotContain(">admin<", w.Html);
-        string per2 = per + "b";
-        Db.Exec("insert into t_system_person(per_id,per_name,pwd,dept_id) values($1,$2,'pw',1)", per2, "员工" + per2);
+        string per2 = Db.NewPerson(per);   // its id starts with per's: the search finds both
         w.Post("ddl_tj=per_id", "tb_value=" + per, "bntQuery");
         Assert.True(w.Html.IndexOf(">" + per + "<") < w.Html.IndexOf(">" + per2 + "<"));
         w.Post("__EVENTTARGET=" + Regex.Match(w.Html, @"__doPostBack\(&#39;(dg\$[^&]+)&#39;,&#39;&#39;\)"">工号").Groups[1].Value);   // 工号 again: descending
