@@ -34,7 +34,7 @@ namespace galdevio
                 }
                 else
                 {
-                    getRole(userid); //是得角色权限中以，分缝的菜单ID
+                    getRole(userid); //得到以，分隔的角色ID
                     try
                     {
                         createhtml();
@@ -66,15 +66,15 @@ namespace galdevio
 
             string s_Menu = "";
 
-            string sqlname = per.Username;
-            if ((sqlname == null) || (sqlname == ""))
+            string username = per.Username;
+            if ((username == null) || (username == ""))
             {
           
             }
             else
             {
                 s_sex = per.Sex;
-                s_name = sqlname;
+                s_name = username;
 
                 if (s_sex == "男")
                 {
@@ -91,7 +91,7 @@ namespace galdevio
             string sqltext = "select * from t_system_menu where farther_id=0 order by sort_id";
             DataSet ds = con.getdataset(sqltext);
 
-            string S_RoleID = rose_id;
+            string S_RoleID = role_id;
             if (S_RoleID == "" || S_RoleID == null)
             {
                 S_RoleID = "''";

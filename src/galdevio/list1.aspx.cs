@@ -51,7 +51,7 @@ namespace galdevio
 		}
 		private void getmenu()
 		{
-			string s=rose_id;
+			string s=role_id;
 			if(s=="" || s==null)
 			{s="''";}
 			string sql="select menu_id from t_system_role_right where role_id in ("+s+") and if_query=1";

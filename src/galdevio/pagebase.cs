@@ -39,7 +39,7 @@ namespace galdevio
 				}
 
 			}
-			public string rose_id="";
+			public string role_id="";
 		
          protected perinfo per=new perinfo();
 			public pagebase()
@@ -58,12 +58,12 @@ namespace galdevio
              }
 			 else
 			 {
-				 InitJavaScritp();
+				 InitJavaScript();
 				 base.OnInit(e);
 			 }
             
 		 }
-		 private void InitJavaScritp()
+		 private void InitJavaScript()
 		 {
 			 string javaString="<script language=javascript src='../../js/common.js'></script>";
 			 ClientScript.RegisterStartupScript(this.Page.GetType(),"common",javaString);
@@ -93,10 +93,10 @@ namespace galdevio
              }
              for (int i = 0; i < ds_role.Tables[0].Rows.Count; i++)
              {
-                 if(rose_id=="")
-                    rose_id=ds_role.Tables[0].Rows[i]["role_id"].ToString();
+                 if(role_id=="")
+                    role_id=ds_role.Tables[0].Rows[i]["role_id"].ToString();
                  else
-                    rose_id=rose_id+","+ds_role.Tables[0].Rows[i]["role_id"].ToString();
+                    role_id=role_id+","+ds_role.Tables[0].Rows[i]["role_id"].ToString();
              }
 		 }
          public object Eval(string expression)

@@ -29,7 +29,7 @@ namespace Portal.aspx
 
         protected void Page_Load(object sender, System.EventArgs e)
         {
-            string sRawUrl = this.Page.Request.RawUrl.ToString();
+            string sRawUrl = this.Page.Request.RawUrl;
             if (sRawUrl.IndexOf("?flag") > 0)
             {
                 sflag = this.Page.Request.Params["flag"].ToString();
@@ -81,10 +81,10 @@ namespace Portal.aspx
                     }
                     else
                     {
-                        string id = "update t_system_person set pwd='" + newpassword.Replace("'", "''") + "',flag='2' where per_id='" + per.Userid.ToString() + "' and pwd='" + oldpassword.Replace("'", "''") + "'";
+                        string updateSql = "update t_system_person set pwd='" + newpassword.Replace("'", "''") + "',flag='2' where per_id='" + per.Userid.ToString() + "' and pwd='" + oldpassword.Replace("'", "''") + "'";
                         try
                         {
-                            con.executesql(id);
+                            con.executesql(updateSql);
                             Response.Write("<script language=javascript>window.alert('密码修改成功!');</script>");
                         }
                         catch

@@ -37,10 +37,10 @@ public   class   imp_person_grid:pagebase
 			fileup.PostedFile.SaveAs(filepath);
 			string connstr="Provider = Microsoft.Jet.OLEDB.4.0 ; Data Source = '"+filepath+"';Extended Properties='Excel 8.0;HDR=Yes;IMEX=1;'";
 			OleDbConnection connection=new OleDbConnection(connstr);  
-			OleDbDataAdapter ds=new OleDbDataAdapter("select * from [Sheet1$]",connection);
+			OleDbDataAdapter da=new OleDbDataAdapter("select * from [Sheet1$]",connection);
 			//定义存放rows的数据集 
 			DataSet  d=new  DataSet ();
-			ds.Fill(d);
+			da.Fill(d);
 			//读到数据库
 			if(d.Tables[0].Rows.Count>0)
 			{
@@ -53,9 +53,9 @@ public   class   imp_person_grid:pagebase
 				string str="";
 				try
 				{
-					int i = 0;
+					int failCount = 0;
 					int n=0;
-					string nn="";
+					string failRows="";
 					for(int k = 0; k < d.Tables[0].Rows.Count; k++) 
 					{
 						
@@ -109,22 +109,22 @@ public   class   imp_person_grid:pagebase
 							catch
 							{
 								
-								i++;
-								nn=nn+","+n.ToString();
+								failCount++;
+								failRows=failRows+","+n.ToString();
 							}
 					}
 					string msg="";
-					if(i==0)
+					if(failCount==0)
 					{
 						msg="数据成功上传"+n+"条,成功率为100%！";
 					}
-					else if(n==i)
+					else if(n==failCount)
 					{
 						msg="全部数据导入失败，请检查是否导入的数据在系统中是否存在！";
 					}
 					else
 					{
-						msg="数据成功上传"+(n-i)+"条,有"+i+"条失败！分别在第"+nn+"行,请整理出失败的数据重新导入！";
+						msg="数据成功上传"+(n-failCount)+"条,有"+failCount+"条失败！分别在第"+failRows+"行,请整理出失败的数据重新导入！";
 					}
 					ShowMessage(msg);
 				}

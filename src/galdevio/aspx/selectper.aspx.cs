@@ -57,9 +57,9 @@ namespace galdevio.aspx
         {
             if (!IsPostBack)
             {
-                if ((Request.Params["deptid"] != null) && (Request.Params["deptid"].ToString() != ""))
+                if ((Request.Params["deptid"] != null) && (Request.Params["deptid"] != ""))
                 {
-                    deptid = Request.Params["deptid"].ToString();
+                    deptid = Request.Params["deptid"];
 
                 }
                 this.ViewState["SortOrder"] = "per_id";
@@ -127,12 +127,12 @@ namespace galdevio.aspx
 
             if (e.Row.RowType == DataControlRowType.DataRow)
             {
-                string ls = gv.DataKeys[e.Row.RowIndex].Value.ToString();
+                string id = gv.DataKeys[e.Row.RowIndex].Value.ToString();
                 perid = HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlDecode(e.Row.Cells[0].Text));
                 pername = HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlDecode(e.Row.Cells[1].Text));
                 string ss = "var ret = new Object();ret.ID='" + perid + "';ret.Name='" + pername + "'; window.returnValue =ret;";
 
-                e.Row.Attributes.Add("onclick", "javascript:" + ss + ";OnRowClick('gv','hd','" + ls + "')");
+                e.Row.Attributes.Add("onclick", "javascript:" + ss + ";OnRowClick('gv','hd','" + id + "')");
                 e.Row.Attributes.Add("ondblclick", "javascript:" + ss + ";window.close();");
                             
             }

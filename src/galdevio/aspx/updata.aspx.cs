@@ -172,20 +172,20 @@ namespace galdevio.aspx
             string str = "";
             sql = "select * from field_define where model_type='" + ddl_model.SelectedValue.Replace("'", "''") + "'";
             DataTable dt = con.getdatatable(sql, "b");
-            string sqlstr2 = "";//插入字段定义列 
-            string sqlstr1 = "";//数据列 
+            string fieldName = "";//插入字段定义列 
+            string fieldValue = "";//数据列 
             if (dt.Rows.Count == 0)//是一个新模板
             {
 
                 for (int i = 5; i < myDs.Tables[0].Columns.Count; i++)
                 {
-                    sqlstr2 = "r" + Convert.ToString((i - 4));
-                    sqlstr1 = myDs.Tables[0].Columns[i].ToString();
+                    fieldName = "r" + Convert.ToString((i - 4));
+                    fieldValue = myDs.Tables[0].Columns[i].ToString();
 
-                    sql = "insert into field_define(field_name,field_value,model_type) values('" + sqlstr2 + "','" + sqlstr1.Replace("'", "''") + "','" + ddl_model.SelectedValue.Replace("'", "''") + "')";
+                    sql = "insert into field_define(field_name,field_value,model_type) values('" + fieldName + "','" + fieldValue.Replace("'", "''") + "','" + ddl_model.SelectedValue.Replace("'", "''") + "')";
                     con.executesql(sql);
 
-                    str = str + "," + sqlstr2;
+                    str = str + "," + fieldName;
                 }
                 field_name = str;//存定义字段，以备后面使用
             }
@@ -388,11 +388,11 @@ namespace galdevio.aspx
                 sql = "select * from [Sheet1$a1:" + sheet_name + "]";//从Excel中选出你想要的那些行来。
             else
                 sql = "select * from [Sheet1$]";
-            OleDbDataAdapter mySqlDataAdapter = new OleDbDataAdapter(sql, myconn);
+            OleDbDataAdapter myOleDbDataAdapter = new OleDbDataAdapter(sql, myconn);
             myDs = new DataSet();//注意在这里如果没有虚拟化Dataset，那么sqlDataAdapter会自动帮我们虚拟化。但是为确保我们的Dataset数据是正确的，还是手动虚拟话我们的Dataset比较好
             try
             {
-                mySqlDataAdapter.Fill(myDs);
+                myOleDbDataAdapter.Fill(myDs);
             }
             catch (Exception)
             {

@@ -119,8 +119,8 @@ namespace galdevio.aspx.gz
 		{
 			if (e.Row.RowType == DataControlRowType.DataRow)
 			{
-				int total = e.Row.RowIndex + 1 + (Pager1.CurrentPageIndex - 1) * Pager1.PageSize;
-				e.Row.Cells[0].Text = total.ToString();
+				int rowNumber = e.Row.RowIndex + 1 + (Pager1.CurrentPageIndex - 1) * Pager1.PageSize;
+				e.Row.Cells[0].Text = rowNumber.ToString();
 
 				string id = gdv.DataKeys[e.Row.RowIndex].Values["id"].ToString();
 				string model = gdv.DataKeys[e.Row.RowIndex].Values["model_type"].ToString();

@@ -65,19 +65,19 @@ namespace galdevio.aspx.sys
 		{
 			if(!IsPostBack)
 			{
-				if(Request.QueryString["id"]==null || Request.QueryString["id"].ToString()=="")
+				if(Request.QueryString["id"]==null || Request.QueryString["id"]=="")
 				{
 					id = "0";
 					isnew=true;
 				}
 				else
 				{
-					id= Request.QueryString["id"].ToString();
+					id= Request.QueryString["id"];
 					isnew=false;
 				}
-				if(Request.Params["typeid"]!=null && Request.Params["typeid"].ToString()!="")
+				if(Request.Params["typeid"]!=null && Request.Params["typeid"]!="")
 				{
-					tb_info_type.Text=Request.Params["typeid"].ToString();
+					tb_info_type.Text=Request.Params["typeid"];
 					tb_info_type.Enabled=false;
 				}
             	showinfo();
@@ -154,16 +154,16 @@ namespace galdevio.aspx.sys
 			if (isnew)
 			{
 
-                SqlDataReader sqlRreader = con.getdatareader("select * from t_system_baseinfo where info_name='" + sqlstr(v_info_name) + "' and info_type='" + sqlstr(v_info_type) + "'");
-                if (sqlRreader.Read())
+                SqlDataReader sqlReader = con.getdatareader("select * from t_system_baseinfo where info_name='" + sqlstr(v_info_name) + "' and info_type='" + sqlstr(v_info_type) + "'");
+                if (sqlReader.Read())
                 {
                     ShowMessage("该名称已存在！");
-                    sqlRreader.Close();
+                    sqlReader.Close();
                     con.sqlcon.Close(); 
                     return;
                 }
                 else {
-                    sqlRreader.Close();
+                    sqlReader.Close();
                     con.sqlcon.Close();
                 }
 				sql="insert into t_system_baseinfo(info_type,info_name,info_desc,sort_id,info_code,if_valid) values ('"+sqlstr(v_info_type)+"','"+sqlstr(v_info_name)+"','"+sqlstr(v_info_desc)+"','"+sqlstr(v_sort_id)+"','"+sqlstr(v_info_code)+"','"+v_if_valid+"')";

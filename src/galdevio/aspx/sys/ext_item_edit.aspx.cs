@@ -102,7 +102,7 @@ public class ext_item_edit : pagebase
 
             #region 准备加载数据到页面
 
-            if (Request.QueryString["id"] == null || Request.QueryString["id"].ToString() == "")
+            if (Request.QueryString["id"] == null || Request.QueryString["id"] == "")
             {
                 id = "0";
                 isnew = true;
@@ -110,7 +110,7 @@ public class ext_item_edit : pagebase
             }
             else
             {
-                id = Request.QueryString["id"].ToString();
+                id = Request.QueryString["id"];
                 show();
                 isnew = false;
             }
@@ -129,17 +129,17 @@ public class ext_item_edit : pagebase
             return;
         }
         sql = "select * from t_info where id=" + recordId + "";
-        SqlDataReader myreder = con.getdatareader(sql);
-        if (myreder.Read())
+        SqlDataReader myreader = con.getdatareader(sql);
+        if (myreader.Read())
         {
-            this.tb_nian.Text = myreder["nian"].ToString();
-            this.tb_yue.Text = myreder["yue"].ToString();
-            this.tb_item.Text = myreder["item"].ToString();
-            this.tb_item_name.Text = myreder["item_name"].ToString();      
+            this.tb_nian.Text = myreader["nian"].ToString();
+            this.tb_yue.Text = myreader["yue"].ToString();
+            this.tb_item.Text = myreader["item"].ToString();
+            this.tb_item_name.Text = myreader["item_name"].ToString();      
             
 
         }
-        myreder.Close();
+        myreader.Close();
         this.con.sqlcon.Close();
         #endregion
 

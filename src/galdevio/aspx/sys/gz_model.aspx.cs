@@ -75,8 +75,8 @@ namespace galdevio.aspx.sys
 		private void init_model()
 		{
 			sql = "select id,info_name from t_system_baseinfo where info_type='工资模版' order by sort_id";
-			DataView adapter = con.getdataview(sql,"a");
-			ddl_model.DataSource =adapter;
+			DataView dv = con.getdataview(sql,"a");
+			ddl_model.DataSource =dv;
 			ddl_model.DataTextField="info_name";
 			ddl_model.DataValueField="id";
 			ddl_model.DataBind();

@@ -164,7 +164,7 @@ namespace galdevio.aspx.sys
 			}
 			else
 			{
-				swhere=" and "+ddl_tj.SelectedValue.ToString()+" like '%"+sqlstr(tb_value.Text)+"%'";
+				swhere=" and "+ddl_tj.SelectedValue+" like '%"+sqlstr(tb_value.Text)+"%'";
 			}
 			if (this.rolelist.IndexOf("system")>0)/////////////系统管理员
 			{
@@ -239,8 +239,8 @@ namespace galdevio.aspx.sys
 		{
 			if(e.Row.RowType==DataControlRowType.DataRow )
 			{
-				int total=e.Row.RowIndex + 1 + (Pager1.CurrentPageIndex - 1) * Pager1.PageSize;
-				e.Row.Cells[0].Text=total.ToString();
+				int rowNumber=e.Row.RowIndex + 1 + (Pager1.CurrentPageIndex - 1) * Pager1.PageSize;
+				e.Row.Cells[0].Text=rowNumber.ToString();
 
 				string Id=gdv.DataKeys[e.Row.RowIndex].Value.ToString();
 				e.Row.Attributes.Add("onclick", "chkSelected();OnRowClick('gdv','hd','"+Id+"')");

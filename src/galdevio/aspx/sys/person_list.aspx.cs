@@ -108,7 +108,7 @@ namespace galdevio.aspx.sys
             Pager1.NavigationClick += new EventHandler(Pager1_NavigationClick);
             if (!IsPostBack)
             {
-                if (Request.Params["deptid"] != null && Request.Params["deptid"].ToString() != "")
+                if (Request.Params["deptid"] != null && Request.Params["deptid"] != "")
                 {
                     deptid = Request.Params["deptid"];                    
                     deptname = Request.Params["deptname"];
@@ -229,7 +229,7 @@ namespace galdevio.aspx.sys
             if (txtvalue == "" || txtvalue == null)
                 where = "";
             else
-                where = " and " + ddl_tj.SelectedValue.ToString() + " like '%" + tb_value.Text.Replace("'", "''") + "%'";
+                where = " and " + ddl_tj.SelectedValue + " like '%" + tb_value.Text.Replace("'", "''") + "%'";
             allid(deptid);
             if (sid == "")
             {
@@ -304,8 +304,8 @@ namespace galdevio.aspx.sys
         #region 表格控件事件
         protected void gdv_Sorting(object sender, GridViewSortEventArgs e)
         {
-            string OldSortOrder = e.SortExpression;
-            if (this.ViewState["SortOrder"].ToString() == OldSortOrder)
+            string newSortOrder = e.SortExpression;
+            if (this.ViewState["SortOrder"].ToString() == newSortOrder)
             {
                 if ((string)this.ViewState["OrderDire"] == "Desc")
                     this.ViewState["OrderDire"] = "ASC";

@@ -264,7 +264,7 @@ namespace galdevio.aspx.sys
         protected void gdv_Sorting(object sender, GridViewSortEventArgs e)
         {
             string field = e.SortExpression;
-            //若是最后排序的列则在列名称后加上升降序符号，若是不是最后排序的列则将升降序方式恢复为升序
+            //若是上次排序的列则切换升降序，否则改按该列排序；并在列名称后加上升降序符号
             if (ViewState["SortOrder"].ToString() == field)
             {
                 if ((string)ViewState["OrderDire"] == "Desc")
@@ -299,18 +299,18 @@ namespace galdevio.aspx.sys
             {
                 GridViewRow row = gdv.Rows[i];
                 string id = ((System.Web.UI.WebControls.HiddenField)row.Cells[0].FindControl("hdid")).Value.Replace("'", "");
-                string d1 = ((TextBox)row.Cells[0].FindControl("tb_role_name")).Text.Replace("'", "");
-                string d2 = ((TextBox)row.Cells[0].FindControl("tb_role_code")).Text.Replace("'", "");
-                string d3 = ((TextBox)row.Cells[0].FindControl("tb_sort_id")).Text.Replace("'", "");
+                string role_name = ((TextBox)row.Cells[0].FindControl("tb_role_name")).Text.Replace("'", "");
+                string role_code = ((TextBox)row.Cells[0].FindControl("tb_role_code")).Text.Replace("'", "");
+                string sort_id = ((TextBox)row.Cells[0].FindControl("tb_sort_id")).Text.Replace("'", "");
 
                 int num;
-                if (!int.TryParse(id, out num) || !int.TryParse(d3, out num))
+                if (!int.TryParse(id, out num) || !int.TryParse(sort_id, out num))
                 {
                     ShowMessage("输入错误...!");
                     return;
                 }
 
-                string str = " update t_role set role_name='" + d1 + "',role_code='" + d2 + "',sort_id=" + d3 + "  where id=" + id;
+                string str = " update t_role set role_name='" + role_name + "',role_code='" + role_code + "',sort_id=" + sort_id + "  where id=" + id;
                 try
                 {
                     con.executesql(str);

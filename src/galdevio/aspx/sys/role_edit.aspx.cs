@@ -74,14 +74,14 @@ namespace galdevio.aspx.sys
             // 在此处放置用于初始化页面的用户代码
             if (!IsPostBack)
             {
-                if (Request.QueryString["id"] == null || Request.QueryString["id"].ToString() == "")
+                if (Request.QueryString["id"] == null || Request.QueryString["id"] == "")
                 {
                     id = "0";
                     isnew = true;
                 }
                 else
                 {
-                    id = Request.QueryString["id"].ToString();
+                    id = Request.QueryString["id"];
                     isnew = false;
                 }
 
@@ -112,17 +112,17 @@ namespace galdevio.aspx.sys
 
         protected void bnt_Save_Click(object sender, System.EventArgs e)
         {
-            string d1 = tb_role_name.Text.Trim();
-            string d5 = tb_role_code.Text;
-            string d9 = tb_sort_id.Text;
-            if (d1 == "" || d1 == null)
+            string role_name = tb_role_name.Text.Trim();
+            string role_code = tb_role_code.Text;
+            string sort_id = tb_sort_id.Text;
+            if (role_name == "" || role_name == null)
             {
                 ShowMessage("请输入角色名称!");
                 return;
             }
             if (isnew)
             {
-                SqlDataReader dr = con.getdatareader("select * from t_role where role_name='" + d1.Replace("'", "''") + "'");
+                SqlDataReader dr = con.getdatareader("select * from t_role where role_name='" + role_name.Replace("'", "''") + "'");
                 if (dr.Read())
                 {
                     ShowMessage("该名称已存在！");
@@ -134,7 +134,7 @@ namespace galdevio.aspx.sys
                 {
                     dr.Close();
                     con.sqlcon.Close();
-                    sql = "insert into t_role(role_name,role_code,sort_id) values ('" + d1.Replace("'", "''") + "','" + d5.Replace("'", "''") + "','" + d9.Replace("'", "''") + "')";
+                    sql = "insert into t_role(role_name,role_code,sort_id) values ('" + role_name.Replace("'", "''") + "','" + role_code.Replace("'", "''") + "','" + sort_id.Replace("'", "''") + "')";
                     try
                     {
                         con.executesql(sql);
@@ -142,7 +142,7 @@ namespace galdevio.aspx.sys
                         ShowMessage("保存成功!");
                         isnew = false;
                         SqlCommand cmd = new SqlCommand("select max(id) from t_role where role_name=@role_name", con.sqlcon);
-                        cmd.Parameters.AddWithValue("@role_name", d1);
+                        cmd.Parameters.AddWithValue("@role_name", role_name);
                         con.sqlcon.Open();
                         id = cmd.ExecuteScalar().ToString();
                         con.sqlcon.Close();
@@ -162,7 +162,7 @@ namespace galdevio.aspx.sys
                     ShowMessage("保存失败!");
                     return;
                 }
-                sql= " update t_role set role_name='" + d1.Replace("'", "''") + "',role_code='" + d5.Replace("'", "''") + "',sort_id='"+d9.Replace("'", "''")+"'  where id=" + id;
+                sql= " update t_role set role_name='" + role_name.Replace("'", "''") + "',role_code='" + role_code.Replace("'", "''") + "',sort_id='"+sort_id.Replace("'", "''")+"'  where id=" + id;
                 try
                 {
                     con.executesql(sql);

@@ -55,14 +55,14 @@ namespace galdevio.aspx.sys
                 string sql = "select id,info_name,info_desc from t_system_baseinfo where info_type='角色类型' order by sort_id";
 
                 DataSet ds = con.getdataset(sql);
-                DataRow[] dss_comm = ds.Tables[0].Select();
-                foreach (DataRow DR_SYS in dss_comm)
+                DataRow[] rows = ds.Tables[0].Select();
+                foreach (DataRow row in rows)
             {
 					
 					
-				infoname=DR_SYS["info_name"].ToString();
-				info_desc=DR_SYS["info_desc"].ToString();
-				infoid=DR_SYS["id"].ToString();
+				infoname=row["info_name"].ToString();
+				info_desc=row["info_desc"].ToString();
+				infoid=row["id"].ToString();
                 TreeNode myNode = new TreeNode();   
                 myNode.Text = "<span onmouseover=\"javascript:title='" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(info_desc)) + "'\">" + HttpUtility.HtmlEncode(infoname) + "</span>";
 				myNode.NodeData=infoname;

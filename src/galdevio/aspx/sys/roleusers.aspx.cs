@@ -121,8 +121,7 @@ namespace galdevio.aspx.sys
 				long roleKey;
 				if(id=="-1" || !long.TryParse(id,out roleKey))
 				{
-					String close="<font size=2 Font-Bold=True><strong><center>请从左边列表选择角色</font>";
-					Response.Write(close);
+					Response.Write("<font size=2 Font-Bold=True><strong><center>请从左边列表选择角色</font>");
 					Response.End();
 					return;
 				}
@@ -198,17 +197,17 @@ namespace galdevio.aspx.sys
 
 		private void BindData1()
 		{
-			string condition1;
+			string sql;
 			if(txtConVal=="" || txtConVal==null || !IsSearchColumn(dropValue))
 				condition="";
 			else
 				condition=" and "+dropValue+" like '%"+txtConVal.Replace("'","''")+"%'";
-			condition1="select p.id,p.per_id,p.per_name,p.dept_id,p.duty,d.dept_name  from t_system_person p,t_system_department d where p.dept_id=d.id and p.per_id in (select per_id from t_system_role_user where role_id="+
+			sql="select p.id,p.per_id,p.per_name,p.dept_id,p.duty,d.dept_name  from t_system_person p,t_system_department d where p.dept_id=d.id and p.per_id in (select per_id from t_system_role_user where role_id="+
 				RoleKey()+") "+condition;
 			DataView dv=new DataView();
 			try
 			{
-				dv=con.getdataview(condition1,"a");
+				dv=con.getdataview(sql,"a");
 			} 
 			catch
 			{
@@ -230,17 +229,17 @@ namespace galdevio.aspx.sys
 
 		private void BindData2()
 		{
-			string condition1;
+			string sql;
 			if(txtConVal=="" || txtConVal==null || !IsSearchColumn(dropValue))
 				condition="";
 			else
 				condition=" and "+dropValue+" like '%"+txtConVal.Replace("'","''")+"%'";
-			condition1="select p.id,p.per_id,p.per_name,p.dept_id,p.duty,d.dept_name  from t_system_person p,t_system_department d where p.dept_id=d.id and p.per_id not in (select per_id from t_system_role_user where role_id="+
+			sql="select p.id,p.per_id,p.per_name,p.dept_id,p.duty,d.dept_name  from t_system_person p,t_system_department d where p.dept_id=d.id and p.per_id not in (select per_id from t_system_role_user where role_id="+
 				RoleKey()+") "+condition;
 			DataView dv=new DataView();
 			try
 			{
-				dv=con.getdataview(condition1,"a");
+				dv=con.getdataview(sql,"a");
 			} 
 			catch
 			{
@@ -292,8 +291,7 @@ namespace galdevio.aspx.sys
 		{
 			string addsql="begin ";
 			string checkValue=tbhSelectID.Value;
-			string temp=checkValue;
-			string[] array=temp.Split(',');
+			string[] array=checkValue.Split(',');
 			if(checkValue=="")
 			{
 				ShowMessage("请选择人员!");
@@ -302,7 +300,7 @@ namespace galdevio.aspx.sys
 			string roleKey=RoleKey();
 			for(int i=0;i<array.Length;i++)
 			{
-				addsql=addsql+" insert into t_system_role_user(role_id,per_id) values("+roleKey+","+PersonKey(array[i].ToString())+") ";
+				addsql=addsql+" insert into t_system_role_user(role_id,per_id) values("+roleKey+","+PersonKey(array[i])+") ";
 			}
 			try
 			{

@@ -89,8 +89,7 @@ namespace galdevio.aspx.sys
                 doc.XmlResolver = null;
                 using (WebResponse response = req.GetResponse())
                 {
-                    StreamReader myStreamReader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
-                    StreamReader sr = myStreamReader;
+                    StreamReader sr = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
                     doc.Load(sr);
                 }
                 if (doc == null)
@@ -99,9 +98,9 @@ namespace galdevio.aspx.sys
                 }
                 else
                 {
-                    string result = doc.GetElementsByTagName("returnstatus").Item(0).InnerText.ToString();
-                    string response_msg = doc.GetElementsByTagName("message").Item(0).InnerText.ToString();
-                    string left = doc.GetElementsByTagName("overage").Item(0).InnerText.ToString();
+                    string result = doc.GetElementsByTagName("returnstatus").Item(0).InnerText;
+                    string response_msg = doc.GetElementsByTagName("message").Item(0).InnerText;
+                    string left = doc.GetElementsByTagName("overage").Item(0).InnerText;
                     if (result == "Sucess")
                     {
                         tb_left.Text = left;
@@ -153,8 +152,7 @@ namespace galdevio.aspx.sys
                 doc.XmlResolver = null;
                 using (WebResponse response = req.GetResponse())
                 {
-                    StreamReader myStreamReader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
-                    StreamReader sr = myStreamReader;
+                    StreamReader sr = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
                     doc.Load(sr);
                 }
                 if (doc == null)
@@ -163,7 +161,7 @@ namespace galdevio.aspx.sys
                 }
                 else
                 {
-                    string response_msg = doc.GetElementsByTagName("message").Item(0).InnerText.ToString();
+                    string response_msg = doc.GetElementsByTagName("message").Item(0).InnerText;
                     if (response_msg == "ok")
                     {
                         msg = "alert('发送成功')";
@@ -184,7 +182,7 @@ namespace galdevio.aspx.sys
                 msg = "alert('请求发生异常')";
             }
         }
-        private void cm(string m, string c)
+        private void sendOnce(string m, string c)
         {
             string wbsUrl = tb_url.Text;
             string ac = tb_ac.Text;
