@@ -1,6 +1,6 @@
 using System.Text.RegularExpressions;
 
-/// <summary>Base info (job 14), salary templates and items (15), extension items (17).</summary>
+/// <summary>Base info, salary templates and items, extension items.</summary>
 public class BaseInfoModelTests
 {
     static readonly string Sys = Web.Root + "aspx/sys/";

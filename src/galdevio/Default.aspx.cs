@@ -268,7 +268,6 @@ namespace galdevio
 			}
 
 
-			string per_name="";
 			string username=tb_user.Text;
 			if(username.IndexOf("'")>=0 || username.IndexOf("--") > 0 )
 			{

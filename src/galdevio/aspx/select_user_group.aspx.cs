@@ -127,8 +127,7 @@ namespace galdevio.aspx
 				ShowMessage("没有相关数据!");
 				return;
 			}
-			string sOrder =(string)ViewState["SortOrder"]+" "+(string)ViewState["OrderDire"];
-			dv.Sort=sOrder;
+			dv.Sort=(string)ViewState["SortOrder"]+" "+(string)ViewState["OrderDire"];
 			Pager1.RecordCount=dv.Count;
 			Pager1.PageSize=int.Parse(rownum);
 			Pager1.CurrentPageIndex=currentPage;

@@ -33,7 +33,7 @@ namespace galdevio.aspx{
             Pager1.NavigationClick += new System.EventHandler(Pager1_NavigationClick);
             Pager1.btn_add.Visible = false;
             Pager1.btn_del.Visible = false;
-            Pager1.btn_modify.Visible = false; ;
+            Pager1.btn_modify.Visible = false;
             if (!IsPostBack)
             {
 
@@ -78,7 +78,7 @@ namespace galdevio.aspx{
                 strWhere = "";
             else
             {
-                strWhere = " and " + ddl_tj.SelectedValue.ToString() + " like '%" + tb_value.Text.Replace("'", "''") + "%'";
+                strWhere = " and " + ddl_tj.SelectedValue + " like '%" + tb_value.Text.Replace("'", "''") + "%'";
             }
             string strSQL = "SELECT * from t_system_person where 2>1 " + strWhere;
             DataSet ds=con.getdataset(strSQL);

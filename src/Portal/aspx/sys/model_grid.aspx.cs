@@ -183,7 +183,6 @@ namespace Portal.aspx.sys
 		private void DataGridDataBind() 
         {
             string query_value;
-            string strTmp;
             if (txtvalue == "" || txtvalue == null || FilterDropDown.Items.FindByValue(FilterField) == null) query_value = "";
             else query_value = " and " + FilterField + " like '%" + txtvalue.Replace("'", "''") + "%'";
             sql = "select * from t_model where (1=1) " + query_value + " ";
@@ -198,8 +197,7 @@ namespace Portal.aspx.sys
                 return;
             }
 
-            strTmp = (string)ViewState["SortOrder"] + " " + (string)ViewState["OrderDire"];
-            dv.Sort = strTmp;
+            dv.Sort = (string)ViewState["SortOrder"] + " " + (string)ViewState["OrderDire"];
             Pager1.RecordCount = dv.Count;
             Pager1.PageSize = int.Parse(rownum);
             Pager1.CurrentPageIndex = currentPage;
@@ -250,8 +248,8 @@ namespace Portal.aspx.sys
             {
                 //行序号
 
-                int intPageIndex = e.Row.RowIndex + 1 + (Pager1.CurrentPageIndex - 1) * Pager1.PageSize;
-                e.Row.Cells[0].Text = intPageIndex.ToString();
+                int rowNumber = e.Row.RowIndex + 1 + (Pager1.CurrentPageIndex - 1) * Pager1.PageSize;
+                e.Row.Cells[0].Text = rowNumber.ToString();
                 string id_v = ModelGrid.DataKeys[e.Row.RowIndex].Value.ToString();
                 e.Row.Attributes.Add("onclick", "OnRowClick('ModelGrid','SelectedIdField','" + id_v + "')");
 
@@ -280,7 +278,7 @@ namespace Portal.aspx.sys
             //取出排序的字段
              string strSortExpression = e.SortExpression;
 
-            //如果和上次的相同，则取反，否则按新字段， ASCENDING
+            //如果和上次的相同，则取反，否则按新字段排序
              if (this.ViewState["SortOrder"].ToString() == strSortExpression)
              {
                  if (((string)ViewState["OrderDire"]) == "Desc")
@@ -311,11 +309,9 @@ namespace Portal.aspx.sys
 
         public bool getvalue(object obj)
         {
-            bool flag = true;
-            string objc = obj.ToString();
-            if (objc == "1")
+            if (obj.ToString() == "1")
             {
-                return flag;
+                return true;
             }
             else
             {
@@ -328,9 +324,9 @@ namespace Portal.aspx.sys
             for (int i = 0; i < ModelGrid.Rows.Count; i++)
             {
                GridViewRow gdr= ModelGrid.Rows[i];
-               string id = ((HiddenField)gdr.Cells[0].FindControl("hdid")).Value.ToString().Replace("'","");
-                string model_name = ((TextBox)gdr.Cells[0].FindControl("tb_model_name")).Text.ToString().Replace("'", "");
-               string sort = ((TextBox)gdr.Cells[0].FindControl("tb_sort_id")).Text.ToString().Replace("'","");
+               string id = ((HiddenField)gdr.Cells[0].FindControl("hdid")).Value.Replace("'","");
+                string model_name = ((TextBox)gdr.Cells[0].FindControl("tb_model_name")).Text.Replace("'", "");
+               string sort = ((TextBox)gdr.Cells[0].FindControl("tb_sort_id")).Text.Replace("'","");
                string flag = ((CheckBox)gdr.Cells[0].FindControl("ck_if_valid")).Checked ? "1" : "0";
 
                int sortValue;

@@ -104,9 +104,9 @@ public   class   baseinfo1:pagebase
 		this.Pager1.NavigationClick += new EventHandler(Pager1_NavigationClick);
 		if(!this.Page.IsPostBack)
 		{
-			if(Request.Params["typeId"]!=null&&Request.Params["typeId"].ToString()!="")
+			if(Request.Params["typeId"]!=null&&Request.Params["typeId"]!="")
 			{
-				this.type_id=Request.Params["typeId"].ToString();
+				this.type_id=Request.Params["typeId"];
 				this.hd1.Value=this.type_id;
 			}
 			if(type_id=="")
@@ -289,11 +289,10 @@ public   class   baseinfo1:pagebase
 	#endregion
 	public bool getvalue(object obj)
 	{
-		bool bl=true;
 		string str=obj.ToString();
 		if(str=="1")
 		{
-			return bl;
+			return true;
 		}
 		else
 		{
@@ -305,7 +304,7 @@ public   class   baseinfo1:pagebase
 	{
 		for(int i=0;i<this.gdv.Rows.Count;i++)
 		{
-			GridViewRow gvr=(GridViewRow)gdv.Rows[i];
+			GridViewRow gvr=gdv.Rows[i];
 			string id=((HiddenField)gvr.Cells[0].FindControl("hdid")).Value.Replace("'","");
 			string info_type=((TextBox)gvr.Cells[0].FindControl("tb_info_type")).Text.Replace("'","");
 			string info_name=((TextBox)gvr.Cells[0].FindControl("tb_info_name")).Text.Replace("'","");

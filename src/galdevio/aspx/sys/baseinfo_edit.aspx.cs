@@ -78,14 +78,14 @@ namespace galdevio.aspx.sys
                 model = Request.Params["model"];
                 ddl_model.SelectedValue = model;
                 tb_field_value.Focus();
-                if (Request.QueryString["id"] == null || Request.QueryString["id"].ToString() == "")
+                if (Request.QueryString["id"] == null || Request.QueryString["id"] == "")
                 {
                     id = "0";
                     isnew = true;
                 }
                 else
                 {
-                    id = Request.QueryString["id"].ToString();
+                    id = Request.QueryString["id"];
                     show();
                     isnew = false;
                 }

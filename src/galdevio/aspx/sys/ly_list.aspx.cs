@@ -202,7 +202,7 @@ namespace galdevio.aspx.sys
             }
             else
             {
-                sqlstr = " and " + ddl_tj.SelectedValue.ToString() + " like '%" + tb_value.Text.Replace("'", "''") + "%'";
+                sqlstr = " and " + ddl_tj.SelectedValue + " like '%" + tb_value.Text.Replace("'", "''") + "%'";
             }
             sql = "select t.id,t.per_id,p.per_name,t.ly_date,t.ly_content,t.fk_date,t.fk_content from t_topic t,t_system_person p where t.per_id=p.per_id "+sqlstr;
 

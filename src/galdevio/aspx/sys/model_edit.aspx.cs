@@ -17,7 +17,7 @@ namespace galdevio.aspx.sys
             // 在此处放置用户代码以初始化页面
             if (!IsPostBack)
             {
-                if (Request.QueryString["id"] == null || Request.QueryString["id"].ToString() == "")
+                if (Request.QueryString["id"] == null || Request.QueryString["id"] == "")
                 {
                     id = "0";
                     this.isnew = true;
@@ -26,7 +26,7 @@ namespace galdevio.aspx.sys
                 }
                 else
                 {
-                    id = Request.QueryString["id"].ToString();
+                    id = Request.QueryString["id"];
                     isnew = false;
                 }
                 showinfo();

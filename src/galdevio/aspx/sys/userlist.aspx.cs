@@ -109,8 +109,7 @@ namespace galdevio.aspx.sys
 			{
 				con.sqlcon.Close();
 			}
-			string strSort = (string)this.ViewState["SortOrder"] + " " + (string)this.ViewState["OrderDire"];
-			dView.Sort = strSort;
+			dView.Sort = (string)this.ViewState["SortOrder"] + " " + (string)this.ViewState["OrderDire"];
 			Pager1.RecordCount = dView.Count;
 			//将控件绑定到分页组件
 			Pager1.SetPageGrid(dgrdUsers);

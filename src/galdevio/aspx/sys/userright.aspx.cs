@@ -56,9 +56,7 @@ namespace galdevio.aspx.sys
 				// 是否有求得人员
 				if ( Page.Request.QueryString["USERID"] == null ) 
 				{
-					string outStr ;
-					outStr="<font size=4><strong><center>请从左边列表选择人员</font>" ;
-					Page.Response.Write(outStr) ;
+					Page.Response.Write("<font size=4><strong><center>请从左边列表选择人员</font>") ;
 
 					Page.Response.End() ;
 					return;
