@@ -148,7 +148,7 @@ namespace Portal.aspx.gz
             if (e.Row.RowType == DataControlRowType.DataRow)
             {
                 string id_v = MessageGrid.DataKeys[e.Row.RowIndex].Value.ToString();
-                e.Row.Attributes.Add("onclick", "OnRowClick('gdv','hd','" + id_v + "')");
+                e.Row.Attributes.Add("onclick", "OnRowClick('MessageGrid','SelectedIdField','" + id_v + "')");
             }
         }
 
